@@ -1,0 +1,840 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Builds and owns the mesh for one GUI object's text label. Glyph quads come from the font's
+/// sprite list, and the mesh is either drawn directly or baked into a single texture when the
+/// object's name starts with "[BAKED]".
+/// </summary>
+public class GUIObjectTextData
+{
+	private GUIObjectTextData.GUITextFlags _guiTextFlags;
+
+	internal GUIFont _font;
+
+	internal GameObject _textGameObject;
+
+	private GUIObject _parentGuiObject;
+
+	internal string _shaderName;
+
+	private BetterList<GUIFontSpriteData> _spriteData;
+
+	internal Rect _textBounds;
+
+	internal Rect _worldTextBounds;
+
+	private Texture2D _bakedText;
+
+	private bool _active;
+
+	private bool _materialIsUnique;
+
+	internal LocalisationNode _locNode;
+
+	private Material _textMaterial;
+
+	public bool active
+	{
+		get
+		{
+			return this._active;
+		}
+		set
+		{
+			if (this._textGameObject != null)
+			{
+				this._textGameObject.renderer.enabled = value;
+			}
+			this._active = value;
+		}
+	}
+
+	public float alphaInShader
+	{
+		get
+		{
+			if (this._textMaterial == null)
+			{
+				UnityEngine.Debug.LogError(this._parentGuiObject.monoObject.textid + ": has no material");
+				return 0f;
+			}
+			if (this._textMaterial.HasProperty("_Color"))
+			{
+				return this._textMaterial.color.a;
+			}
+			UnityEngine.Debug.LogError(this._parentGuiObject.monoObject.textid + ": material has no color");
+			return 0f;
+		}
+		set
+		{
+			// The material is made per-instance before the alpha is written, so fading one label
+			// does not change every label that shares the cached GUI material.
+			this.MakeMaterialUnique();
+			if (this._textMaterial != null && this._textMaterial.HasProperty("_Color"))
+			{
+				Color color = this._textMaterial.color;
+				color.a = value;
+				this._textMaterial.color = color;
+			}
+		}
+	}
+
+	private void MakeMaterialUnique()
+	{
+		if (this._materialIsUnique || this._textGameObject == null)
+		{
+			return;
+		}
+		MeshRenderer component = this._textGameObject.GetComponent<MeshRenderer>();
+		if (component == null)
+		{
+			return;
+		}
+		// Reading renderer.material clones the shared material. Assigning the clone back as
+		// sharedMaterial keeps later sharedMaterial reads pointing at this instance.
+		this._textMaterial = component.material;
+		component.sharedMaterial = this._textMaterial;
+		this._materialIsUnique = true;
+	}
+
+	public GUIObjectTextData.Alignment alignment
+	{
+		get
+		{
+			return this._parentGuiObject.monoObject.textalign;
+		}
+	}
+
+	public GUIObjectTextData.Anchor anchor
+	{
+		get
+		{
+			return this._parentGuiObject.monoObject.textanchor;
+		}
+	}
+
+	public GUIObjectTextData.Fitting fitting
+	{
+		get
+		{
+			return this._parentGuiObject.monoObject.textfitting;
+		}
+	}
+
+	internal GUIObjectTextData(GUIObject parentObj = null)
+	{
+		this._parentGuiObject = parentObj;
+		this._shaderName = null;
+		this._font = null;
+		this._active = true;
+		this._spriteData = null;
+		this._materialIsUnique = false;
+	}
+
+	~GUIObjectTextData()
+	{
+	}
+
+	internal bool Initialise()
+	{
+		if (this._parentGuiObject == null)
+		{
+			return false;
+		}
+		if (this.CreateInGameTextBlock())
+		{
+			return true;
+		}
+		UnityEngine.Debug.LogWarning("CreateInGameTextBlock failed");
+		return false;
+	}
+
+	public void Deinitialise()
+	{
+	}
+
+	public Rect TextBounds
+	{
+		get
+		{
+			return this._textBounds;
+		}
+	}
+
+	internal void OnChange(string changePath)
+	{
+		this.SetFlag(GUIObjectTextData.GUITextFlags.RefreshRequested, true);
+		// Any of these paths changes the glyph layout, so only a full rebuild is correct. Contains
+		// is a substring test, so "textscaleAsPercentage" already matches "textscale".
+		if (changePath.Contains("bounds") || changePath.Contains("anchor") || changePath.Contains("textsize") || changePath.Contains("textid") || changePath.Contains("fontPack") || changePath.Contains("wordwrap") || changePath.Contains("textanchor") || changePath.Contains("textalign") || changePath.Contains("lineheight") || changePath.Contains("textscale") || changePath.Contains("textfitting") || changePath.Contains("textscaleAsPercentage"))
+		{
+			this.SetFlag(GUIObjectTextData.GUITextFlags.ForceFullRefresh, true);
+			return;
+		}
+		if (changePath.Contains("textrotation"))
+		{
+			this.SetFlag(GUIObjectTextData.GUITextFlags.RefreshRotation, true);
+			return;
+		}
+		// Depth changes only move the text object on z. No flag beyond RefreshRequested is set,
+		// and nothing else is rebuilt.
+		if (changePath.Contains("zdepth"))
+		{
+			if (this._parentGuiObject != null && this._textGameObject != null)
+			{
+				Vector3 position = this._textGameObject.transform.position;
+				position.Set(this._textGameObject.transform.position.x, this._textGameObject.transform.position.y, this._parentGuiObject.inverseDepth);
+				this._textGameObject.transform.position = position;
+				return;
+			}
+		}
+		else
+		{
+			// Any path not matched above falls through to a sprite refresh.
+			this.SetFlag(GUIObjectTextData.GUITextFlags.RefreshSprites, true);
+		}
+	}
+
+	public int textLength
+	{
+		get
+		{
+			return (this._spriteData != null) ? this._spriteData.Count : 0;
+		}
+	}
+
+	public Vector2 GetCharacterPosition(int index)
+	{
+		if (this._spriteData == null || this._spriteData.Count == 0)
+		{
+			return Vector2.zero;
+		}
+		// An out-of-range index is clamped rather than rejected. With 5 glyphs, index 9 reads
+		// glyph 4 and index -1 reads glyph 0.
+		index = Mathf.Clamp(index, 0, this._spriteData.Count - 1);
+		return new Vector2(this._spriteData[index]._glyphRectWorld.x, this._spriteData[index]._glyphRectWorld.y);
+	}
+
+	public int GetCharacterWidth(int index)
+	{
+		if (this._spriteData == null || this._spriteData.Count == 0)
+		{
+			return 0;
+		}
+		index = Mathf.Clamp(index, 0, this._spriteData.Count - 1);
+		return (int)this._spriteData[index]._glyphRectWorld.width;
+	}
+
+	/// <summary>
+	/// Every refresh flag is cleared after the refresh, including ones RefreshImpl did not act on.
+	/// One call therefore consumes all pending requests.
+	/// </summary>
+	public void Refresh(bool force = false)
+	{
+		if (force)
+		{
+			this.SetFlag(GUIObjectTextData.GUITextFlags.ForceFullRefresh, true);
+		}
+		this.RefreshImpl();
+		this.SetFlag(GUIObjectTextData.GUITextFlags.RefreshRequested, false);
+		this.SetFlag(GUIObjectTextData.GUITextFlags.ForceFullRefresh, false);
+		this.SetFlag(GUIObjectTextData.GUITextFlags.RefreshFormat, false);
+		this.SetFlag(GUIObjectTextData.GUITextFlags.RefreshSprites, false);
+		this.SetFlag(GUIObjectTextData.GUITextFlags.RefreshSize, false);
+		this.SetFlag(GUIObjectTextData.GUITextFlags.RefreshFitting, false);
+		this.SetFlag(GUIObjectTextData.GUITextFlags.RefreshRotation, false);
+	}
+
+	private void RefreshImpl()
+	{
+		this.SetFlag(GUIObjectTextData.GUITextFlags.IsRefreshing, true);
+		// Rotation takes priority over fitting, and both skip the rebuild. A full rebuild is used
+		// only when neither flag is set, and it reapplies fitting and rotation itself.
+		if (this.CheckFlag(GUIObjectTextData.GUITextFlags.RefreshRotation))
+		{
+			this.RefreshRotation();
+		}
+		else if (this.CheckFlag(GUIObjectTextData.GUITextFlags.RefreshFitting))
+		{
+			this.RefreshFitting();
+		}
+		else
+		{
+			this.CreateInGameTextBlock();
+		}
+		this.SetFlag(GUIObjectTextData.GUITextFlags.IsRefreshing, false);
+	}
+
+	public string GetLocalisedText()
+	{
+		// The localisation node is looked up once and cached. Until a node is found, the raw
+		// textid is shown as the label.
+		if (this._locNode == null)
+		{
+			if (Facades<LocalisationFacade>.Instance == null)
+			{
+				return this._parentGuiObject.monoObject.textid;
+			}
+			string localisationRoot = this._parentGuiObject.Screen.localisationRoot;
+			this._locNode = Facades<LocalisationFacade>.Instance.GetNode(localisationRoot);
+			if (this._locNode == null)
+			{
+				return this._parentGuiObject.monoObject.textid;
+			}
+		}
+		string stringOrEmpty = this._locNode.GetStringOrEmpty(this._parentGuiObject.monoObject.textid);
+		if (stringOrEmpty == null)
+		{
+			return this._parentGuiObject.monoObject.textid;
+		}
+		return stringOrEmpty;
+	}
+
+	private bool CreateInGameTextBlock()
+	{
+		// The font is fetched before the parent null check, so this line reads _parentGuiObject
+		// first.
+		this._font = Facades<GUILayoutFacade>.Instance.GetFont(this._parentGuiObject.monoObject.fontPack.name);
+		if (this._font == null)
+		{
+			return false;
+		}
+		if (this._parentGuiObject == null)
+		{
+			return false;
+		}
+		MeshFilter meshFilter;
+		MeshRenderer meshRenderer;
+		this.ValidateGameObject("text", this._parentGuiObject.gameObject, out meshFilter, out meshRenderer);
+		Rect worldSpaceRect = this._parentGuiObject.GetWorldSpaceRect();
+		if (this._spriteData == null)
+		{
+			this._spriteData = new BetterList<GUIFontSpriteData>();
+		}
+		string localisedText = this.GetLocalisedText();
+		float num = this._parentGuiObject.monoObject.textscale;
+		// With textscaleAsPercentage, textscale is a fraction of the screen height. For example,
+		// 0.05 on a 720-high screen gives a scale of 36.
+		if (this._parentGuiObject.monoObject.textscaleAsPercentage)
+		{
+			num *= this._parentGuiObject.screenBounds.height;
+		}
+		// The list is reused across rebuilds and must be emptied before CreateSpriteList appends
+		// to it.
+		this._spriteData.Clear();
+		this._font.CreateSpriteList(localisedText, num, ref this._spriteData);
+		this._font.SeparateSpriteListIntoLines(ref this._spriteData, worldSpaceRect.width, num, this._parentGuiObject.monoObject.lineheight, this._parentGuiObject.monoObject.wordwrap);
+		this._font.FormatSpriteBlock(this._spriteData, worldSpaceRect, this._parentGuiObject.monoObject.textalign, this._parentGuiObject.monoObject.textanchor, num, this._parentGuiObject.monoObject.lineheight);
+		// Offsets the text object's origin to the alignment and anchor point. Y grows upward here,
+		// so CENTRE and BOTTOM anchors move it down by half or all of the rect height.
+		Vector3 zero = Vector3.zero;
+		switch (this._parentGuiObject.monoObject.textalign)
+		{
+			case GUIObjectTextData.Alignment.LEFT:
+				zero.x = 0f;
+				break;
+			case GUIObjectTextData.Alignment.CENTRE:
+				zero.x = worldSpaceRect.width / 2f;
+				break;
+			case GUIObjectTextData.Alignment.RIGHT:
+				zero.x = worldSpaceRect.width;
+				break;
+		}
+		switch (this._parentGuiObject.monoObject.textanchor)
+		{
+			case GUIObjectTextData.Anchor.TOP:
+				zero.y = 0f;
+				break;
+			case GUIObjectTextData.Anchor.CENTRE:
+				zero.y = -worldSpaceRect.height / 2f;
+				break;
+			case GUIObjectTextData.Anchor.BOTTOM:
+				zero.y = -worldSpaceRect.height;
+				break;
+		}
+		this._textGameObject.transform.position = new Vector3(worldSpaceRect.x, worldSpaceRect.y, this._parentGuiObject.inverseDepth) + zero;
+		GUITextStyle textStyleRef = this._parentGuiObject.GetTextStyleRef();
+		float num3 = 3.40282347E+38f;
+		float num4 = -3.40282347E+38f;
+		float num5 = 3.40282347E+38f;
+		float num6 = -3.40282347E+38f;
+		float num7 = Facades<GUILayoutFacade>.Instance.ScreenWidth * 0.5f;
+		float num8 = Facades<GUILayoutFacade>.Instance.ScreenHeight * 0.5f;
+		// The half-pixel style offset is applied only at a scale of exactly ±1. At any other scale
+		// the quads are left unshifted.
+		float num9 = (Mathf.Abs(num) != 1f) ? 0f : GUIObject._ppos;
+		Rect screenBounds = this._parentGuiObject.screenBounds;
+		this._textMaterial = null;
+		this._materialIsUnique = false;
+		bool flag = this._parentGuiObject.getName().StartsWith("[BAKED]");
+		// Each glyph takes 4 vertices and 6 indices (two triangles). Ten glyphs therefore need 40
+		// vertices and 60 indices.
+		int num10 = this._spriteData.Count * 4;
+		Vector3[] array = new Vector3[num10];
+		Vector2[] array2 = new Vector2[num10];
+		Vector2[] array3 = new Vector2[num10];
+		int num11 = 0;
+		int num12 = this._spriteData.Count * 6;
+		int[] array4 = new int[num12];
+		int num13 = 0;
+		int num14 = 0;
+		Color[] array5 = null;
+		if (this._parentGuiObject.HasVertexColours())
+		{
+			array5 = new Color[num10];
+		}
+		// Empty text builds no mesh and returns false. Any mesh left on the filter from an earlier
+		// build stays in place.
+		if (this._spriteData.Count == 0)
+		{
+			return false;
+		}
+		byte b = this._spriteData[0]._pageNumber;
+		foreach (GUIFontSpriteData current in this._spriteData)
+		{
+			// All glyphs must share the first glyph's texture page, because only one material is
+			// bound per mesh.
+			if (b != current._pageNumber)
+			{
+				UnityEngine.Debug.LogError("Font system no longer supports multi-texture fonts (>1 page of glyphs)");
+				return false;
+			}
+			Vector3 vector = new Vector3(current._worldCoOrds.x, current._worldCoOrds.y, this._parentGuiObject.inverseDepth);
+			// Vertices are stored relative to the text object so that scaling and rotating its
+			// transform act around the alignment and anchor point.
+			Vector3 vector2 = vector - this._textGameObject.transform.position;
+			array[num11++] = vector2 + new Vector3(current._quadCoOrds.x - num9, current._quadCoOrds.y + num9, num9);
+			array[num11++] = vector2 + new Vector3(current._quadCoOrds.x + current._quadCoOrds.width - num9, current._quadCoOrds.y + num9, num9);
+			array[num11++] = vector2 + new Vector3(current._quadCoOrds.x - num9, current._quadCoOrds.y - current._quadCoOrds.height + num9, num9);
+			array[num11++] = vector2 + new Vector3(current._quadCoOrds.x + current._quadCoOrds.width - num9, current._quadCoOrds.y - current._quadCoOrds.height + num9, num9);
+			// The two triangles are (0,1,2) and (1,3,2), using the corner order top-left,
+			// top-right, bottom-left, bottom-right.
+			array4[num13++] = num14;
+			array4[num13++] = num14 + 1;
+			array4[num13++] = num14 + 2;
+			array4[num13++] = num14 + 1;
+			array4[num13++] = num14 + 3;
+			array4[num13++] = num14 + 2;
+			num14 += 4;
+			// Rewinds the write index so the UV, uv2 and colour arrays fill the same four slots as
+			// the vertices.
+			num11 -= 4;
+			array2[num11++] = new Vector2(current._uvCoOrds.x, current._uvCoOrds.y);
+			array2[num11++] = new Vector2(current._uvCoOrds.x + current._uvCoOrds.width, current._uvCoOrds.y);
+			array2[num11++] = new Vector2(current._uvCoOrds.x, current._uvCoOrds.y - current._uvCoOrds.height);
+			array2[num11++] = new Vector2(current._uvCoOrds.x + current._uvCoOrds.width, current._uvCoOrds.y - current._uvCoOrds.height);
+			// If several channel bits are set, the later test wins. Bit 1 overrides bit 4, which
+			// overrides bit 2, so channel mask 3 encodes as 3.
+			bool flag2 = (current._channelNumber & 1) == 1;
+			bool flag3 = (current._channelNumber & 2) == 2;
+			bool flag4 = (current._channelNumber & 4) == 4;
+			float num15 = 0f;
+			if (flag3)
+			{
+				num15 = 1f;
+			}
+			if (flag4)
+			{
+				num15 = 2f;
+			}
+			if (flag2)
+			{
+				num15 = 3f;
+			}
+			// uv2.x packs the channel index as index*256+1. Channel 2 gives 513. uv2.y is the
+			// vertex's depth below the origin measured in line heights.
+			float x = num15 * 256f + 1f;
+			float num16 = this._font._pFontLineHeight * num * this._parentGuiObject.monoObject.lineheight;
+			num11 -= 4;
+			array3[num11] = new Vector2(x, -array[num11].y / num16);
+			num11++;
+			array3[num11] = new Vector2(x, -array[num11].y / num16);
+			num11++;
+			array3[num11] = new Vector2(x, -array[num11].y / num16);
+			num11++;
+			array3[num11] = new Vector2(x, -array[num11].y / num16);
+			num11++;
+			if (array5 != null)
+			{
+				num11 -= 4;
+				// The colour is sampled one line height above each vertex, and the line height is
+				// passed along with it.
+				array5[num11] = this._parentGuiObject.FindVertexColourForPosition(new Vector2(array[num11].x, array[num11].y + num16), new float?(num16));
+				num11++;
+				array5[num11] = this._parentGuiObject.FindVertexColourForPosition(new Vector2(array[num11].x, array[num11].y + num16), new float?(num16));
+				num11++;
+				array5[num11] = this._parentGuiObject.FindVertexColourForPosition(new Vector2(array[num11].x, array[num11].y + num16), new float?(num16));
+				num11++;
+				array5[num11] = this._parentGuiObject.FindVertexColourForPosition(new Vector2(array[num11].x, array[num11].y + num16), new float?(num16));
+				num11++;
+			}
+			// Only the top-left and bottom-right corners feed the bounds, and both are in world
+			// space. The glyph rect is then flipped into a top-left screen space by offsetting
+			// with half the screen size.
+			Vector2 vector3 = new Vector2(array[num11 - 4].x + this._textGameObject.transform.position.x, array[num11 - 4].y + this._textGameObject.transform.position.y);
+			num3 = Mathf.Min(vector3.x, num3);
+			num5 = Mathf.Min(vector3.y, num5);
+			num4 = Mathf.Max(vector3.x, num4);
+			num6 = Mathf.Max(vector3.y, num6);
+			Vector2 vector4 = new Vector2(array[num11 - 4 + 3].x + this._textGameObject.transform.position.x, array[num11 - 4 + 3].y + this._textGameObject.transform.position.y);
+			num3 = Mathf.Min(vector4.x, num3);
+			num5 = Mathf.Min(vector4.y, num5);
+			num4 = Mathf.Max(vector4.x, num4);
+			num6 = Mathf.Max(vector4.y, num6);
+			current._glyphRectScreen = Rect.MinMaxRect(vector3.x, vector3.y, vector4.x, vector4.y);
+			current._glyphRectScreen.x = num7 + current._glyphRectScreen.x;
+			current._glyphRectScreen.y = num8 - (current._glyphRectScreen.y + current._glyphRectScreen.height);
+			current._glyphRectWorld = current._glyphRectScreen;
+			current._glyphRectWorld.x = current._glyphRectWorld.x - screenBounds.x;
+			current._glyphRectWorld.y = current._glyphRectWorld.y - screenBounds.y;
+		}
+		meshRenderer.castShadows = false;
+		meshRenderer.receiveShadows = false;
+		Mesh mesh = new Mesh();
+		mesh.name = this._textGameObject.name;
+		mesh.vertices = array;
+		mesh.triangles = array4;
+		mesh.uv = array2;
+		mesh.uv2 = array3;
+		mesh.colors = array5;
+		meshFilter.mesh = mesh;
+		Texture texture = this._font.GetPageFromId(b);
+		if (texture == null)
+		{
+			UnityEngine.Debug.LogError("no font page texture found: " + this._font.getName() + ", page " + b);
+			return false;
+		}
+		// A channel mask of 15 means all four channels, so the single-channel shaders are used.
+		// Only the first glyph's mask decides this.
+		bool flag5 = this._spriteData[0]._channelNumber != 15;
+		if (this._font._pFontDistance)
+		{
+			if (flag5)
+			{
+				this._shaderName = "Custom/DistanceFieldMultiChannel";
+			}
+			else
+			{
+				this._shaderName = "Custom/DistanceField";
+			}
+		}
+		else if (flag5)
+		{
+			this._shaderName = "Custom/TextMultiChannel";
+		}
+		else
+		{
+			this._shaderName = "Custom/VertexColorUnlit";
+		}
+		this._worldTextBounds = Rect.MinMaxRect(num3, num5, num4, num6);
+		// Moves y from the bottom edge to the top edge, to match the top-origin quads used
+		// elsewhere.
+		this._worldTextBounds.y = this._worldTextBounds.y + this._worldTextBounds.height;
+		if (flag)
+		{
+			// Holds the shader that draws the baked texture. _shaderName is switched to this
+			// shader after baking.
+			string text;
+			if (this._font._pFontDistance)
+			{
+				text = "Custom/DistanceField";
+			}
+			else
+			{
+				text = "Custom/VertexColorUnlit";
+			}
+			if (flag5)
+			{
+				this._shaderName = "Custom/BakeTextMultiChannel";
+			}
+			else
+			{
+				this._shaderName = "Custom/VertexColorUnlitAdd";
+			}
+			string text2 = string.Format("{0}-{1}-{2}-{3}", new object[]
+			{
+				this._font._pFontName,
+				b,
+				this._shaderName.Replace("/", "-"),
+				texture.name
+			});
+			if (textStyleRef != null)
+			{
+				text2 = text2 + "-" + textStyleRef.getName();
+			}
+			meshRenderer.sharedMaterial = Facades<GUIRenderFacade>.Instance.GetSharedGuiMaterial(text2, texture, this._shaderName, string.Empty, this._font._pFontDistance);
+			if (!Facades<GUIRenderFacade>.Instance.HasCamera("textBakeCamera"))
+			{
+				Facades<GUIRenderFacade>.Instance.AddCamera("textBakeCamera");
+			}
+			this._textGameObject.layer = LayerMask.NameToLayer("GUIBake");
+			Camera camera = Facades<GUIRenderFacade>.Instance.GetCamera("textBakeCamera");
+			camera.gameObject.SetActive(true);
+			camera.clearFlags = CameraClearFlags.Color;
+			camera.backgroundColor = new Color(0f, 0f, 0f, 0f);
+			// The viewport width is set to the aspect ratio of the text, so a 200x50 block renders
+			// at width 4.
+			camera.rect = new Rect(0f, 0f, this._worldTextBounds.width / this._worldTextBounds.height, 1f);
+			Vector3 position = this._worldTextBounds.center;
+			position.y -= this._worldTextBounds.height;
+			position.z = camera.transform.position.z;
+			camera.transform.position = position;
+			// Adds 10 units of padding on each side. The render texture is sized to match, for
+			// example 220x70 for a 200x50 block.
+			camera.orthographicSize = (this._worldTextBounds.height + 20f) * 0.5f;
+			camera.cullingMask = 1 << this._textGameObject.layer;
+			camera.renderingPath = RenderingPath.VertexLit;
+			RenderTexture renderTexture = new RenderTexture((int)(this._worldTextBounds.width + 20f), (int)(this._worldTextBounds.height + 20f), 32);
+			camera.targetTexture = renderTexture;
+			this._bakedText = new Texture2D(renderTexture.width, renderTexture.height, TextureFormat.ARGB32, false);
+			this._bakedText.wrapMode = TextureWrapMode.Clamp;
+			camera.Render();
+			// ReadPixels copies from the active render texture, so the render target must be made
+			// active before the copy and reset afterwards.
+			RenderTexture.active = renderTexture;
+			this._bakedText.ReadPixels(new Rect(0f, 0f, (float)renderTexture.width, (float)renderTexture.height), 0, 0);
+			this._bakedText.Apply(false);
+			camera.targetTexture = null;
+			camera.gameObject.SetActive(false);
+			RenderTexture.active = null;
+			UnityEngine.Object.DestroyImmediate(renderTexture);
+			// The layer is restored so the normal GUI camera draws the object again and the bake
+			// camera ignores it.
+			this._textGameObject.layer = LayerMask.NameToLayer("GUI");
+			texture = this._bakedText;
+			// Replaces the glyph mesh with one quad covering the padded bake area, which shows the
+			// baked texture.
+			array = new Vector3[4];
+			array2 = new Vector2[4];
+			array4 = new int[]
+			{
+				0,
+				1,
+				2,
+				1,
+				3,
+				2
+			};
+			num11 = 0;
+			float num17 = this._worldTextBounds.x - this._textGameObject.transform.position.x;
+			float num18 = this._worldTextBounds.y - this._textGameObject.transform.position.y;
+			array[num11++] = new Vector3(num17 - 10f, num18 + 10f, 0f);
+			array[num11++] = new Vector3(num17 + 10f + this._worldTextBounds.width, num18 + 10f, 0f);
+			array[num11++] = new Vector3(num17 - 10f, num18 - this._worldTextBounds.height - 10f, 0f);
+			array[num11++] = new Vector3(num17 + 10f + this._worldTextBounds.width, num18 - this._worldTextBounds.height - 10f, 0f);
+			num11 -= 4;
+			array2[num11++] = new Vector2(0f, 1f);
+			array2[num11++] = new Vector2(1f, 1f);
+			array2[num11++] = new Vector2(0f, 0f);
+			array2[num11++] = new Vector2(1f, 0f);
+			string name = mesh.name;
+			mesh = new Mesh();
+			mesh.name = name;
+			mesh.vertices = array;
+			mesh.uv = array2;
+			mesh.triangles = array4;
+			mesh.colors = new Color[]
+			{
+				Color.white,
+				Color.white,
+				Color.white,
+				Color.white
+			};
+			mesh.uv2 = null;
+			meshFilter.mesh = mesh;
+			this._shaderName = text;
+		}
+		string text3 = string.Format("{0}-{1}-{2}", this._font._pFontName, b, this._shaderName.Replace("/", "-"));
+		if (textStyleRef != null)
+		{
+			text3 = string.Format("{0}-{1}", text3, textStyleRef.getName());
+		}
+		// At runtime an existing material is kept unless a layout refresh is in progress. This
+		// preserves any unique material created for fading.
+		if (!Application.isPlaying || meshRenderer.sharedMaterial == null || Facades<GUILayoutFacade>.Instance.Refreshing)
+		{
+			meshRenderer.sharedMaterial = Facades<GUIRenderFacade>.Instance.GetSharedGuiMaterial(text3, texture, this._shaderName, string.Empty, this._font._pFontDistance);
+		}
+		if (textStyleRef != null)
+		{
+			textStyleRef.AddMaterial(meshRenderer.sharedMaterial);
+			textStyleRef.ConfigureShaders();
+		}
+		// Fitting uses _worldTextBounds, so it must run after the bounds are computed above.
+		this.RefreshFitting();
+		this.RefreshRotation();
+		this.active = this._parentGuiObject.active;
+		return this.HasCharacterGameObjects();
+	}
+
+	public void OnDrawGizmos(Camera guiCamera)
+	{
+		Rect r = this._textBounds;
+		GUIObject.NormalizeRect(this._textBounds, ref r, ScreenSpace.TLOrigin);
+		GUIEd_Screen.DrawGizmos(guiCamera, r, Color.green, GUIEd_Screen.EditorDrawStyle.Text);
+		foreach (GUIFontSpriteData current in this._spriteData)
+		{
+			r = current._glyphRectScreen;
+			GUIObject.NormalizeRect(current._glyphRectScreen, ref r, ScreenSpace.TLOrigin);
+			GUIEd_Screen.DrawGizmos(guiCamera, r, Color.magenta, GUIEd_Screen.EditorDrawStyle.Text);
+		}
+	}
+
+	private void RefreshFitting()
+	{
+		if (this._textGameObject == null)
+		{
+			return;
+		}
+		if (this._spriteData.Count == 0)
+		{
+			return;
+		}
+		float num = Facades<GUILayoutFacade>.Instance.ScreenWidth * 0.5f;
+		float num2 = Facades<GUILayoutFacade>.Instance.ScreenHeight * 0.5f;
+		// Converts the bounds from the centre-origin world rect to top-left screen coordinates.
+		this._textBounds = new Rect(this._worldTextBounds.x + num, num2 - this._worldTextBounds.y, this._worldTextBounds.width, this._worldTextBounds.height);
+		Rect worldSpaceRect = this._parentGuiObject.GetWorldSpaceRect();
+		float num3 = 1f;
+		switch (this._parentGuiObject.monoObject.textfitting)
+		{
+			// KEEP, and any other value, leaves the current scale unchanged.
+			default:
+				return;
+			case GUIObjectTextData.Fitting.FIT_ALWAYS:
+			{
+				// Uniform scale so the text fills the rect on the tighter axis. A 100x20 box with
+				// 200x10 text gives min(0.5, 2) = 0.5.
+				float num4 = worldSpaceRect.width / this._textBounds.width;
+				float num5 = worldSpaceRect.height / this._textBounds.height;
+				num3 = Mathf.Min(num4, num5);
+				break;
+			}
+			// FIT_LARGER only ever grows the text. FIT_SMALLER only ever shrinks it.
+			case GUIObjectTextData.Fitting.FIT_LARGER:
+			{
+				float num6 = worldSpaceRect.width / this._textBounds.width;
+				float num7 = worldSpaceRect.height / this._textBounds.height;
+				float num8 = Mathf.Min(num6, num7);
+				if (num8 > 1f)
+				{
+					num3 = num8;
+				}
+				break;
+			}
+			case GUIObjectTextData.Fitting.FIT_SMALLER:
+			{
+				float num9 = worldSpaceRect.width / this._textBounds.width;
+				float num10 = worldSpaceRect.height / this._textBounds.height;
+				float num11 = Mathf.Min(num9, num10);
+				if (num11 < 1f)
+				{
+					num3 = num11;
+				}
+				break;
+			}
+		}
+		this._textGameObject.transform.localScale = new Vector3(num3, num3, 1f);
+	}
+
+	private void RefreshRotation()
+	{
+		this._textGameObject.transform.localRotation = Quaternion.Euler(0f, 0f, this._parentGuiObject.monoObject.textrotation);
+	}
+
+	private void ValidateGameObject(string name, GameObject parent, out MeshFilter filter, out MeshRenderer renderer)
+	{
+		// Reuses an existing child with this name, so repeated rebuilds do not create duplicate
+		// text objects.
+		Transform transform = parent.transform.FindChild(name);
+		filter = null;
+		renderer = null;
+		if (transform != null)
+		{
+			this._textGameObject = transform.gameObject;
+		}
+		if (this._textGameObject == null)
+		{
+			this._textGameObject = new GameObject(name);
+			if (this._textGameObject != null)
+			{
+				this._textGameObject.layer = LayerMask.NameToLayer("GUI");
+				this._textGameObject.transform.parent = parent.transform;
+				filter = this._textGameObject.AddComponent<MeshFilter>();
+				renderer = this._textGameObject.AddComponent<MeshRenderer>();
+			}
+		}
+		else
+		{
+			filter = this._textGameObject.GetComponent<MeshFilter>();
+			renderer = this._textGameObject.GetComponent<MeshRenderer>();
+		}
+		this.active = this._parentGuiObject.active;
+	}
+
+	public bool HasCharacterGameObjects()
+	{
+		return this._textGameObject != null;
+	}
+
+	private bool CheckFlag(GUIObjectTextData.GUITextFlags flag)
+	{
+		return (this._guiTextFlags & flag) != 0;
+	}
+
+	private void ToggleFlag(GUIObjectTextData.GUITextFlags flag)
+	{
+		this._guiTextFlags ^= flag;
+	}
+
+	/// <summary>
+	/// Sets or clears the flag idempotently, toggling it only when the current state differs.
+	/// </summary>
+	private void SetFlag(GUIObjectTextData.GUITextFlags flag, bool set)
+	{
+		if (this.CheckFlag(flag) != set)
+		{
+			this.ToggleFlag(flag);
+		}
+	}
+
+	public enum Alignment
+	{
+		LEFT,
+		CENTRE,
+		RIGHT
+	}
+
+	public enum Anchor
+	{
+		TOP,
+		CENTRE,
+		BOTTOM
+	}
+
+	public enum Fitting
+	{
+		KEEP,
+		FIT_SMALLER,
+		FIT_LARGER,
+		FIT_ALWAYS
+	}
+
+	[Flags]
+	private enum GUITextFlags
+	{
+		RefreshRequested = 1,
+		IsRefreshing = 2,
+		ForceFullRefresh = 4,
+		RefreshSprites = 8,
+		RefreshFormat = 16,
+		RefreshSize = 32,
+		RefreshFitting = 64,
+		RefreshRotation = 128,
+		/// <summary>
+		/// Shares the bit value 1 with RefreshRequested, so the two names test the same bit.
+		/// </summary>
+		ShouldRefresh = 1
+	}
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+
+/// <summary>
+/// Singleton lookup. If Start has not run yet, the first access searches the scene.
+/// </summary>
+public class GameMenu : MonoBehaviour
+{
+    public static GameMenu Instance
+    {
+        get
+        {
+            if (_instance != null)
+            {
+                return _instance;
+            }
+            
+            _instance = FindObjectOfType(typeof(GameMenu)) as GameMenu;
+            return _instance;
+        }
+    }
+    
+    // Use this for initialization
+    private void Start()
+    {
+        _instance = this;
+        // Lights under the menu are turned off once it starts.
+        Light[] componentsInChildren = gameObject.GetComponentsInChildren<Light>();
+        foreach (Light componentsInChild in componentsInChildren)
+        {
+            componentsInChild.enabled = false;
+        }
+    }
+    
+    private static GameMenu _instance;
+}
