@@ -7,6 +7,7 @@ using UnityEngine;
 /// Audio service registered as a facade on initialise and driven by ticks from a relay; music and
 /// effect volumes and mute are stored as persisted properties.
 /// </summary>
+[ObjectFactory("AudioFacade")]
 public class AudioFacade : Neuron
 {
     private Neuron musicVolumeNeuron;

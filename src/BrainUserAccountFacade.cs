@@ -5,6 +5,7 @@ using UnityEngine;
 /// Routes account, save and redeem messages. It holds a single pending success/fail callback pair;
 /// each callback fires at most once and is then cleared.
 /// </summary>
+[ObjectFactory("BrainUserAccountFacade")]
 public class BrainUserAccountFacade : Neuron{
 
     private string _playerName = string.Empty;

@@ -2,15 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-[System.Serializable]
-public class CameraContainemntArea {
-	public bool isCircle = true;
-	public Vector2 circleCenter;
-	public float circleRadius;
-	public Rect squareArea = new Rect();
-	public bool isCameraInArea;
-}
-
 public class CameraFollowScript : MonoBehaviour {
 	public static Camera CurrentCamera;
 

@@ -366,7 +366,7 @@ public class EnemyWaveManager : WaveManager
 		additionalSpawnsDead = 0;
 		currentWaveClearTime = 2.0f; //Delay before looping through again this number of seconds.
 		
-		WaveEntryPoint[] wps = GetAllEntryPointsUsedSoFarThisWave();
+		List<WaveEntryPoint> wps = GetAllEntryPointsUsedSoFarThisWave();
 		foreach(WaveEntryPoint wp in wps) {
 			wp.spawnQueue.Clear();
 			wp.destroyAllSpawnedObjects();

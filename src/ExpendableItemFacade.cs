@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using DeepThought;
 
+[ObjectFactory("ExpendableItemFacade")]
 public class ExpendableItemFacade : Neuron
 {
 	Dictionary<string, ExpenadableItem> items;

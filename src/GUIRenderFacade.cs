@@ -5,6 +5,7 @@ using DeepThought;
 /// <summary>
 /// This class deals with creating and managing GUI rendering components
 /// </summary>
+[ObjectFactory("GUIRenderFacade")]
 public class GUIRenderFacade : Neuron
 {
 	/// <summary>

@@ -7,7 +7,8 @@ public enum EAttackType
 {
 	RANGED_ONLY,
 	MELEE_ONLY,
-	DISTANCE_DETERMINES
+	DISTANCE_DETERMINES,
+	DISTANCE_ONLY
 }
 
 public enum EAvoidType
@@ -31,7 +32,8 @@ public enum ECrusherState
 public enum EDistributionMode
 {
 	INDIVIDUAL,
-	GROUP
+	GROUP,
+	SCATTERED
 }
 
 /// <summary>
@@ -139,7 +141,8 @@ public enum ESubProjectileType
 	PARALLEL,
 	CLUSTER,
 	SPREAD,
-	CHAIN
+	CHAIN,
+	SPLIT_ON_COLLISION
 }
 
 public enum ETargetPriority

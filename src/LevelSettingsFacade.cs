@@ -6,6 +6,7 @@ using DeepThought;
 /// Registers itself as the level facade on initialise and keeps enabled levels keyed by name, with
 /// names ordered by the progress that unlocks them.
 /// </summary>
+[ObjectFactory("LevelSettingsFacade")]
 public class LevelSettingsFacade : Neuron {
 	private const string LEVEL_SETTINGS_ROOT_NEURON_NAME = "LevelSettings";
 	

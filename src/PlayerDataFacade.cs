@@ -6,6 +6,7 @@ using System;
 /// <summary>
 /// Player data facade for all player data, which will pull from neurons 
 /// </summary>
+[ObjectFactory("PlayerDataFacade")]
 public class PlayerDataFacade : Neuron {
 
 	#region attributes

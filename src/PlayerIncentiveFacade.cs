@@ -3,6 +3,7 @@ using System;
 using DeepThought;
 using System.Linq;
 
+[ObjectFactory("PlayerIncentiveFacade")]
 public class PlayerIncentiveFacade : Neuron
 {
 	/// <summary>

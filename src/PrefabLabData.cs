@@ -10,10 +10,3 @@ public class PrefabLabData : MonoBehaviour {
 	public PrefabLabObjectType Type = PrefabLabObjectType.Old;
 	public bool ImportAnimationsAutomatically = true;
 }
-
-
-public enum PrefabLabObjectType
-{
-	Old,
-	Character,
-}

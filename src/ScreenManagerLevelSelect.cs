@@ -112,7 +112,7 @@ public class ScreenManagerLevelSelect : ScreenManagerBase {
 		ScreenManagerBase.changeGUIObjectTexture(map, MAP_RESOURCES_LOCATION);
 
 		#region // Get the level categories that this player has access to.
-		List< string > _availableCategories = Facades< PlayerDataFacade >.Instance.getLevelCategories( true );
+		string[] _availableCategories = Facades< PlayerDataFacade >.Instance.getLevelCategories( true );
 		
 		// Reset on every show so a lost or changed category list is respected; the first match
 		// ends the search.

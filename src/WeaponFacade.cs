@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using DeepThought;
 
+[ObjectFactory("WeaponFacade")]
 public class WeaponFacade : Neuron
 {
 	/// <summary>

@@ -1,0 +1,112 @@
+using UnityEngine;
+using DeepThought;
+
+/// <summary>
+/// Saves and loads the persistent branches of the brain (the children of the node its config
+/// names: settings, earnings, purchases, levels...), each as xml under its own PlayerPrefs key.
+/// Loading writes the saved values into the live nodes, so the facades holding them see the
+/// change, and ends with LOADALL_COMPLETE.
+/// </summary>
+[ObjectFactory("SaveDataFacade")]
+public class SaveDataFacade : Neuron
+{
+	private const string PERSISTANT_ROOT_NEURON_NAME = "persistantRoot";
+	private const string LOADALL_COMPLETE_MESSAGE = "LOADALL_COMPLETE";
+
+	private Neuron persistantRoot;
+
+	public SaveDataFacade( Neuron parent, CreationParameters parameters ) : base( parent, parameters )
+	{
+		Facades<SaveDataFacade>.Register(this);
+	}
+
+	public override void onMessage( Neuron messageItem, Neuron resultItem )
+	{
+		base.onMessage( messageItem, resultItem );
+
+		switch ( messageItem.getName() ) {
+		case INITIALISE_STRING:
+			// The facades holding the persistent data have initialised by now, as this comes last
+			// in the config.
+			persistantRoot = getNeuron( getNeuron( PERSISTANT_ROOT_NEURON_NAME ).Text );
+			LoadAll();
+			break;
+		}
+	}
+
+	public void LoadAll()
+	{
+		foreach ( Neuron branch in persistantRoot ) {
+			string key = getKey( branch.getName() );
+			if ( PlayerPrefs.HasKey( key ) ) {
+				loadInto( branch, Neuron.generate( PlayerPrefs.GetString( key ) ) );
+			}
+		}
+
+		onLoadComplete();
+	}
+
+	public void SaveAll()
+	{
+		foreach ( Neuron branch in persistantRoot ) {
+			PlayerPrefs.SetString( getKey( branch.getName() ), branch.toXml() );
+		}
+		PlayerPrefs.Save();
+	}
+
+	public void Save( string name )
+	{
+		PlayerPrefs.SetString( getKey( name ), persistantRoot.getChild( name ).toXml() );
+		PlayerPrefs.Save();
+	}
+
+	/// <summary>
+	/// Takes an account's save data (the persistent branches as children) in place of the local
+	/// data, and keeps it locally.
+	/// </summary>
+	public void LoadFromServerData( Neuron serverData )
+	{
+		foreach ( Neuron savedBranch in serverData ) {
+			Neuron branch = persistantRoot.tryGetChild( savedBranch.getName() );
+			if ( branch != null ) {
+				loadInto( branch, savedBranch );
+			}
+		}
+
+		SaveAll();
+		onLoadComplete();
+	}
+
+	private string getKey( string branchName )
+	{
+		return persistantRoot.getName() + "/" + branchName;
+	}
+
+	/// <summary>
+	/// Copies the saved values onto the live nodes of the same name, adding saved nodes the live
+	/// tree lacks; live nodes the save lacks keep their defaults.
+	/// </summary>
+	private static void loadInto( Neuron target, Neuron saved )
+	{
+		foreach ( Neuron savedChild in saved ) {
+			Neuron targetChild = target.tryGetChild( savedChild.getName() );
+			if ( targetChild == null ) {
+				target.add( savedChild.toXml(), null );
+				continue;
+			}
+
+			EncryptedNeuron encrypted = targetChild as EncryptedNeuron;
+			if ( encrypted != null ) {
+				encrypted.setData( ( savedChild as EncryptedNeuron ).getData() );
+			} else {
+				targetChild.Text = savedChild.Text;
+			}
+			loadInto( targetChild, savedChild );
+		}
+	}
+
+	private void onLoadComplete()
+	{
+		getNeuron( "/" ).broadcast( Extensions.CreateNode( LOADALL_COMPLETE_MESSAGE, null, null, string.Empty ), null );
+	}
+}
