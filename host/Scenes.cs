@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Xml;
 using UnityEngine;
 
 // The scenes the engine's player would load, built in code: the boot scene and, by name, each level.
@@ -6,6 +8,12 @@ public static class Scenes
 	// The first scene: what it holds when the game starts.
 	public static void BuildBoot()
 	{
+		SetUpLayers();
+		// Before the brain, whose facades read the definitions as they initialise.
+		BuildResourceLoader();
+		BuildMenuStage();
+		MenuScene.Build();
+
 		GameObject camera = new GameObject("Main Camera");
 		camera.tag = "MainCamera";
 		camera.AddComponent<Camera>();
@@ -19,17 +27,467 @@ public static class Scenes
 	// Each level name the game loads, with the builder of its objects.
 	public static void RegisterLevels()
 	{
+		RegisterGameplayLevels();
 	}
 
-	// TODO(GUI): the screen point (pixels, origin top left) at the centre of the on-screen GUI object at PATH
+	// ---- Gameplay: the project's layers, the boot scene's ResourceLoader and its prefabs, the menu stage, the levels.
+
+	const string ENEMY_LAYER = "Enemy";
+
+	// The layers that the game's code also numbers itself (Weapon.PLAYER_LAYER to ENEMY_PROJECTILE_LAYER, 8 to 12)
+	// are named first, so that LayerMask.NameToLayer gives them those numbers, as the project's settings would.
+	static void SetUpLayers()
+	{
+		foreach (string layer in new string[] { "Player", "PlayerProjectile", "PlayerAlly", "Enemy", "EnemyProjectile" })
+			LayerMask.NameToLayer(layer);
+	}
+
+	// The asset holder: weapons, allies, enemies, sounds, music, shared prefabs and screen art.
+	static void BuildResourceLoader()
+	{
+		GameObject holder = new GameObject("ResourceLoader");
+		ResourceLoader loader = holder.AddComponent<ResourceLoader>();
+
+		GameObject bullet = ProjectilePrefab("Bullet", false);
+		GameObject grenade = ProjectilePrefab("Grenade", false);
+		GameObject bolt = ProjectilePrefab("Bolt", true);
+		GameObject enemyBullet = ProjectilePrefab("EnemyBullet", false);
+
+		loader.weaponDefinitions = new WeaponDefinition[] {
+			WeaponDefinition("Weapon_01", WeaponCategory.DEFAULT_GAME_WEAPON, StartingAvalibilty.OWNED_BY_DEFAULT, 0, 20f,
+				Ranged(bullet, ERangedAttackLocomotion.LINE, 25f, 0.4f, 30f, 30f, 0f), Melee(30f, 5f, 60f, 1f)),
+			WeaponDefinition("Weapon_02", WeaponCategory.DEFAULT_GAME_WEAPON, StartingAvalibilty.NOT_OWNED_BY_DEFAULT, 120, 40f,
+				Ranged(grenade, ERangedAttackLocomotion.ARC, 40f, 1.2f, 30f, 15f, 4f), Melee(30f, 5f, 60f, 1f)),
+			WeaponDefinition("Weapon_03", WeaponCategory.SEASON_TWO_WEAPON, StartingAvalibilty.NOT_OWNED_BY_DEFAULT, 200, 60f,
+				Ranged(bolt, ERangedAttackLocomotion.LAZER, 35f, 0.8f, 30f, 60f, 0f), Melee(40f, 5f, 60f, 1f)),
+		};
+		loader.noveltyWeaponDefinitions = new WeaponDefinition[0];
+
+		List<AllyDefinition> allies = new List<AllyDefinition>();
+		foreach (string ally in AllyManager.SEASON_ONE_ALLIES)
+			allies.Add(AllyDefinition(ally, Ranged(bullet, ERangedAttackLocomotion.LINE, 15f, 0.6f, 30f, 30f, 0f)));
+		loader.allyDefinitions = allies.ToArray();
+
+		loader.brainDefinitions = new EnemyDefinition[] {
+			EnemyDefinition("Brain_Blue", true, 60, Ranged(null, ERangedAttackLocomotion.LINE, 0f, 1f, 0f, 1f, 0f), Melee(12f, 5f, 90f, 1f)),
+		};
+		loader.henchmenDefinitions = new EnemyDefinition[] {
+			EnemyDefinition("Grunt", false, 100, Ranged(enemyBullet, ERangedAttackLocomotion.LINE, 8f, 1.5f, 24f, 20f, 0f), Melee(10f, 3f, 60f, 1f)),
+		};
+		GameObject pyrox = EnemyPrefab("Pyrox", null, false, 500,
+			Ranged(enemyBullet, ERangedAttackLocomotion.LINE, 12f, 1f, 24f, 20f, 0f), Melee(20f, 3f, 60f, 1f));
+		pyrox.GetComponent<Enemy>().effectiveLevel = 3;
+		HDModel("Pyrox_HD", "Pyrox_HD", true);
+		loader.namedEnemies = new GameObject[] { pyrox };
+
+		loader.heroDeathSounds = Sounds("Audio/hero_death");
+		loader.heroExplodeSounds = Sounds("Audio/hero_explode");
+		loader.enemyHenchmanDeathSounds = Sounds("Audio/henchman_death");
+		loader.enemyHenchmanExplodeSounds = Sounds("Audio/henchman_explode");
+		loader.brainDeathSounds = Sounds("Audio/brain_death");
+		loader.infiniteBrainAttackMusic = Resources.Load("Audio/InfiniteBrainAttack", typeof(AudioClip)) as AudioClip;
+
+		GameObject camAndPosition = Prefab("CamAndPosition", null);
+		Child(camAndPosition, "Camera", Vector3.zero).AddComponent<Camera>();
+		loader.camAndPosition = camAndPosition;
+		loader.explodeFxPrefab = Prefab("Explosion", null);
+		loader.explodeFxPrefab.AddComponent<ManagedSelfDestroy>().delay = 1f;
+		loader.heroIndicator = Prefab("HeroIndicator", null);
+		loader.heroIndicator.AddComponent<ShadowFollow>();
+		loader.zibPrefab = Prefab("Zib", null);
+		GameObject zibSpine = Child(Child(loader.zibPrefab, "root", Vector3.zero), "middleSpine", new Vector3(0f, 1f, 0f));
+		Child(Child(zibSpine, "head", new Vector3(0f, 0.4f, 0f)), "headTip", new Vector3(0f, 0.3f, 0f));
+
+		loader.heroLeadAwayBG = Resources.Load("LeadAway/heroLeadAwayBG", typeof(Texture2D)) as Texture2D;
+		loader.enemyLeadAwayBG = Resources.Load("LeadAway/enemyLeadAwayBG", typeof(Texture2D)) as Texture2D;
+		loader.zibLeadAwayBG = Resources.Load("LeadAway/zibLeadAwayBG", typeof(Texture2D)) as Texture2D;
+		// The bonus screen finds its icons by texture name.
+		List<Texture2D> icons = new List<Texture2D>();
+		foreach (string icon in new string[] { "healthBonus", "speedBonus", "weaponPowerBonus", "airstrikeBonus", "turretBonus", "autofireBonus",
+			"teamBonus", "armourBonus", "weaponBonus", "gamepointBonus" })
+			icons.Add(Resources.Load(icon, typeof(Texture2D)) as Texture2D);
+		loader.gameplayBonusIcons = icons.ToArray();
+
+		// Loaded by path: the hero's body for each armour in the armour data, and the pickups.
+		foreach (string armour in DataNames("Armours", "armour", "name"))
+		{
+			HeroPrefab(armour);
+			HDModel(armour + "_HD", "Armours/" + armour + "_HD", true);
+		}
+		PickupPrefab("HealthPickup", ESpecialType.HEALING);
+		PickupPrefab("PowerPickup", ESpecialType.POWER_BOOST);
+		PickupPrefab("SpeedPickup", ESpecialType.SPEED_BOOST);
+		PickupPrefab("ItemPickup", null);
+	}
+
+	// What the menu scene holds for gameplay: the weapon preview of the customise and building screens.
+	static void BuildMenuStage()
+	{
+		GameObject testFire = new GameObject("TestFireManager");
+		testFire.transform.position = new Vector3(0f, -100f, 0f);
+		TestFireManager manager = testFire.AddComponent<TestFireManager>();
+		manager.firingPosition = Child(testFire, "FiringPosition", Vector3.zero).transform;
+		manager.targetPosition = Child(testFire, "TargetPosition", new Vector3(0f, 0f, 10f)).transform;
+		GameObject camera = Child(testFire, "TestFireCamera", new Vector3(3f, 1f, 5f));
+		camera.transform.LookAt(testFire.transform.position + new Vector3(0f, 0f, 5f));
+		manager.testFireCamera = camera.AddComponent<Camera>();
+		manager.testFireCamera.enabled = false;
+	}
+
+	// "Loading" is the menu scene that a level returns to; each level of the level data is "Level_" and its name.
+	static void RegisterGameplayLevels()
+	{
+		EnginePlayer.RegisterLevel("Loading", BuildMenuScene);
+		foreach (string level in LevelNames())
+		{
+			string levelName = level;
+			EnginePlayer.RegisterLevel("Level_" + levelName, delegate { BuildLevel(levelName); });
+		}
+	}
+
+	static void BuildMenuScene()
+	{
+		GameObject camera = new GameObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		camera.AddComponent<AudioListener>();
+		new GameObject("LoadingScreenClearer").AddComponent<LoadingScreenClearer>();
+		MenuScene.BuildStages();
+		BuildMenuStage();
+	}
+
+	// A level: ground, the player start and LevelStarter, the camera that follows the hero, and the wave manager
+	// with one entry point whose spawn points ring the start, used for enemies and pickups alike.
+	static void BuildLevel(string levelName)
+	{
+		GameObject ground = new GameObject("Ground");
+		ground.transform.position = new Vector3(0f, -0.5f, 0f);
+		ground.AddComponent<BoxCollider>().size = new Vector3(200f, 1f, 200f);
+
+		GameObject playerStart = new GameObject("PlayerStart");
+
+		GameObject camera = new GameObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.transform.position = new Vector3(0f, 12.36f, -4.4f);
+		camera.transform.LookAt(Vector3.zero);
+		camera.AddComponent<Camera>();
+		camera.AddComponent<AudioListener>();
+		camera.AddComponent<CameraFollowScript>().cameraLimits = new CameraContainemntArea[0];
+
+		GameObject entry = new GameObject("EntryPoint");
+		PlayerRelativeEntryPoint entryPoint = entry.AddComponent<PlayerRelativeEntryPoint>();
+		entryPoint.minDistanceFromPlayer = 5f;
+		entryPoint.maxDistanceFromPlayer = 40f;
+		entryPoint.entryPointBehavior = ESpawnBehaviour.STATIC;
+		entryPoint.enemyDistribution = EDistributionMode.SCATTERED;
+		List<SpawnPoint> spawnPoints = new List<SpawnPoint>();
+		for (int i = 0; i < 8; i++)
+		{
+			float angle = i * Mathf.PI / 4f;
+			SpawnPoint spawnPoint = new SpawnPoint();
+			spawnPoint.spawnTransform = Child(entry, "SpawnPoint_" + (i + 1).ToString("D2"), new Vector3(Mathf.Sin(angle), 0f, Mathf.Cos(angle)) * 12f).transform;
+			spawnPoints.Add(spawnPoint);
+		}
+		entryPoint.spawnPoints = spawnPoints.ToArray();
+
+		EnemyWaveManager waveManager = new GameObject("EnemyWaveManager").AddComponent<EnemyWaveManager>();
+		waveManager.levelName = levelName;
+		waveManager.waveDefinitions = new EnemyWaveDefinition[0];
+		waveManager.potentialEntryPoints = new WaveEntryPoint[] { entryPoint };
+
+		LevelStarter starter = new GameObject("LevelStarter").AddComponent<LevelStarter>();
+		starter.playerStart = playerStart;
+		starter.levelMusic = Resources.Load("Audio/Music_" + levelName, typeof(AudioClip)) as AudioClip;
+
+		new GameObject("LoadingScreenClearer").AddComponent<LoadingScreenClearer>();
+	}
+
+	// The level names, as the level data lists them.
+	static List<string> LevelNames()
+	{
+		List<string> names = new List<string>();
+		TextAsset brain = Resources.Load("Brain", typeof(TextAsset)) as TextAsset;
+		XmlDocument doc = new XmlDocument();
+		doc.LoadXml(brain.text);
+		foreach (XmlNode level in doc.SelectNodes("//LevelSettingsFacade/LevelSettings/*"))
+			if (level.NodeType == XmlNodeType.Element) names.Add(level.Name);
+		return names;
+	}
+
+	// The value of one attribute of each such element in a data file.
+	static List<string> DataNames(string path, string element, string attribute)
+	{
+		List<string> names = new List<string>();
+		TextAsset data = Resources.Load(path, typeof(TextAsset)) as TextAsset;
+		XmlDocument doc = new XmlDocument();
+		doc.LoadXml(data.text);
+		foreach (XmlElement e in doc.GetElementsByTagName(element))
+			names.Add(e.GetAttribute(attribute));
+		return names;
+	}
+
+	// A template outside the scene; with a path, Resources.Load finds it there.
+	static GameObject Prefab(string name, string path)
+	{
+		GameObject prefab = EnginePlayer.CreatePrefab(name);
+		if (path != null) EnginePlayer.RegisterPrefab(path, prefab);
+		return prefab;
+	}
+
+	static GameObject Child(GameObject parent, string name, Vector3 localPosition)
+	{
+		GameObject child = new GameObject(name);
+		child.transform.parent = parent.transform;
+		child.transform.localPosition = localPosition;
+		child.transform.localRotation = Quaternion.identity;
+		child.layer = parent.layer;
+		return child;
+	}
+
+	// The standard rig, by the bone paths the game's code looks up; gives the waist.
+	static Transform Rig(GameObject body)
+	{
+		GameObject root = Child(body, "root", Vector3.zero);
+		GameObject waist = Child(root, "waist", new Vector3(0f, 1f, 0f));
+		GameObject spine = Child(waist, "middleSpine", new Vector3(0f, 0.3f, 0f));
+		Child(Child(spine, "head", new Vector3(0f, 0.4f, 0f)), "headTip", new Vector3(0f, 0.3f, 0f));
+		GameObject rightElbow = Child(Child(spine, "rightArm", new Vector3(0.35f, 0.2f, 0f)), "rightElbow", new Vector3(0f, -0.3f, 0f));
+		Child(rightElbow, "rightWrist", new Vector3(0f, -0.25f, 0.1f));
+		Child(Child(spine, "leftArm", new Vector3(-0.35f, 0.2f, 0f)), "leftElbow", new Vector3(0f, -0.3f, 0f));
+		foreach (string side in new string[] { "left", "right" })
+		{
+			GameObject hip = Child(root, side + "Hip", new Vector3(side == "left" ? -0.15f : 0.15f, 0.9f, 0f));
+			Child(Child(hip, side + "Knee", new Vector3(0f, -0.45f, 0f)), side + "Foot", new Vector3(0f, -0.45f, 0f));
+		}
+		return waist.transform;
+	}
+
+	static Transform Wrist(GameObject body)
+	{
+		return body.transform.Find("root/waist/middleSpine/rightArm/rightElbow/rightWrist");
+	}
+
+	static void Capsule(GameObject body)
+	{
+		CapsuleCollider capsule = body.AddComponent<CapsuleCollider>();
+		capsule.center = Vector3.up;
+		capsule.radius = 0.5f;
+		capsule.height = 2f;
+		capsule.direction = 1;
+	}
+
+	static RangedAttack Ranged(GameObject projectile, ERangedAttackLocomotion locomotion, float damage, float rateOfFire, float range, float speed, float radius)
+	{
+		RangedAttack attack = new RangedAttack();
+		attack.projectilePrefab = projectile;
+		attack.locomotion = locomotion;
+		attack.primaryDamage = damage;
+		attack.secondaryDamage = damage / 2f;
+		attack.rateOfFire = rateOfFire;
+		attack.range = range;
+		attack.projectileSpeed = speed;
+		attack.primaryDamageRadius = radius;
+		attack.secondaryDamageRadius = radius * 2f;
+		attack.specialEffects = new SpecialEffect[0];
+		attack.subProjectiles = new RangedAttack[0];
+		return attack;
+	}
+
+	// The radii are squared distances, as Weapon.FireMeleeAttack compares them.
+	static MeleeAttack Melee(float damage, float radius, float arc, float rateOfFire)
+	{
+		MeleeAttack attack = new MeleeAttack();
+		attack.primaryDamage = damage;
+		attack.secondaryDamage = damage / 2f;
+		attack.primaryDamageRadius = radius;
+		attack.secondaryDamageRadius = radius * 1.5f;
+		attack.primaryDamageArc = arc;
+		attack.secondaryDamageArc = arc * 1.5f;
+		attack.rateOfFire = rateOfFire;
+		attack.specialEffects = new SpecialEffect[0];
+		attack.soundEffects = new AudioAndVolume[0];
+		return attack;
+	}
+
+	static AudioAndVolume[] Sounds(string path)
+	{
+		AudioAndVolume sound = new AudioAndVolume();
+		sound.soundEffect = Resources.Load(path, typeof(AudioClip)) as AudioClip;
+		return new AudioAndVolume[] { sound };
+	}
+
+	static GameObject ProjectilePrefab(string name, bool isBolt)
+	{
+		GameObject prefab = Prefab(name, null);
+		if (isBolt) prefab.AddComponent<Bolt>();
+		else prefab.AddComponent<Projectile>();
+		return prefab;
+	}
+
+	// A weapon on the body's right wrist, firing from half a unit ahead of it.
+	static Weapon AddWeapon(GameObject holder, RangedAttack ranged, MeleeAttack melee)
+	{
+		Weapon weapon = holder.AddComponent<Weapon>();
+		weapon.projectileSpawnpoint = Child(holder, "ProjectileSpawnPoint", new Vector3(0f, 0f, 0.5f)).transform;
+		weapon.rangedAttack = ranged;
+		weapon.meleeAttack = melee;
+		return weapon;
+	}
+
+	// The game prefab at "Weapons/NAME" and its menu model at "Weapons/HDNAME".
+	static WeaponDefinition WeaponDefinition(string name, WeaponCategory category, StartingAvalibilty availability, int currency, float power, RangedAttack ranged, MeleeAttack melee)
+	{
+		// On the hero's layer, so that its shots are the player's wherever it is held.
+		GameObject prefab = Prefab(name, "Weapons/" + name);
+		prefab.layer = LayerMask.NameToLayer("Player");
+		Weapon weapon = AddWeapon(prefab, ranged, melee);
+		weapon.weaponCategory = category;
+		weapon.startingAvalibility = availability;
+		weapon.currencyValue = currency;
+		weapon.rangedAttackSoundEffects = Sounds("Audio/" + name);
+		Prefab("HD" + name, "Weapons/HD" + name);
+
+		WeaponDefinition definition = new WeaponDefinition();
+		definition.weaponName = name;
+		definition.prefabLocation = "Weapons/" + name;
+		definition.hdPrefabLocation = "Weapons/HD" + name;
+		definition.weaponCategoryName = Weapon.WEAPON_CATEGORY_STRINGS[(int)category];
+		definition.powerLevel = power;
+		definition.rateOfFire = ranged.rateOfFire;
+		definition.primaryDamage = ranged.primaryDamage;
+		definition.startingAvalibility = availability;
+		definition.currencyValue = currency;
+		definition.rangedAttack = ranged;
+		return definition;
+	}
+
+	// A menu model on the rig, with the shop idles that the menu screens play.
+	static GameObject HDModel(string name, string path, bool withShopIdles)
+	{
+		GameObject prefab = Prefab(name, path);
+		Rig(prefab);
+		if (withShopIdles)
+		{
+			Animation animation = prefab.AddComponent<Animation>();
+			foreach (string clip in new string[] { "shop_idle", "shop_idle_robot", "shop_idle_samba", "look_around" })
+				animation.AddClip(Resources.Load("CharacterAnimations/" + clip, typeof(AnimationClip)) as AnimationClip, clip);
+		}
+		return prefab;
+	}
+
+	// The hero's body for an armour: the PlayerController takes its health, speed and power from the player data.
+	static void HeroPrefab(string armourName)
+	{
+		GameObject prefab = Prefab(armourName, "Armours/" + armourName);
+		prefab.tag = "Player";
+		prefab.layer = LayerMask.NameToLayer("Player");
+		Transform waist = Rig(prefab);
+		Armour armour = prefab.AddComponent<Armour>();
+		armour.defenseProperties.specialResistances = new SpecialEffect[0];
+		Capsule(prefab);
+		PlayerController hero = prefab.AddComponent<PlayerController>();
+		hero.coreTransform = waist;
+		hero.firingTargetTags = new string[] { "Enemy", "Brain" };
+		hero.aimingParts = new AimingPart[] { new AimingPart(waist.gameObject, Vector3.zero, 0.1f) };
+		hero.firingTargetUpdateTime = 0.5f;
+	}
+
+	// A named hero who fights beside the player, at "Allies/NAME", with its menu model at "Allies/NAME_HD".
+	static AllyDefinition AllyDefinition(string name, RangedAttack ranged)
+	{
+		GameObject prefab = Prefab(name, "Allies/" + name);
+		Transform waist = Rig(prefab);
+		Capsule(prefab);
+		prefab.AddComponent<NavMeshAgent>();
+		PlayerAlly ally = prefab.AddComponent<PlayerAlly>();
+		ally.coreTransform = waist;
+		ally.aimTargetTransform = waist;
+		ally.aimingParts = new AimingPart[] { new AimingPart(waist.gameObject, Vector3.zero, 0.2f) };
+		ally.firingTargetTags = new string[] { "Enemy", "Brain" };
+		ally.movementTargetTags = new string[] { "Player" };
+		ally.attackType = EAttackType.RANGED_ONLY;
+		ally.weaponScripts = new Weapon[] { AddWeapon(Child(Wrist(prefab).gameObject, "Weapon", Vector3.zero), ranged, Melee(0f, 0f, 0f, 1f)) };
+		HDModel(name + "_HD", "Allies/" + name + "_HD", true);
+
+		AllyDefinition definition = new AllyDefinition(name);
+		definition.allyType = AllyType.SEASON_ONE_HERO;
+		definition.hdAllyName = name + "_HD";
+		definition.prefabLocation = "Allies/" + name;
+		definition.hdPrefabLocation = "Allies/" + name + "_HD";
+		definition.isNamedHero = true;
+		definition.baseHealth = 100;
+		definition.baseSpeed = 40;
+		definition.baseWeaponPower = 10;
+		return definition;
+	}
+
+	// An enemy on the Enemy layer, tagged Enemy, or Brain for the close-range brains, chasing and attacking the hero and ally.
+	static GameObject EnemyPrefab(string name, string path, bool isBrain, int health, RangedAttack ranged, MeleeAttack melee)
+	{
+		GameObject prefab = Prefab(name, path);
+		prefab.tag = isBrain ? "Brain" : "Enemy";
+		prefab.layer = LayerMask.NameToLayer(ENEMY_LAYER);
+		Transform waist = Rig(prefab);
+		Capsule(prefab);
+		prefab.AddComponent<NavMeshAgent>();
+		Enemy enemy = isBrain ? prefab.AddComponent<CloseRangeEnemy>() : prefab.AddComponent<Enemy>();
+		enemy.baseHealth = health;
+		enemy.coreTransform = waist;
+		enemy.aimTargetTransform = waist;
+		enemy.aimingParts = new AimingPart[] { new AimingPart(waist.gameObject, Vector3.zero, 0.2f) };
+		enemy.firingTargetTags = new string[] { "Player", "PlayerAlly" };
+		enemy.movementTargetTags = new string[] { "Player", "PlayerAlly" };
+		enemy.attackType = isBrain ? EAttackType.MELEE_ONLY : EAttackType.DISTANCE_DETERMINES;
+		enemy.effectiveLevel = 1;
+		AddWeapon(Child(Wrist(prefab).gameObject, "Weapon", Vector3.zero), ranged, melee);
+		return prefab;
+	}
+
+	static EnemyDefinition EnemyDefinition(string name, bool isBrain, int health, RangedAttack ranged, MeleeAttack melee)
+	{
+		EnemyPrefab(name, "Enemies/" + name, isBrain, health, ranged, melee);
+		EnemyDefinition definition = new EnemyDefinition();
+		definition.enemyName = name;
+		definition.prefabLocation = "Enemies/" + name;
+		definition.health = health;
+		definition.effectiveLevel = 1;
+		definition.powerLevels = new float[] { health / 10f, health / 8f, health / 6f, health / 4f };
+		definition.primaryRangedAttack = ranged;
+		return definition;
+	}
+
+	// A pickup at its name's path: a trigger above the ground that the hero walks into. Without an effect it is the item pickup.
+	static void PickupPrefab(string name, ESpecialType? effect)
+	{
+		GameObject prefab = Prefab(name, name);
+		prefab.layer = LayerMask.NameToLayer("Ignore Raycast");
+		BoxCollider trigger = prefab.AddComponent<BoxCollider>();
+		trigger.isTrigger = true;
+		trigger.center = new Vector3(0f, 1.5f, 0f);
+		trigger.size = Vector3.one;
+		if (effect == null)
+		{
+			prefab.AddComponent<ItemPickup>();
+			return;
+		}
+		SpecialEffectPickup pickup = prefab.AddComponent<SpecialEffectPickup>();
+		pickup.specialEffect = new SpecialEffect();
+		pickup.specialEffect.specialType = effect.Value;
+		pickup.specialEffect.decimalChance = 1f;
+	}
+
+	// The screen point (pixels, origin top left) at the centre of the on-screen GUI object at PATH
 	// ("Dock/Object/Child"), or null when there is none.
 	public static Vector2? FindScreenPoint(string path)
 	{
-		return null;
+		GUILayoutFacade layout = Facades<GUILayoutFacade>.Instance;
+		return layout == null ? null : layout.GetScreenPoint(path);
 	}
 
-	// TODO(GUI): prints each active screen and its visible objects with their text.
+	// Prints each active screen and its visible objects with their text.
 	public static void PrintScreen()
 	{
+		GUILayoutFacade layout = Facades<GUILayoutFacade>.Instance;
+		System.Console.Write(layout == null ? "(no GUI yet)\n" : layout.DescribeScreen());
 	}
 }

@@ -10,13 +10,15 @@ public class GUIEd_Object : MonoBehaviour
 {
 	/// <summary>
 	/// Whether presses reach the button, and the messages it sends to its screen's GameObject:
-	/// message when a press goes down on it, release when it comes up over it.
+	/// message when a press goes down on it, release when it comes up over it; then the flow link
+	/// it follows, if any.
 	/// </summary>
 	public class Button
 	{
 		public bool		Enabled = true;
 		public string	message = string.Empty;
 		public string	release = string.Empty;
+		public string	link = string.Empty;
 	}
 
 	// Layout, in pixels of the 1024x768 reference screen, relative to the parent's top-left.

@@ -23,6 +23,12 @@ using DeepThought;
 	down on the object, and release, sent when it comes up over it (either makes it a button; the
 	object itself is the argument); visible="false" starts it hidden, active="false" starts it off.
 	Objects nest as in the view, later ones on top.
+	Two more, for what src needs:
+	link, a flow link followed (FlowFacade.FollowLink) when a press comes up over the object, after
+	its release: the back buttons of screens whose code has no handler to leave by (EnterCodeScreen,
+	WebUpgradePromo, LeadAwayScreen's refuse, CustomiseHero's enter code);
+	texturePack, the path of a prefab with a TexturePack (Resources.Load, as the level select's map
+	buttons), for objects whose code picks its entries (the HUD's faces).
 */
 
 /// <summary>
@@ -61,8 +67,8 @@ public class GUILayoutFacade : Neuron
 	{
 		_defaultFontPack = new Object();
 		_defaultFontPack.name = DEFAULT_FONT_NAME;
-		_lastScreenWidth = UnityEngine.Screen.width;
-		_lastScreenHeight = UnityEngine.Screen.height;
+		_lastScreenWidth = Screen.width;
+		_lastScreenHeight = Screen.height;
 
 		// Registered here, not on initialise: GUIRenderFacade's constructor reads the screen size.
 		Facades<GUILayoutFacade>.Register(this);
@@ -94,12 +100,12 @@ public class GUILayoutFacade : Neuron
 
 	public float ScreenWidth
 	{
-		get { return UnityEngine.Screen.width; }
+		get { return Screen.width; }
 	}
 
 	public float ScreenHeight
 	{
-		get { return UnityEngine.Screen.height; }
+		get { return Screen.height; }
 	}
 
 	/// <summary>
@@ -180,8 +186,8 @@ public class GUILayoutFacade : Neuron
 
 	public void ToggleFullscreen()
 	{
-		UnityEngine.Screen.fullScreen = !UnityEngine.Screen.fullScreen;
-		Debug.Log("GUI: full screen " + (UnityEngine.Screen.fullScreen ? "on" : "off"));
+		Screen.fullScreen = !Screen.fullScreen;
+		Debug.Log("GUI: full screen " + (Screen.fullScreen ? "on" : "off"));
 	}
 
 	#region Views
@@ -256,8 +262,13 @@ public class GUILayoutFacade : Neuron
 			{
 				monoObject.image = Resources.Load(element.GetAttribute("image"), typeof(Texture)) as Texture;
 			}
+			if(element.HasAttribute("texturePack"))
+			{
+				monoObject.texturePack = LoadTexturePack(element.GetAttribute("texturePack"));
+			}
 			monoObject.button.message = element.GetAttribute("message");
 			monoObject.button.release = element.GetAttribute("release");
+			monoObject.button.link = element.GetAttribute("link");
 
 			GUIObject guiObject = new GUIObject(parentNode, new CreationParameters(NodeElement(name), monoObject));
 			if(element.GetAttribute("visible") == "false")
@@ -271,6 +282,20 @@ public class GUILayoutFacade : Neuron
 			count += 1 + BuildObjects(element, gameObject.transform, guiObject);
 		}
 		return count;
+	}
+
+	/// <summary>
+	/// The TexturePack on the prefab at path, ready to give its entries; null when there is none.
+	/// </summary>
+	private static TexturePack LoadTexturePack(string path)
+	{
+		TexturePack texturePack = Resources.Load(path, typeof(TexturePack)) as TexturePack;
+		if(texturePack == null || !texturePack.Init())
+		{
+			Debug.LogError("GUI: no texture pack at " + path);
+			return null;
+		}
+		return texturePack;
 	}
 
 	private static float ReadNumber(XmlElement element, string attribute)
@@ -360,7 +385,8 @@ public class GUILayoutFacade : Neuron
 		_pressedFinger = finger;
 
 		GUIEd_Object.Button settings = button.monoObject.button;
-		Debug.Log("GUI: " + button.Screen.getName() + "/" + button.GetPath() + " -> " + (settings.message.Length > 0 ? settings.message : settings.release));
+		string handler = (settings.message.Length > 0) ? settings.message : (settings.release.Length > 0) ? settings.release : "link " + settings.link;
+		Debug.Log("GUI: " + button.Screen.getName() + "/" + button.GetPath() + " -> " + handler);
 		if(settings.message.Length > 0)
 		{
 			button.Screen.gameObject.SendMessage(settings.message, button.monoObject, SendMessageOptions.DontRequireReceiver);
@@ -371,10 +397,18 @@ public class GUILayoutFacade : Neuron
 	{
 		GUIObject button = _pressed;
 		_pressed = null;
-		string release = button.monoObject.button.release;
-		if(release.Length > 0 && button.gameObject != null && button.screenBounds.Contains(new Vector2(point.x, ScreenHeight - point.y)))
+		if(button.gameObject == null || !button.screenBounds.Contains(new Vector2(point.x, ScreenHeight - point.y)))
 		{
-			button.Screen.gameObject.SendMessage(release, button.monoObject, SendMessageOptions.DontRequireReceiver);
+			return;
+		}
+		GUIEd_Object.Button settings = button.monoObject.button;
+		if(settings.release.Length > 0)
+		{
+			button.Screen.gameObject.SendMessage(settings.release, button.monoObject, SendMessageOptions.DontRequireReceiver);
+		}
+		if(settings.link.Length > 0)
+		{
+			Facades<FlowFacade>.Instance.FollowLink(settings.link);
 		}
 	}
 
@@ -414,7 +448,7 @@ public class GUILayoutFacade : Neuron
 	private static bool IsButton(GUIObject guiObject)
 	{
 		GUIEd_Object.Button settings = guiObject.monoObject.button;
-		return (settings.message.Length > 0 || settings.release.Length > 0) && settings.Enabled && guiObject.interactive && IsShown(guiObject);
+		return (settings.message.Length > 0 || settings.release.Length > 0 || settings.link.Length > 0) && settings.Enabled && guiObject.interactive && IsShown(guiObject);
 	}
 
 	private static bool IsShown(GUIObject guiObject)
@@ -447,16 +481,17 @@ public class GUILayoutFacade : Neuron
 	}
 
 	/// <summary>
-	/// On a new screen size every screen's objects are built again for it.
+	/// On a new screen size every screen's objects are built again for it, and each screen is told
+	/// (OnRefresh).
 	/// </summary>
 	private void RefreshForScreenSize()
 	{
-		if(UnityEngine.Screen.width == _lastScreenWidth && UnityEngine.Screen.height == _lastScreenHeight)
+		if(Screen.width == _lastScreenWidth && Screen.height == _lastScreenHeight)
 		{
 			return;
 		}
-		_lastScreenWidth = UnityEngine.Screen.width;
-		_lastScreenHeight = UnityEngine.Screen.height;
+		_lastScreenWidth = Screen.width;
+		_lastScreenHeight = Screen.height;
 
 		_refreshing = true;
 		foreach(Neuron child in this)
@@ -475,14 +510,23 @@ public class GUILayoutFacade : Neuron
 			Facades<GUIRenderFacade>.Instance.Refresh();
 		}
 		_refreshing = false;
+
+		foreach(Neuron child in this)
+		{
+			GUIScreenDock dock = child as GUIScreenDock;
+			if(dock != null)
+			{
+				dock.gameObject.SendMessage("OnRefresh", SendMessageOptions.DontRequireReceiver);
+			}
+		}
 	}
 
 	#endregion
 	#region Host
 
 	/// <summary>
-	/// The centre of the object at "Dock/Object/Child" in Unity screen pixels (bottom-left
-	/// origin), or null when that object is not on a shown screen.
+	/// The centre of the object at "Dock/Object/Child" in screen pixels from the top left, or
+	/// null when that object is not on a shown screen.
 	/// </summary>
 	public Vector2? GetScreenPoint(string path)
 	{
@@ -497,8 +541,7 @@ public class GUILayoutFacade : Neuron
 		{
 			return null;
 		}
-		Rect rect = monoObject._object.screenBounds;
-		return new Vector2(rect.center.x, ScreenHeight - rect.center.y);
+		return monoObject._object.screenBounds.center;
 	}
 
 	/// <summary>

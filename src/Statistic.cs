@@ -3,12 +3,10 @@
 /// </summary>
 public class Statistic
 {
-	public string statName;
 	public float StatValue;
 
-	public Statistic( string statName, float statValue )
+	public Statistic( float statValue )
 	{
-		this.statName = statName;
 		StatValue = statValue;
 	}
 }

@@ -45,7 +45,7 @@ public class StatisticsFacade : Neuron
 	public Statistic getStatisticForCurrentPlayer( string level, string stat )
 	{
 		Neuron statNeuron = statisticsRoot.tryGetNeuron( level + "/" + stat );
-		return new Statistic( stat, statNeuron == null ? 0.0f : statNeuron.Number );
+		return new Statistic( statNeuron == null ? 0.0f : statNeuron.Number );
 	}
 
 	public void modifyStat( string level, string stat, int value )

@@ -88,7 +88,9 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
-			object r = World.Invoke(this, methodName, value, value != null, false);
+			if (m_Destroyed || !m_GameObject.activeInHierarchy) return World.StartCoroutine(this, null, methodName);
+			object r;
+			World.TryCall(this, methodName, value, value != null, false, out r);
 			IEnumerator e = r as IEnumerator;
 			if (e == null)
 			{

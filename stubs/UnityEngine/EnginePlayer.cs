@@ -84,6 +84,10 @@ namespace UnityEngine
 			Time.s_Time = 0f;
 			Time.s_Realtime = 0f;
 			Time.s_TimeScale = 1f;
+			Time.s_FixedDeltaTime = 0.02f;
+			AudioListener.volume = 1f;
+			AudioListener.pause = false;
+			Physics.gravity = new Vector3(0f, -9.81f, 0f);
 			Application.s_LoadedLevelName = "";
 			Application.s_LoadedLevel = 0;
 			Application.s_IsLoadingLevel = false;

@@ -51,20 +51,35 @@ namespace UnityEngine
 			Object cached;
 			string key = "TextAsset:" + path;
 			if (s_Loaded.TryGetValue(key, out cached) && cached) return (TextAsset)cached;
-			string full = Path.Combine(s_Folder, path);
-			string dir = Path.GetDirectoryName(full);
-			string stem = Path.GetFileName(full);
-			if (!Directory.Exists(dir)) return null;
-			foreach (string file in Directory.GetFiles(dir, stem + ".*"))
+			// Paths are matched without regard to case, as on the engine's own platforms.
+			string dir = s_Folder;
+			string[] parts = path.Split('/');
+			for (int i = 0; i < parts.Length - 1 && dir != null; i++)
+				dir = Match(Directory.Exists(dir) ? Directory.GetDirectories(dir) : new string[0], parts[i], false);
+			if (dir == null || !Directory.Exists(dir)) return null;
+			string file = Match(Directory.GetFiles(dir), parts[parts.Length - 1], true);
+			if (file != null)
 			{
-				if (Path.GetFileNameWithoutExtension(file) != stem) continue;
 				TextAsset t = new TextAsset();
 				t.m_Bytes = File.ReadAllBytes(file);
-				t.m_Name = stem;
+				t.m_Name = Path.GetFileNameWithoutExtension(file);
 				s_Loaded[key] = t;
 				return t;
 			}
 			return null;
+		}
+
+		static string Match(string[] entries, string name, bool stem)
+		{
+			Array.Sort(entries, StringComparer.Ordinal);
+			string nearly = null;
+			foreach (string e in entries)
+			{
+				string n = stem ? Path.GetFileNameWithoutExtension(e) : Path.GetFileName(e);
+				if (n == name) return e;
+				if (nearly == null && string.Equals(n, name, StringComparison.OrdinalIgnoreCase)) nearly = e;
+			}
+			return nearly;
 		}
 
 		// Art is not shipped: each asked-for asset is a blank one named after its path.

@@ -326,14 +326,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		internal static object Invoke(MonoBehaviour mb, string name, object arg, bool hasArg, bool startCoroutine)
-		{
-			object result;
-			if (!TryCall(mb, name, arg, hasArg, startCoroutine, out result))
-				Debug.LogError("Method " + name + " not found on " + mb.GetType().Name);
-			return result;
-		}
-
 		internal static bool Send(GameObject go, string name, object arg, bool hasArg, SendMessageOptions options)
 		{
 			bool any = false;
@@ -359,12 +351,12 @@ namespace UnityEngine
 
 		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string methodName)
 		{
-			if (routine == null) return null;
 			if (mb.m_Destroyed || !mb.m_GameObject.activeInHierarchy)
 			{
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
+			if (routine == null) return null;
 			Coroutine co = new Coroutine();
 			co.m_Owner = mb;
 			co.m_MethodName = methodName;
