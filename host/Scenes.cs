@@ -32,8 +32,6 @@ public static class Scenes
 
 	// ---- Gameplay: the project's layers, the boot scene's ResourceLoader and its prefabs, the menu stage, the levels.
 
-	const string ENEMY_LAYER = "Enemy";
-
 	// The layers that the game's code also numbers itself (Weapon.PLAYER_LAYER to ENEMY_PROJECTILE_LAYER, 8 to 12)
 	// are named first, so that LayerMask.NameToLayer gives them those numbers, as the project's settings would.
 	static void SetUpLayers()
@@ -69,7 +67,7 @@ public static class Scenes
 		loader.allyDefinitions = allies.ToArray();
 
 		loader.brainDefinitions = new EnemyDefinition[] {
-			EnemyDefinition("Brain_Blue", true, 60, Ranged(null, ERangedAttackLocomotion.LINE, 0f, 1f, 0f, 1f, 0f), Melee(12f, 5f, 90f, 1f)),
+			EnemyDefinition("Brain_Blue", true, 60, Ranged(null, ERangedAttackLocomotion.LINE, 0f, 1f, 0f, 1f, 0f), Melee(12f, 3f, 90f, 1f)),
 		};
 		loader.henchmenDefinitions = new EnemyDefinition[] {
 			EnemyDefinition("Grunt", false, 100, Ranged(enemyBullet, ERangedAttackLocomotion.LINE, 8f, 1.5f, 24f, 20f, 0f), Melee(10f, 3f, 60f, 1f)),
@@ -426,7 +424,7 @@ public static class Scenes
 	{
 		GameObject prefab = Prefab(name, path);
 		prefab.tag = isBrain ? "Brain" : "Enemy";
-		prefab.layer = LayerMask.NameToLayer(ENEMY_LAYER);
+		prefab.layer = LayerMask.NameToLayer("Enemy");
 		Transform waist = Rig(prefab);
 		Capsule(prefab);
 		prefab.AddComponent<NavMeshAgent>();

@@ -69,7 +69,7 @@ public class ExpendableItem_Grenade : ExpenadableItem
 		PrefabSpawner.FindGameObjectsWithTags(targetTags, ref targets);
 		List<GameObjectAndDistance> targetsInRange = SortList.GetTargetsInRangeSorted(targets, explosion, radius * radius, true);
 
-		if (Debug.isDebugBuild) { Debug.Log("ExpendableItem: [" + itemName + "] exploded at " + position + " with [" + targetsInRange.Count + "] targets in range"); }
+		Debug.Log("ExpendableItem: [" + itemName + "] exploded at " + position + " with [" + targetsInRange.Count + "] targets in range");
 
 		foreach (GameObjectAndDistance target in targetsInRange)
 		{
@@ -79,7 +79,7 @@ public class ExpendableItem_Grenade : ExpenadableItem
 				continue;
 			}
 			actor.takeDamage(damage);
-			if (Debug.isDebugBuild) { Debug.Log("ExpendableItem: [" + itemName + "] hit [" + actor.name + "], health now [" + actor.currentHealth + "]"); }
+			Debug.Log("ExpendableItem: [" + itemName + "] hit [" + actor.name + "], health now [" + actor.currentHealth + "]");
 		}
 	}
 

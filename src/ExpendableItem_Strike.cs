@@ -53,7 +53,7 @@ public class ExpendableItem_Strike : ExpenadableItem
 			strikePositions.Add(aimTarget != null ? aimTarget.position : playerActor.transform.position + playerActor.transform.forward * STRIKE_RADIUS * 2);
 		}
 
-		if (Debug.isDebugBuild) { Debug.Log("ExpendableItem_Strike: Calling in [" + strikePositions.Count + "] strikes"); }
+		Debug.Log("ExpendableItem_Strike: Calling in [" + strikePositions.Count + "] strikes");
 		playerActor.StartCoroutine(strike(strikePositions, playerActor.firingTargetTags));
 	}
 

@@ -48,7 +48,7 @@ public class ExpendableItem_TeamAssemble : ExpenadableItem
 			if (AllyManager.Instance.Spawn(ally.allyName) != null)
 			{
 				freePositions--;
-				if (Debug.isDebugBuild) { Debug.Log("ExpendableItem_TeamAssemble: [" + ally.allyName + "] joins the fight"); }
+				Debug.Log("ExpendableItem_TeamAssemble: [" + ally.allyName + "] joins the fight");
 			}
 		}
 	}

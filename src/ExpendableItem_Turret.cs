@@ -59,7 +59,7 @@ public class ExpendableItem_Turret : ExpenadableItem
 		}
 		turret.init(createAttack(turretName, playerActor.weaponScripts[0].generateBaseRangedAttack()), playerActor.firingTargetTags, TURRET_LIFE_TIME);
 
-		if (Debug.isDebugBuild) { Debug.Log("ExpendableItem_Turret: Placed [" + turretName + "] at " + position); }
+		Debug.Log("ExpendableItem_Turret: Placed [" + turretName + "] at " + position);
 	}
 
 	/// <summary>

@@ -153,6 +153,10 @@ public class GameFacade : Neuron {
 	private void intialise()
 	{
         Facades<GameFacade>.Register(this);
+		// The build's switches are settings of this node in the brain config.
+		DO_ENABLE_SIGN_IN = getBoolean("DO_ENABLE_SIGN_IN");
+		DO_ENABLE_UPGRADES = getBoolean("DO_ENABLE_UPGRADES");
+		IS_DEMO_MODE = getBoolean("IS_DEMO_MODE");
 		Facades<AchievementsFacade>.Instance.RegisterNotificationObject(this);
 		achievementsCompletedThisWave = new List<Achievement>();
 	}

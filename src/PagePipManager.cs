@@ -40,7 +40,7 @@ public class PagePipManager
 	{
 		for(int i = 0; i < NUM_PIPS; i++)
 		{
-			pipCurrentObjs[i].isActive = i < numPages && i == currentIndex;
+			pipCurrentObjs[i].isVisible = i < numPages && i == currentIndex;
 		}
 	}
 }

@@ -90,7 +90,7 @@ public class Turret : ProjectileSpawner
 			}
 		}
 
-		if (newTarget != null && newTarget != currentAimTarget && Debug.isDebugBuild)
+		if (newTarget != null && newTarget != currentAimTarget)
 		{
 			Debug.Log("Turret [" + name + "]: Targeting [" + newTarget.name + "]");
 		}

@@ -65,18 +65,13 @@ public class WeaponAutoFire {
 	}
 
 	/// <summary>
-	/// Counts down and strikes the target when ready, turning the owner to face it first.
+	/// Counts down and strikes the target when ready. The strike lands where the melee origin
+	/// faces; the owner's aiming parts turn it to the target.
 	/// </summary>
 	public void updateMelee(GameObject target) {
 		meleeTime -= Time.deltaTime;
 		if(!canFire || target == null || meleeTime > 0) {
 			return;
-		}
-
-		Vector3 facing = target.transform.position - owner.transform.position;
-		facing.y = 0;
-		if(facing != Vector3.zero) {
-			owner.transform.LookAt(owner.transform.position + facing);
 		}
 
 		GameObject origin = meleeOrigin;

@@ -71,6 +71,9 @@ namespace UnityEngine
 			{
 				if (m_Enabled == value) return;
 				m_Enabled = value;
+				// A disabled agent leaves the nav mesh: enabled again, it starts afresh, no longer stopped.
+				NavMeshAgent agent = this as NavMeshAgent;
+				if (agent != null && !value) agent.Resume();
 				World.Refresh(this);
 			}
 		}
