@@ -96,14 +96,19 @@ public class ArmourDefinition
 	}
 
 	/// <summary>
-	/// Loads the prefab from Resources once and caches it. With no prefab at prefabLocation a
-	/// plain body carrying this armour stands in, so the armour can still be shown and worn.
+	/// Loads the prefab from Resources once and caches it, putting this armour on its Armour. With
+	/// no prefab at prefabLocation a plain body carrying this armour stands in, so the armour can
+	/// still be shown and worn.
 	/// </summary>
 	public GameObject getPrefab()
 	{
 		if ( _prefab == null )
 		{
 			_prefab = Resources.Load( prefabLocation ) as GameObject;
+			if ( _prefab != null && _prefab.GetComponent<Armour>() != null )
+			{
+				putOn( _prefab.GetComponent<Armour>() );
+			}
 		}
 		if ( _prefab == null )
 		{
@@ -132,11 +137,15 @@ public class ArmourDefinition
 	GameObject createPlainPrefab()
 	{
 		GameObject plainPrefab = new GameObject( armourName );
-		Armour armour = plainPrefab.AddComponent<Armour>();
-		armour.attackAlterations = attackAlterations;
-		armour.defenseProperties = defenseProperties;
+		putOn( plainPrefab.AddComponent<Armour>() );
 		Object.DontDestroyOnLoad( plainPrefab );
 		return plainPrefab;
+	}
+
+	void putOn( Armour armour )
+	{
+		armour.attackAlterations = attackAlterations;
+		armour.defenseProperties = defenseProperties;
 	}
 
 	public GameObject getInstance( Vector3 position, Quaternion rotation )
