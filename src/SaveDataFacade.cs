@@ -3,7 +3,8 @@ using DeepThought;
 
 /// <summary>
 /// Saves and loads the persistent branches of the brain (the children of the node its config
-/// names: settings, earnings, purchases, levels...), each as xml under its own PlayerPrefs key.
+/// names: settings, earnings, purchases, levels...), each as xml under its own PlayerPrefs key,
+/// protected through an EncryptedNeuronHandler.
 /// Loading writes the saved values into the live nodes, so the facades holding them see the
 /// change, and ends with LOADALL_COMPLETE.
 /// </summary>
@@ -39,7 +40,8 @@ public class SaveDataFacade : Neuron
 		foreach ( Neuron branch in persistantRoot ) {
 			string key = getKey( branch.getName() );
 			if ( PlayerPrefs.HasKey( key ) ) {
-				loadInto( branch, Neuron.generate( PlayerPrefs.GetString( key ) ) );
+				EncryptedNeuronHandler saved = new EncryptedNeuronHandler( Neuron.generate( PlayerPrefs.GetString( key ) ) as EncryptedNeuron );
+				loadInto( branch, Neuron.generate( saved.safeString ) );
 			}
 		}
 
@@ -49,14 +51,14 @@ public class SaveDataFacade : Neuron
 	public void SaveAll()
 	{
 		foreach ( Neuron branch in persistantRoot ) {
-			PlayerPrefs.SetString( getKey( branch.getName() ), branch.toXml() );
+			store( branch );
 		}
 		PlayerPrefs.Save();
 	}
 
 	public void Save( string name )
 	{
-		PlayerPrefs.SetString( getKey( name ), persistantRoot.getChild( name ).toXml() );
+		store( persistantRoot.getChild( name ) );
 		PlayerPrefs.Save();
 	}
 
@@ -75,6 +77,13 @@ public class SaveDataFacade : Neuron
 
 		SaveAll();
 		onLoadComplete();
+	}
+
+	private void store( Neuron branch )
+	{
+		EncryptedNeuron encrypted = Neuron.generate( "<EncryptedNeuron name=\"AES\" data=\"\"/>" ) as EncryptedNeuron;
+		new EncryptedNeuronHandler( encrypted ).safeString = branch.toXml();
+		PlayerPrefs.SetString( getKey( branch.getName() ), encrypted.toXml() );
 	}
 
 	private string getKey( string branchName )

@@ -1,0 +1,260 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class MenuTests
+{
+	/// <summary>
+	/// A press on a button with a link follows it: the screen left is hidden and the target shown.
+	/// An overlay is shown over the current screen, which stays up, and going back from it hides
+	/// only the overlay. A link the location lacks is logged and goes nowhere.
+	/// </summary>
+	[Fact]
+	public void FlowFollowsLinksAndGoesBack()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			Load(game);
+			FlowFacade flow = Facades<FlowFacade>.Instance;
+			Facades<GUILayoutFacade>.Instance.GetDock("Home").active = true;
+			ScreenProbe.Calls.Clear();
+
+			game.Tap("Home/Go");
+			Assert.Equal("Next", flow.CurrentLocation);
+			Assert.Equal("Home", flow.PreviousLocation);
+			flow.FollowLink("Ask");
+			Assert.Equal("Pop", flow.CurrentLocation);
+			flow.GoBack(string.Empty);
+			Assert.Equal("Next", flow.CurrentLocation);
+			Assert.Equal("Home", flow.PreviousLocation);
+			Assert.Equal(new[] { "Home hide", "Next show", "Pop show", "Pop hide" }, ScreenProbe.Calls);
+
+			flow.FollowLink("Nowhere");
+			Assert.Equal("Next", flow.CurrentLocation);
+			Assert.Equal("Home", flow.PreviousLocation);
+			Assert.Contains("Error: Flow: no link \"Nowhere\" from Next", game.Log);
+			Assert.Equal(4, ScreenProbe.Calls.Count);
+		}
+	}
+
+	/// <summary>
+	/// A string is found by its path; a missing one is warned of and its path shown instead, or
+	/// nothing where the caller asks for that.
+	/// </summary>
+	[Fact]
+	public void StringsAreFoundOrTheirPathShown()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			Load(game);
+			LocalisationFacade localisation = Facades<LocalisationFacade>.Instance;
+
+			Assert.Equal("Go on", localisation.GetString("Home/Go"));
+			Assert.Equal("Go on", localisation.GetStringOrEmpty("Home/Go"));
+			Assert.DoesNotContain("Warning:", game.Log);
+			Assert.Equal("Home/Stay", localisation.GetString("Home/Stay"));
+			Assert.Contains("Warning: LocalisationFacade: no string at [Home/Stay]", game.Log);
+			Assert.Equal(string.Empty, localisation.GetStringOrEmpty("Home/Stay"));
+		}
+	}
+
+	/// <summary>
+	/// Game menu to level select: a locked level leads to the upgrades, not the wave select; with
+	/// the level pack every level opens, and the wave select opens the waves the chosen level's
+	/// progress has reached. Each screen's back button returns the way the player came.
+	/// </summary>
+	[Fact]
+	public void LevelsOpenByPackAndWavesByProgress()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			FlowFacade flow = ToIntroMenu(game);
+			game.Tap("IntroMenu/PlayButton");
+			game.Tap("GameMenu/PlayButton");
+			game.Frames(1);
+			Assert.Contains("LevelSelect/CityButton [button]", Shown());
+			Assert.DoesNotContain("LevelSelect/ScrapyardButton [button]", Shown());
+
+			game.Tap("LevelSelect/ScrapyardButton_LOCKED");
+			Assert.Equal("UpgradeScreen", flow.CurrentLocation);
+			game.Tap("UpgradeScreen/BackButton");
+			Assert.Equal("GameMenu", flow.CurrentLocation);
+
+			Facades<PlayerDataFacade>.Instance.unlockLevelCategory("levelPackOne");
+			Facades<StatisticsFacade>.Instance.modifyStat("City", "progress", 2);
+			game.Tap("GameMenu/PlayButton");
+			game.Frames(1);
+			Assert.DoesNotContain("LevelSelect/ScrapyardButton_LOCKED", Shown());
+			game.Tap("LevelSelect/CityButton");
+			Assert.Equal("WaveSelect", flow.CurrentLocation);
+			Assert.Contains("WaveSelect/Background/Button03 ", Shown());
+			Assert.DoesNotContain("WaveSelect/Background/Button04", Shown());
+
+			game.Tap("WaveSelect/BackButton");
+			game.Tap("LevelSelect/ScrapyardButton");
+			Assert.Equal("Scrapyard", Facades<GameFacade>.Instance.getCurrentLevelName());
+			Assert.Contains("WaveSelect/Background/Button01 ", Shown());
+			Assert.DoesNotContain("WaveSelect/Background/Button02", Shown());
+
+			game.Tap("WaveSelect/BackButton");
+			game.Tap("LevelSelect/BackButton");
+			game.Tap("GameMenu/BackButton");
+			Assert.Equal("IntroMenu", flow.CurrentLocation);
+			foreach(string dock in new[] { "GameMenu", "LevelSelect", "WaveSelect", "UpgradeScreen" })
+			{
+				Assert.False(Facades<GUILayoutFacade>.Instance.GetDock(dock).active, dock + " still shown");
+			}
+			Assert.Empty(game.Errors);
+		}
+	}
+
+	/// <summary>
+	/// Signed in, My Account: the sound button mutes through the audio facade and swaps for its
+	/// twin, the music button raises the music volume; the achievements screen pages its list
+	/// with one pip a page, the current one lit, and stops at the ends; the high scores screen
+	/// shows, and options still shows the sound off.
+	/// </summary>
+	[Fact]
+	public void MyAccountMutesPagesAchievementsAndShowsHighScores()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			FlowFacade flow = ToIntroMenu(game);
+			AudioFacade audio = Facades<AudioFacade>.Instance;
+			game.Tap("IntroMenu/LegoLoginButton");
+			game.Frames(5);
+			game.Tap("IntroMenu/MyAccountButton");
+			Assert.Equal("OptionsMenu", flow.CurrentLocation);
+
+			game.Tap("OptionsMenu/mainPanel/SoundOnButton");
+			Assert.True(audio.isMute);
+			Assert.Contains("OptionsMenu/mainPanel/SoundOffButton \"Sound: Off\" [button]", Shown());
+			Assert.DoesNotContain("SoundOnButton", Shown());
+			game.Frames(25);
+			Assert.Equal(0f, AudioListener.volume);
+			float music = audio.musicVolume;
+			game.Tap("OptionsMenu/mainPanel/MusicUpButton");
+			Assert.Equal(music + 0.05f * AudioFacade.MUSIC_MASTER_MODIFIER, audio.musicVolume, 4);
+
+			game.Tap("OptionsMenu/AchievementsButton");
+			int pages = (Facades<AchievementsFacade>.Instance.AchievementLookup.Count + 3) / 4;
+			Assert.InRange(pages, 2, 9);
+			Assert.Contains("paginationBG/pageLbl \"1/" + pages + "\"", Shown());
+			Assert.Contains("paginationBG/Pip0" + pages + "\n", Shown().Replace("\r", ""));
+			Assert.DoesNotContain("paginationBG/Pip0" + (pages + 1), Shown());
+			game.Tap("Achievements/RightButton");
+			Assert.Contains("paginationBG/pageLbl \"2/" + pages + "\"", Shown());
+			Assert.Contains("paginationBG/Pip02/Current", Shown());
+			Assert.DoesNotContain("paginationBG/Pip01/Current", Shown());
+			game.Tap("Achievements/LeftButton");
+			game.Tap("Achievements/LeftButton");
+			Assert.Contains("paginationBG/pageLbl \"1/" + pages + "\"", Shown());
+			Assert.Contains("paginationBG/Pip01/Current", Shown());
+
+			game.Tap("Achievements/HiScoresButton");
+			Assert.Equal("HighscoresScreen", flow.CurrentLocation);
+			Assert.Contains("HighscoresScreen/titleBar/TitleLabel \"My Account\"", Shown());
+			game.Tap("HighscoresScreen/OptionsButton");
+			Assert.Contains("OptionsMenu/mainPanel/SoundOffButton", Shown());
+			game.Tap("OptionsMenu/mainPanel/SoundOffButton");
+			Assert.False(audio.isMute);
+			game.Tap("OptionsMenu/BackButton");
+			Assert.Equal("IntroMenu", flow.CurrentLocation);
+			Assert.Empty(game.Errors);
+		}
+	}
+
+	/// <summary>
+	/// Customise hero compares the armour or weapon in view with the one worn: the new value, the
+	/// difference and an arrow up where it is better, down where worse. The sidekick chosen on its
+	/// screen is the one the game menu then shows.
+	/// </summary>
+	[Fact]
+	public void CustomiseHeroComparesAndTheSidekickChosenIsKept()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			FlowFacade flow = ToIntroMenu(game);
+			game.Tap("IntroMenu/PlayButton");
+			game.Tap("GameMenu/ShopButton");
+			Assert.Equal("CustomiseHero", flow.CurrentLocation);
+			game.Frames(20);
+			game.Tap("CustomiseHero/RightButton");
+			string screen = Shown();
+			Assert.Contains("CustomiseHero/ItemStatsPanel/ArmourNameLabel \"Fire Guard\"", screen);
+			Assert.Contains("CustomiseHero/ArmourBackground/MainArmourLabel \"13\"", screen);
+			Assert.Contains("CustomiseHero/ArmourBackground/DiffArmourLabel \"1\"", screen);
+			Assert.Contains("CustomiseHero/ArmourBackground/ArrowArmourUp", screen);
+			Assert.DoesNotContain("ArrowArmourDown", screen);
+
+			game.Frames(10);
+			game.Tap("CustomiseHero/WeaponOneButton");
+			game.Frames(20);
+			game.Tap("CustomiseHero/RightButton");
+			screen = Shown();
+			Assert.Contains("CustomiseHero/ItemStatsPanel/ArmourNameLabel \"Grenade Launcher\"", screen);
+			Assert.Contains("CustomiseHero/WeaponBackground/MainPowerLabel \"40\"", screen);
+			Assert.Contains("CustomiseHero/WeaponBackground/DiffPowerLabel \"15\"", screen);
+			Assert.Contains("CustomiseHero/WeaponBackground/ArrowPowerUp", screen);
+			Assert.Contains("CustomiseHero/WeaponBackground/MainSpeedLabel \"8\"", screen);
+			Assert.Contains("CustomiseHero/WeaponBackground/ArrowSpeedDown", screen);
+			Assert.DoesNotContain("ArrowSpeedUp", screen);
+
+			game.Tap("CustomiseHero/BackButton");
+			game.Tap("GameMenu/SidekickButton");
+			game.Frames(30);
+			Assert.Contains("SideKickSelect/NameLabel \"Furno\"", Shown());
+			game.Tap("SideKickSelect/RightButton");
+			Assert.Contains("SideKickSelect/NameLabel \"Bulk\"", Shown());
+			game.Tap("SideKickSelect/selectButton");
+			Assert.Equal("LevelSelect", flow.CurrentLocation);
+			game.Tap("LevelSelect/BackButton");
+			Assert.Contains("GameMenu/backgroundPanel/innerPolyShape/wingmanNameLbl \"Bulk\"", Shown());
+			Assert.Empty(game.Errors);
+		}
+	}
+
+	/// <summary>
+	/// Boots and waits on the intro menu until its first sign-in check has come back to it.
+	/// </summary>
+	private static FlowFacade ToIntroMenu(GameHarness game)
+	{
+		game.Boot();
+		FlowFacade flow = Facades<FlowFacade>.Instance;
+		for(int i = 0; i < 1000 && !(flow.CurrentLocation == "IntroMenu" && game.Log.Contains("BuildingScreen -> IntroMenu")); i++)
+		{
+			game.Frames(1);
+		}
+		Assert.Equal("IntroMenu", flow.CurrentLocation);
+		return flow;
+	}
+
+	private static string Shown()
+	{
+		return Facades<GUILayoutFacade>.Instance.DescribeScreen();
+	}
+
+	/// <summary>
+	/// The GUI, the strings and the flow alone, on three screens of the test's: Home, whose button
+	/// links to Next, and the overlay Pop.
+	/// </summary>
+	private static void Load(GameHarness game)
+	{
+		string resources = game.NewFolder();
+		Directory.CreateDirectory(Path.Combine(resources, "Views"));
+		Directory.CreateDirectory(Path.Combine(resources, "Strings"));
+		File.WriteAllText(Path.Combine(resources, "Views", "Home.xml"), "<view name='Home' manager='ScreenProbe'><object name='Go' x='0' y='0' width='200' height='100' link='Go'/></view>");
+		File.WriteAllText(Path.Combine(resources, "Views", "Next.xml"), "<view name='Next' manager='ScreenProbe'/>");
+		File.WriteAllText(Path.Combine(resources, "Views", "Pop.xml"), "<view name='Pop' manager='ScreenProbe' overlay='true'/>");
+		File.WriteAllText(Path.Combine(resources, "Strings", "English.xml"), "<strings><s path='Home/Go'>Go on</s></strings>");
+		File.WriteAllText(Path.Combine(resources, "Flow.xml"), "<flow start='Home'><location name='Home'><link name='Go' to='Next'/></location>"
+			+ "<location name='Next'><link name='Ask' to='Pop'/></location><location name='Pop'/></flow>");
+		File.WriteAllText(Path.Combine(resources, "Brain.xml"), "<DeepThoughtRoot><tickRelays/><events/><GUILayoutFacade/><LocalisationFacade/><FlowFacade/>"
+			+ "<resourceGroups boot='G'><group name='G'><view path='Views/Home'/><view path='Views/Next'/><view path='Views/Pop'/></group></resourceGroups></DeepThoughtRoot>");
+		game.Setup(resources, game.NewFolder());
+		new GameObject("DeepThought").AddComponent<DeepThoughtBehaviour>();
+		game.Frames(5);
+		Assert.True(DeepThoughtBehaviour.IsLoadFinished);
+	}
+}
