@@ -22,6 +22,12 @@ public static class MenuScene
 		TexturePackPrefab("heroPortraits", Resources.Load("heroPortraits_image", typeof(Texture2D)) as Texture2D, new Vector2(512f, 256f));
 		TexturePackPrefab("mapAreaAtlas_2", null, new Vector2(1024f, 1024f));
 
+		// The interface sounds, by clip name; they last across scenes.
+		GameObject sounds = new GameObject("GUISounds");
+		sounds.AddComponent<AudioSource>();
+		string[] clipNames = { "gui_back", "gui_map_highlight", "gui_navigate", "gui_select", "gui_sound_off", "gui_sound_on", "gui_start_game", "gui_upgrade_question_window", "hud_use_item" };
+		sounds.AddComponent<GUISounds>().audioClips = System.Array.ConvertAll(clipNames, name => Resources.Load(name, typeof(AudioClip)) as AudioClip);
+
 		BuildStages();
 		new GameObject("MenuScreenWiring").AddComponent<ScreenWiring>();
 	}
@@ -30,6 +36,9 @@ public static class MenuScene
 	public static void BuildStages()
 	{
 		// The game menu: the hero at the stage's place, the sidekick at PositionTwo.
+		// The menus' music, started once the copyright screen has gone.
+		new GameObject("SceneMusic").AddComponent<SceneMusicStarter>().sceneMusic = Resources.Load("menuMusic", typeof(AudioClip)) as AudioClip;
+
 		GameObject gameMenu = new GameObject("GameMenu");
 		gameMenu.transform.position = GAME_MENU_PLACE;
 		gameMenu.AddComponent<GameMenu>();

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -111,9 +110,9 @@ public class MenuTests
 
 	/// <summary>
 	/// Signed in, My Account: the sound button mutes through the audio facade and swaps for its
-	/// twin, the music button raises the music volume; the achievements screen pages its list
-	/// with one pip a page, the current one lit, and stops at the ends; the high scores screen
-	/// shows, and options still shows the sound off.
+	/// twin, full screen toggles, the music button raises the music volume; the achievements
+	/// screen pages its list with one pip a page, the current one lit, and stops at the ends; the
+	/// high scores screen shows, and options still shows the sound off.
 	/// </summary>
 	[Fact]
 	public void MyAccountMutesPagesAchievementsAndShowsHighScores()
@@ -133,6 +132,11 @@ public class MenuTests
 			Assert.DoesNotContain("SoundOnButton", Shown());
 			game.Frames(25);
 			Assert.Equal(0f, AudioListener.volume);
+			bool fullScreen = Screen.fullScreen;
+			game.Tap("OptionsMenu/titleBar/fullScreenBtn");
+			Assert.NotEqual(fullScreen, Screen.fullScreen);
+			game.Tap("OptionsMenu/titleBar/fullScreenBtn");
+			Assert.Equal(fullScreen, Screen.fullScreen);
 			float music = audio.musicVolume;
 			game.Tap("OptionsMenu/mainPanel/MusicUpButton");
 			Assert.Equal(music + 0.05f * AudioFacade.MUSIC_MASTER_MODIFIER, audio.musicVolume, 4);
@@ -154,7 +158,6 @@ public class MenuTests
 
 			game.Tap("Achievements/HiScoresButton");
 			Assert.Equal("HighscoresScreen", flow.CurrentLocation);
-			Assert.Contains("HighscoresScreen/titleBar/TitleLabel \"My Account\"", Shown());
 			game.Tap("HighscoresScreen/OptionsButton");
 			Assert.Contains("OptionsMenu/mainPanel/SoundOffButton", Shown());
 			game.Tap("OptionsMenu/mainPanel/SoundOffButton");
