@@ -115,6 +115,7 @@ public static class Scenes
 		PickupPrefab("HealthPickup", ESpecialType.HEALING);
 		PickupPrefab("PowerPickup", ESpecialType.POWER_BOOST);
 		PickupPrefab("SpeedPickup", ESpecialType.SPEED_BOOST);
+		PickupPrefab("InvincibilityPickup", ESpecialType.INVINCIBILITY);
 		PickupPrefab("ItemPickup", null);
 	}
 
@@ -265,11 +266,13 @@ public static class Scenes
 		return body.transform.Find("root/waist/middleSpine/rightArm/rightElbow/rightWrist");
 	}
 
+	// Narrower than the half unit that a close-range enemy stops short of its target, so that its line of sight
+	// starts outside the target's body.
 	static void Capsule(GameObject body)
 	{
 		CapsuleCollider capsule = body.AddComponent<CapsuleCollider>();
 		capsule.center = Vector3.up;
-		capsule.radius = 0.5f;
+		capsule.radius = 0.3f;
 		capsule.height = 2f;
 		capsule.direction = 1;
 	}
@@ -383,6 +386,10 @@ public static class Scenes
 		Armour armour = prefab.AddComponent<Armour>();
 		armour.defenseProperties.specialResistances = new SpecialEffect[0];
 		Capsule(prefab);
+		// As narrow as the capsule; the controller that PlayerController adds itself is half a unit round.
+		CharacterController body = prefab.AddComponent<CharacterController>();
+		body.center = Vector3.up;
+		body.radius = 0.3f;
 		PlayerController hero = prefab.AddComponent<PlayerController>();
 		hero.coreTransform = waist;
 		hero.firingTargetTags = new string[] { "Enemy", "Brain" };
@@ -458,6 +465,7 @@ public static class Scenes
 	static void PickupPrefab(string name, ESpecialType? effect)
 	{
 		GameObject prefab = Prefab(name, name);
+		prefab.tag = "Pickup";
 		prefab.layer = LayerMask.NameToLayer("Ignore Raycast");
 		BoxCollider trigger = prefab.AddComponent<BoxCollider>();
 		trigger.isTrigger = true;

@@ -261,9 +261,9 @@ public class EnemyWaveManager : WaveManager
 		if(Facades<GameFacade>.Instance != null) {
 			//Make sure arrays are assigned before trying to clean stuff up.
 			currentWave = waves[currentWaveIdx];
-			//End the current wave via the game facade after cleaning up.
-			reset();
+			//End the current wave via the game facade, which reads the wave's time, then clean up.
 			Facades<GameFacade>.Instance.endLevel(false);
+			reset();
 		} else {
 			base.endOfWave();
 		}

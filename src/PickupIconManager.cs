@@ -17,7 +17,8 @@ public class PickupIconManager : IconManager
 	{
 		base.startTracking(objectToTrack, cameraToUseForTracking);
 
-		// Item pickups carry the item's name, effect pickups the prefab's name.
+		// Item pickups carry the item's name, effect pickups the prefab's name. An effect pickup
+		// takes its name in its Start, which a pickup placed this frame has not run yet.
 		ItemPickup itemPickup = objectToTrack.GetComponent<ItemPickup>();
 		SpecialEffectPickup effectPickup = objectToTrack.GetComponent<SpecialEffectPickup>();
 		if(itemPickup != null)
@@ -26,7 +27,7 @@ public class PickupIconManager : IconManager
 		}
 		else if(effectPickup != null)
 		{
-			itemIcon.setItemIcon(effectPickup.itemName);
+			itemIcon.setItemIcon(objectToTrack.name.Replace("(Clone)", string.Empty));
 		}
 	}
 

@@ -596,6 +596,8 @@ namespace UnityEngine
 					if (a.m_GameObject == b.m_GameObject) continue;
 					Rigidbody ra = a.attachedRigidbody;
 					if (ra != null && ra == b.attachedRigidbody) continue;
+					// As in the engine, a trigger pair needs a rigidbody or a character controller on one side.
+					if (ra == null && b.attachedRigidbody == null && !(a is CharacterController) && !(b is CharacterController)) continue;
 					if (!boxes[i].Intersects(boxes[j])) continue;
 					now[PairKey(a, b)] = new KeyValuePair<Collider, Collider>(a, b);
 				}
