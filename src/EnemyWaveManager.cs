@@ -261,9 +261,9 @@ public class EnemyWaveManager : WaveManager
 		if(Facades<GameFacade>.Instance != null) {
 			//Make sure arrays are assigned before trying to clean stuff up.
 			currentWave = waves[currentWaveIdx];
-			//End the current wave via the game facade, which reads the wave's time, then clean up.
-			Facades<GameFacade>.Instance.endLevel(false);
+			//End the current wave via the game facade after cleaning up.
 			reset();
+			Facades<GameFacade>.Instance.endLevel(false);
 		} else {
 			base.endOfWave();
 		}
