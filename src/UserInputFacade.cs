@@ -15,6 +15,9 @@ public class UserInputFacade : Neuron {
 	
 	private LocalisationNode _keybindings;
 	
+	private BluetoothController _bluetoothController;
+	private bool _bluetoothActive;
+	
 	public UserInputFacade (Neuron parent, CreationParameters parameters) : base(parent, parameters){
 		
 	}
@@ -57,11 +60,32 @@ public class UserInputFacade : Neuron {
         AddKey("select");
         AddKey("back");
 
+		// The pad's buttons in BluetoothController's order, each a release char then a press char.
+		_bluetoothController = new BluetoothController(_keybindings.GetStringOrEmpty("bluetooth").Split(new char[]{'|'}));
+
         Facades<UserInputFacade>.Register(this);
+
+		Neuron tickRelayList = Facades<DeepThoughtRoot>.Instance.GetTickRelayList();
+		Relay tickRelay = Extensions.CreateNode(getName() + "_relay", "relay", tickRelayList, string.Empty) as Relay;
+		tickRelay.SetTarget(this);
 	}
 	
 	private void update()
 	{
+		_bluetoothController.Update();
+		// While the pad is active it drives the overrides each tick; the tick it goes inactive clears them.
+		if (_bluetoothController.isActive || _bluetoothActive)
+		{
+			_bluetoothActive = _bluetoothController.isActive;
+			up = _bluetoothActive && _bluetoothController.upKeyDown;
+			down = _bluetoothActive && _bluetoothController.downKeyDown;
+			left = _bluetoothActive && _bluetoothController.leftKeyDown;
+			right = _bluetoothActive && _bluetoothController.rightKeyDown;
+			fire = _bluetoothActive && _bluetoothController.aKeyDown;
+			melee = _bluetoothActive && _bluetoothController.bKeyDown;
+			select = _bluetoothActive && _bluetoothController.selectKeyPress;
+			back = _bluetoothActive && _bluetoothController.startKeyPress;
+		}
 	}
 	
 	private void AddKey(string key)

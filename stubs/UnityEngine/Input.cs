@@ -36,6 +36,8 @@ namespace UnityEngine
 			foreach (KeyCode k in s_Previous) if (!s_Held.Contains(k)) s_Up.Add(k);
 			s_Previous = new HashSet<KeyCode>(s_Held);
 			s_InputString = s_PendingString;
+			// A character key (a-z, 0-9, space) going down types its character; KeyCode holds it as its value.
+			foreach (KeyCode k in s_Down) if ((k >= KeyCode.A && k <= KeyCode.Z) || (k >= KeyCode.Alpha0 && k <= KeyCode.Alpha9) || k == KeyCode.Space) s_InputString += (char)k;
 			s_PendingString = "";
 		}
 
