@@ -199,6 +199,34 @@ public static class Scenes
 		starter.levelMusic = Resources.Load("Audio/Music_" + levelName, typeof(AudioClip)) as AudioClip;
 
 		new GameObject("LoadingScreenClearer").AddComponent<LoadingScreenClearer>();
+
+		// One camera zone of each kind, a few units from the start: the plain zone hands the camera to its own
+		// (east), the pivot turns from where it stands (west), the magnet pulls towards its centre (north) and the
+		// tunnel rides its waypoints (south).
+		CameraZone zone = Zone<CameraZone>("CameraZone", new Vector3(9f, 1f, 0f), new Vector3(6f, 2f, 6f));
+		GameObject zoneCamera = Child(zone.gameObject, "ZoneCamera", new Vector3(0f, 8f, -8f));
+		zoneCamera.transform.LookAt(zone.transform.position);
+		zoneCamera.AddComponent<Camera>().enabled = false;
+		zone.cameraTransform = zoneCamera.transform;
+		CameraZonePivot pivot = Zone<CameraZonePivot>("CameraZonePivot", new Vector3(-9f, 1f, 0f), new Vector3(6f, 2f, 6f));
+		pivot.cameraTransform = Child(pivot.gameObject, "Pivot", new Vector3(-6f, 6f, -6f)).transform;
+		Zone<CameraZoneMagnet>("CameraZoneMagnet", new Vector3(0f, 1f, 9f), new Vector3(6f, 2f, 6f));
+		CameraZoneTunnel tunnel = Zone<CameraZoneTunnel>("CameraZoneTunnel", new Vector3(2f, 1f, -11f), new Vector3(6f, 2f, 10f));
+		tunnel.waypoints = new Transform[4];
+		for (int i = 0; i < tunnel.waypoints.Length; i++)
+			tunnel.waypoints[i] = Child(tunnel.gameObject, "Waypoint_" + (i + 1).ToString("D2"), new Vector3(0f, 3f, 4f - i * 8f / 3f)).transform;
+	}
+
+	// A trigger box, out of the rays' way like the pickups, that the hero's controller walks into.
+	static T Zone<T>(string name, Vector3 position, Vector3 size) where T : CameraZone
+	{
+		GameObject zone = new GameObject(name);
+		zone.transform.position = position;
+		zone.layer = LayerMask.NameToLayer("Ignore Raycast");
+		BoxCollider trigger = zone.AddComponent<BoxCollider>();
+		trigger.isTrigger = true;
+		trigger.size = size;
+		return zone.AddComponent<T>();
 	}
 
 	// The level names, as the level data lists them.

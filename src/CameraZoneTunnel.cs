@@ -57,6 +57,7 @@ public class CameraZoneTunnel : CameraZone {
 	}
 
 	protected override void OnTriggerEnter() {
+		findPlayer(); // the player may spawn after Start
 		base.OnTriggerEnter();
 		isPlayerInside = true;
 		
