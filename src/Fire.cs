@@ -15,7 +15,7 @@ public class Fire : Effect {
 	/// </summary>
 	public override bool update(GameObject affectedObject, float currentEffectTime, int weaponDamage) {
 		float value = currentEffectTime % FIRE_FREQUENCY;
-		if (value + Time.deltaTime > FIRE_FREQUENCY) {
+		if (value + Time.deltaTime >= FIRE_FREQUENCY) {
 			Actor reciever = affectedObject.GetComponent<Actor>();
 			if (reciever != null) {
 				SpecialEffect.applySpecialDamage (Mathf.CeilToInt(FIRE_DAMAGE_RATIO * weaponDamage), reciever, DAMAGE_START_COLOUR, DAMAGE_END_COLOUR);

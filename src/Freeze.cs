@@ -24,14 +24,14 @@ public class Freeze : Effect {
 	}
 
 	/// <summary>
-	/// The reverse of SpeedBoost: halves movement and adds half again to the delay between ranged
-	/// shots. endEffect must undo exactly the same amounts.
+	/// The reverse of SpeedBoost: halves movement, whatever the actor's own speed ratio, and adds half
+	/// again to the delay between ranged shots. endEffect undoes exactly the same.
 	/// </summary>
 	public override void startEffect (GameObject affectedObject) {
 		Actor actor = affectedObject.GetComponent<Actor>();
 		if (actor != null) {
 			actor.attackEffects.rangedAttackRateOfFire += 0.5f;
-			actor.armourEffects.speedDecimal -= 0.5f;
+			actor.armourEffects.speedDecimal = (actor.armourEffects.speedDecimal - 1f) * 0.5f;
 			actor.resetSpeed ();
 		}
 	}
@@ -40,7 +40,7 @@ public class Freeze : Effect {
 		Actor actor = affectedObject.GetComponent<Actor>();
 		if (actor != null) {
 			actor.attackEffects.rangedAttackRateOfFire -= 0.5f;
-			actor.armourEffects.speedDecimal += 0.5f;
+			actor.armourEffects.speedDecimal = actor.armourEffects.speedDecimal * 2f + 1f;
 			actor.resetSpeed ();
 		}
 	}

@@ -103,13 +103,24 @@ namespace UnityEngine
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { }
 
-		// No one types into a field here: it gives back the text it was given.
+		// A press inside a named field focuses it (elsewhere, unfocuses); the focused field takes what is
+		// typed this frame, backspace taking a character off.
 		public static string TextField(Rect position, string text) { return TextField(position, text, null); }
 		public static string TextField(Rect position, string text, int maxLength) { return TextField(position, text, null); }
 		public static string TextField(Rect position, string text, GUIStyle style)
 		{
+			string name = s_NextControlName;
 			s_NextControlName = null;
-			return text;
+			if (Input.GetMouseButtonDown(0))
+			{
+				Vector3 mouse = Input.mousePosition;
+				bool inside = position.Contains(new Vector2(mouse.x, Screen.height - mouse.y));
+				if (inside && name != null) s_Focused = name;
+				else if (!inside && s_Focused == name) s_Focused = "";
+			}
+			if (name == null || s_Focused != name) return text;
+			if (Input.GetKeyDown(KeyCode.Backspace) && text.Length > 0) text = text.Substring(0, text.Length - 1);
+			return text + Input.inputString;
 		}
 		public static string TextField(Rect position, string text, int maxLength, GUIStyle style) { return TextField(position, text, style); }
 

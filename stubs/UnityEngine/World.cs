@@ -227,6 +227,8 @@ namespace UnityEngine
 				}
 				foreach (MonoBehaviour mb in LiveScripts())
 					if (Running(mb) && mb.m_Started) Call(mb, "LateUpdate");
+				foreach (MonoBehaviour mb in LiveScripts())
+					if (Running(mb) && mb.m_Started) Call(mb, "OnGUI");
 				Triggers();
 				RunCoroutines(true);
 				FlushDestroyQueue();

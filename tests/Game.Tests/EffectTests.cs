@@ -1,0 +1,262 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Special effects, expendable items, turrets and pickups in play. Most tests stand the hero and
+/// Grunts, from the prefabs that the boot scene registers, on a ground as a level's; the pickup
+/// test plays the first wave.
+/// </summary>
+public class EffectTests
+{
+	private const float FRAME_RATE = 30;
+
+	/// <summary>
+	/// Hit by an attack that carries the effect, as a weapon's shot applies it: it starts, ticks
+	/// and ends at its time (a Grunt 40 units from the hero, or the hero for auto fire).
+	/// </summary>
+	[Theory]
+	[InlineData(ESpecialType.FIRE, false, 3f, "lost 20", "lost 24")]
+	[InlineData(ESpecialType.ACID, false, 6f, "lost 15", "lost 18")]
+	[InlineData(ESpecialType.FREEZE, false, 3f, "speed x0.5, fire delay +0.5", "speed x1, fire delay +0")]
+	[InlineData(ESpecialType.DANCE_FRENZY, false, 4f, "dancing True, held True", "dancing False, held False")]
+	[InlineData(ESpecialType.AUTO_TARGETING, true, 15f, "auto fire True", "auto fire False")]
+	public void AttackEffectStartsTicksAndEnds(ESpecialType type, bool onHero, float seconds, string during, string after)
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			Actor hero = World(game);
+			Actor target = onHero ? hero : Grunt(new Vector3(0, 0, 40));
+			game.Frames(2);
+			float speed = Speed(target);
+			Hit(target, type, 20);
+			int health = target.currentHealth;
+			Vector3 position = target.transform.position;
+
+			Seconds(game, seconds - 0.1f);
+			Assert.Equal(during, Probe(type, target, health, speed, position));
+			Seconds(game, 1.6f);
+			Assert.Equal(after, Probe(type, target, health, speed, position));
+		}
+	}
+
+	/// <summary>
+	/// The same effect again does not stack: it carries on from its reset time, so it ends that
+	/// much later (hit again at 2.5 s; acid keeps its tick's phase, the rest start again).
+	/// </summary>
+	[Theory]
+	[InlineData(ESpecialType.FIRE, false, 5.5f)]
+	[InlineData(ESpecialType.ACID, false, 8f)]
+	[InlineData(ESpecialType.FREEZE, false, 5.5f)]
+	[InlineData(ESpecialType.DANCE_FRENZY, false, 6.5f)]
+	[InlineData(ESpecialType.AUTO_TARGETING, true, 17.5f)]
+	public void EffectHitAgainRunsOnFromItsResetTime(ESpecialType type, bool onHero, float endSeconds)
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			Actor hero = World(game);
+			Actor target = onHero ? hero : Grunt(new Vector3(0, 0, 40));
+			game.Frames(2);
+			Hit(target, type, 1);
+			Seconds(game, 2.5f);
+			Hit(target, type, 1);
+
+			Seconds(game, endSeconds - 2.6f);
+			Assert.True(HasVisual(target, type), type + " ended early");
+			Seconds(game, 0.4f);
+			Assert.False(HasVisual(target, type), type + " still on");
+		}
+	}
+
+	/// <summary>
+	/// A grenade used by the hero is spent, flies and blows up on the Grunt it lands by, not on
+	/// one further off. Used at zero, as from a pickup, it still works and the count stays 0.
+	/// </summary>
+	[Fact]
+	public void ItemUsedIsSpentAndStillWorksAtZero()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			PlayerController hero = (PlayerController)World(game);
+			// The hero aims at nothing in its first two seconds, so it throws 8 units ahead.
+			Seconds(game, 1);
+			Actor near = Grunt(hero.transform.forward * 8);
+			Actor far = Grunt(hero.transform.forward * 20);
+			game.Frames(1);
+			int health = near.currentHealth;
+			Facades<ExpendableItemFacade>.Instance.gainItem("Grenade");
+			Assert.Equal(1, Owned("Grenade"));
+
+			hero.useItem("Grenade");
+			Assert.Equal(0, Owned("Grenade"));
+			Seconds(game, 0.5f);
+			hero.useItem("Grenade");
+			Assert.Equal(0, Owned("Grenade"));
+			Seconds(game, 0.7f);
+			Assert.Equal(health - 60, near.currentHealth);
+			Seconds(game, 0.5f);
+			Assert.True(near.IsDead);
+			Assert.Equal(health, far.currentHealth);
+		}
+	}
+
+	/// <summary>
+	/// A placed turret waits while the only Grunt is out of its weapon's range (30), then shoots
+	/// one that comes close: the hero's shot (25), set alight, or a missile for double.
+	/// </summary>
+	[Theory]
+	[InlineData("TurretGun", 25, false)]
+	[InlineData("TurretFire", 25, true)]
+	[InlineData("TurretMissile", 50, false)]
+	public void TurretShootsItsKindOfShotAtAGruntInRangeOnly(string item, int damage, bool alight)
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			PlayerController hero = (PlayerController)World(game);
+			Actor far = Grunt(new Vector3(0, 0, -60));
+			game.Frames(2);
+			int health = far.currentHealth;
+			hero.useItem(item);
+			Transform turret = ((Turret)UnityEngine.Object.FindObjectOfType(typeof(Turret))).transform;
+			Seconds(game, 2);
+			Assert.DoesNotContain("Turret [" + item + "]: Targeting", game.Log);
+
+			// Close by, where the shots' spread still hits.
+			Actor near = Grunt(turret.position + new Vector3(0, 0, 4));
+			game.Frames(1);
+			for(int i = 0; i < 5 * FRAME_RATE && near.currentHealth == health; i++)
+			{
+				game.Frames(1);
+			}
+			Assert.Equal(health - damage, near.currentHealth);
+			game.Frames(2);
+			Assert.Equal(alight, HasVisual(near, ESpecialType.FIRE));
+			Assert.Equal(health, far.currentHealth);
+		}
+	}
+
+	/// <summary>
+	/// In the first wave, the hero walks into a power pickup and uses it at once, as the HUD's item
+	/// button does: the boost starts on the hero and ends six seconds later. (Here the Grunts also
+	/// collect pickups, so the stored item can change from one frame to the next.)
+	/// </summary>
+	[Fact]
+	public void PickupEffectStartsAndEndsOnTheHero()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			game.Boot();
+			StartFirstWave(game);
+			PlayerController hero = PlayerController.Instance;
+			float damage = hero.attackEffects.rangedAttackDamage;
+			Vector3 spot = hero.transform.position + new Vector3(0, 0, 3);
+			PrefabSpawner.Spawn(Resources.Load("PowerPickup") as GameObject, spot, Quaternion.identity);
+			game.Frames(1);
+			hero.transform.position = spot;
+			game.Frames(1);
+			Assert.Equal("PowerPickup", PickupManager.Instance.getCurrentItemName());
+
+			PickupManager.Instance.useStoredItem(hero.gameObject);
+			Assert.Equal(PickupManager.NO_ITEM_STORED, PickupManager.Instance.getCurrentItemName());
+			game.Frames(1);
+			Assert.Equal(damage + 1, hero.attackEffects.rangedAttackDamage, 3);
+			Seconds(game, 6);
+			Assert.Equal(damage, hero.attackEffects.rangedAttackDamage, 3);
+			Assert.Empty(game.Errors);
+		}
+	}
+
+	/// <summary>
+	/// The game booted, then a ground as a level's and the hero made as LevelStarter makes it.
+	/// </summary>
+	private static Actor World(GameHarness game)
+	{
+		game.Boot();
+		GameObject ground = new GameObject("Ground");
+		ground.transform.position = new Vector3(0, -0.5f, 0);
+		ground.AddComponent<BoxCollider>().size = new Vector3(200, 1, 200);
+		return Facades<PlayerDataFacade>.Instance.getPlayer(new GameObject("PlayerStart").transform).GetComponent<Actor>();
+	}
+
+	private static Actor Grunt(Vector3 position)
+	{
+		return PrefabSpawner.Spawn(Resources.Load("Enemies/Grunt") as GameObject, position, Quaternion.identity).GetComponent<Actor>();
+	}
+
+	private static void Hit(Actor target, ESpecialType type, int damage)
+	{
+		RangedAttack attack = new RangedAttack();
+		attack.primaryDamage = damage;
+		attack.specialEffects = new SpecialEffect[] { new SpecialEffect() { specialType = type, decimalChance = 1 } };
+		Weapon.rangedAttackHit(true, target.gameObject, attack, Vector3.forward);
+	}
+
+	/// <summary>
+	/// What the effect changes on its target, as text.
+	/// </summary>
+	private static string Probe(ESpecialType type, Actor target, int health, float speed, Vector3 position)
+	{
+		switch(type)
+		{
+		case ESpecialType.FREEZE:
+			return "speed x" + (Speed(target) / speed).ToString("0.##") + ", fire delay +" + target.attackEffects.rangedAttackRateOfFire;
+		case ESpecialType.DANCE_FRENZY:
+			return "dancing " + target.animation.IsPlaying("gangnam") + ", held " + (target.transform.position == position);
+		case ESpecialType.AUTO_TARGETING:
+			return "auto fire " + ((PlayerController)target).AutoFire;
+		default:
+			return "lost " + (health - target.currentHealth);
+		}
+	}
+
+	private static float Speed(Actor actor)
+	{
+		NavMeshAgent agent = actor.GetComponent<NavMeshAgent>();
+		return agent == null ? 0 : agent.speed;
+	}
+
+	/// <summary>
+	/// SpecialEffect hangs the effect's visual (or its placeholder) on the target's core.
+	/// </summary>
+	private static bool HasVisual(Actor target, ESpecialType type)
+	{
+		return Array.Exists(target.coreTransform.GetComponentsInChildren<Transform>(), t => t.name.Contains(type.ToString()));
+	}
+
+	private static int Owned(string item)
+	{
+		return Facades<ExpendableItemFacade>.Instance.getItems().Find(i => i.GetName() == item).numberOwned;
+	}
+
+	private static void Seconds(GameHarness game, float seconds)
+	{
+		game.Frames(Mathf.RoundToInt(seconds * FRAME_RATE));
+	}
+
+	/// <summary>
+	/// From the intro menu to the first wave of the first level, by the buttons.
+	/// </summary>
+	private static void StartFirstWave(GameHarness game)
+	{
+		Until(game, () => Facades<FlowFacade>.Instance.CurrentLocation == "IntroMenu");
+		game.Frames(5);
+		game.Tap("IntroMenu/PlayButton");
+		game.Tap("GameMenu/PlayButton");
+		game.Tap("LevelSelect/CityButton");
+		game.Tap("WaveSelect/Background/Button01");
+		// The bonus countdown, or the bonus screen when a bonus is due.
+		game.Tap(Scenes.FindScreenPoint("GameplayBonusCountdown/SubmitButton") != null ? "GameplayBonusCountdown/SubmitButton" : "GameplayBonusScreen/NextBonusButton");
+		Until(game, () => Scenes.FindScreenPoint("BuildingScreen/ContinueButton") != null);
+		game.Tap("BuildingScreen/ContinueButton");
+		Until(game, () => PlayerController.Instance != null);
+	}
+
+	private static void Until(GameHarness game, Func<bool> done)
+	{
+		for(int i = 0; i < GameHarness.FRAME_LIMIT && !done(); i++)
+		{
+			game.Frames(1);
+		}
+		Assert.True(done(), "not reached in " + GameHarness.FRAME_LIMIT + " frames");
+	}
+}

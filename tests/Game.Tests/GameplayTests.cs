@@ -1,0 +1,476 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Played from the intro menu by the buttons to City wave 01 (the shortest wave in the level data),
+/// then frames, held keys and taps; the fights' rules on actors placed in the boot scene.
+/// </summary>
+public class GameplayTests
+{
+	private const string RESULTS = "EndOfWave/BackgroundHolder/Background/";
+
+	/// <summary>
+	/// A shot from the hero's weapon flies to the enemy, takes its primary damage off and goes back
+	/// to the cache; it passes its own side, stops at scenery and spares what it does not target.
+	/// </summary>
+	[Fact]
+	public void ShotDamagesOnlyTheEnemyItReaches()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			game.Boot();
+			Enemy enemy = Henchman(10f);
+			enemy.enabled = false;
+			PlayerController hero = Hero(new Vector3(0f, 0f, 5f));
+			hero.enabled = false;
+			Weapon weapon = Facades<WeaponFacade>.Instance.GetWeapon("Weapon_01").getInstance().GetComponent<Weapon>();
+			weapon.transform.position = Vector3.up;
+			RangedAttack attack = weapon.generateBaseRangedAttack();
+			attack.targetTags = hero.firingTargetTags;
+			// Spot on, without the spread of a real aim.
+			attack.aimingAccuracy = 1000f;
+
+			Shoot(game, weapon, attack, enemy);
+			int health = enemy.startingHealth - (int)attack.primaryDamage;
+			Assert.Equal(health, enemy.currentHealth);
+			Assert.Equal(hero.startingHealth, hero.currentHealth);
+
+			GameObject wall = new GameObject("Wall");
+			wall.transform.position = new Vector3(0f, 1f, 8f);
+			wall.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 0.5f);
+			Shoot(game, weapon, attack, enemy);
+			Assert.Equal(health, enemy.currentHealth);
+
+			GameObject.Destroy(wall);
+			attack.targetTags = new string[] { "Brain" };
+			Shoot(game, weapon, attack, enemy);
+			Assert.Equal(health, enemy.currentHealth);
+		}
+	}
+
+	/// <summary>
+	/// Within melee reach a fighter strikes, further off it shoots (told apart by the damage dealt):
+	/// the enemy's AI as it fights the hero, and the hero's held fire.
+	/// </summary>
+	[Fact]
+	public void MeleeWithinReachShotsBeyond()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			game.Boot();
+			GameObject ground = new GameObject("Ground");
+			ground.transform.position = new Vector3(0f, -0.5f, 0f);
+			ground.AddComponent<BoxCollider>().size = new Vector3(200f, 1f, 200f);
+			PlayerController hero = Hero(Vector3.zero);
+			Enemy enemy = Henchman(1f);
+			// After its first frame, whose init lets it move again.
+			game.Frames(1);
+			enemy.setCanMove(false);
+
+			Assert.Equal(Damage(enemy, true), Hurt(game, hero));
+			enemy.transform.position = new Vector3(0f, 0f, 6f);
+			Assert.Equal(Damage(enemy, false), Hurt(game, hero));
+
+			enemy.enabled = false;
+			EnginePlayer.SetKey(KeyCode.Space, true);
+			Assert.Equal(Damage(hero, false), Hurt(game, enemy));
+			hero.transform.position = new Vector3(0f, 0f, 5f);
+			Until(game, () => Shots == 0, 60, "the shots to land");
+			Assert.Equal(Damage(hero, true), Hurt(game, enemy));
+		}
+	}
+
+	/// <summary>
+	/// With fire held the hero and ally clear the wave. Each enemy killed counts, on the HUD and in
+	/// the statistics; the wave ends only when none is left, in the results with the ranks and
+	/// currency it earned, and "Next Wave" plays the next.
+	/// </summary>
+	[Fact]
+	public void WaveEndsWhenItsEnemiesAreDeadWithTheRanksItEarned()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			StartWave(game);
+			float begun = Time.time;
+			EnemyWaveManager waves = EnemyWaveManager.Instance;
+			PlayerController hero = PlayerController.Instance;
+			int currency = 0, left = 0;
+			string hud = null;
+			EnginePlayer.SetKey(KeyCode.Space, true);
+			for(int i = 0; i < GameHarness.FRAME_LIMIT && Location == "HUD"; i++)
+			{
+				currency = Currency;
+				hud = Shown;
+				left = 0;
+				foreach(Enemy enemy in GameObject.FindObjectsOfType(typeof(Enemy)))
+				{
+					left += enemy.IsDead ? 0 : 1;
+				}
+				game.Frames(1);
+			}
+			EnginePlayer.SetKey(KeyCode.Space, false);
+
+			Assert.Equal("EndOfWave", Location);
+			Assert.Equal(0, left);
+			int total = waves.totalNumber;
+			Assert.Contains("HUD/AllyBackground/enemyCountLbl \"" + total + "/" + total + "\"", hud);
+			Assert.Contains("HUD/WaveInfoPanel/NumberLabel \"Complete\"", hud);
+			Assert.Equal(total, Stat("Global", "enemiesDefeated"));
+
+			float health = (float)hero.currentHealth / hero.startingHealth;
+			int survival = health >= 0.75f ? 3 : health >= 0.5f ? 2 : health >= 0.25f ? 1 : 0;
+			int pickups = Mathf.Min(3, Stat("City", "pickupsCollected"));
+			Assert.True(Time.time - begun < 90f, "a wave under 90 seconds has the best time rank");
+			int[] ranks = { survival, 3, pickups, (survival + 3 + pickups) / 3 };
+			Assert.Equal(ranks, Ranks);
+			List<string> medals = new List<string>();
+			string[] names = { "Survival", "Time", "Pickup", "Overall" };
+			for(int i = 0; i < ranks.Length; i++)
+			{
+				if(ranks[i] > 0)
+				{
+					medals.Add(RESULTS + names[i] + "Medal_0" + ranks[i]);
+				}
+			}
+			Assert.Equal(medals, Paths(Shown, RESULTS, "Medal_"));
+			Assert.Equal(currency + 8 + ranks[3], Currency);
+
+			game.Frames(15);
+			game.Tap("EndOfWave/NextLevelButton");
+			Assert.Equal("HUD", Location);
+			Assert.Contains("HUD/WaveInfoPanel/NumberLabel \"02\"", Shown);
+			Until(game, () => waves.isActive && waves.currentWaveTime > 1f, 300, "wave 02 to run");
+			Assert.Equal(1, waves.currentWaveIdx);
+		}
+	}
+
+	/// <summary>
+	/// The hero's death fails the wave: the HUD says so, a hint leads away, and the results show
+	/// no ranks, pay nothing and leave the next wave locked.
+	/// </summary>
+	[Fact]
+	public void HerosDeathLosesTheWaveWithoutRanks()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			StartWave(game);
+			game.Frames(30);
+			int currency = Currency;
+			PlayerController.Instance.takeDamage(PlayerController.Instance.currentHealth);
+			game.Frames(1);
+			Assert.Contains("HUD/WaveInfoPanel/NumberLabel \"Failed\"", Shown);
+			Until(game, () => Location != "HUD", 300, "the lost wave to end");
+
+			Assert.Equal("LeadAwayScreen", Location);
+			Assert.Equal(new int[] { -1, -1, -1, -1 }, Ranks);
+			game.Tap("LeadAwayScreen/RefuseButton");
+			Assert.Equal("EndOfWave", Location);
+			string results = Shown;
+			Assert.Empty(Paths(results, RESULTS, "Medal_"));
+			Assert.Contains("EndOfWave/NextLevelDisabledButton", results);
+			Assert.Equal(currency, Currency);
+			Assert.True(Facades<PlayerDataFacade>.Instance.getIsWaveLocked(2, "City"));
+		}
+	}
+
+	/// <summary>
+	/// Job 9: a key moves the hero across the view, and the camera follows.
+	/// </summary>
+	[Fact]
+	public void HeroMovesWithTheKeysAndTheCameraFollows()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			StartWave(game);
+			Transform hero = PlayerController.Instance.transform;
+			Vector3 start = hero.position, view = Camera.main.transform.position;
+			Hold(game, KeyCode.D, 30);
+			Vector3 moved = hero.position - start;
+			Assert.True(moved.x > 0.3f && Mathf.Abs(moved.z) < moved.x / 3f, "D moved the hero by " + moved);
+			Assert.True(Camera.main.transform.position.x - view.x > moved.x / 2f, "the camera stayed at " + view);
+		}
+	}
+
+	/// <summary>
+	/// Job 10: enemies, henchman and brain alike, come in at the entry point's spawn points away
+	/// from the hero, and close in.
+	/// </summary>
+	[Fact]
+	public void EnemiesSpawnAtTheEntryPointsAndChase()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			StartWave(game);
+			PlayerRelativeEntryPoint entry = (PlayerRelativeEntryPoint)GameObject.FindObjectOfType(typeof(PlayerRelativeEntryPoint));
+			Vector3 hero = PlayerController.Instance.transform.position;
+			Dictionary<string, Enemy> first = new Dictionary<string, Enemy>();
+			Dictionary<Enemy, float> spawned = new Dictionary<Enemy, float>(), closest = new Dictionary<Enemy, float>();
+			for(int i = 0, end = 600; i < end; i++)
+			{
+				game.Frames(1);
+				foreach(Enemy enemy in GameObject.FindObjectsOfType(typeof(Enemy)))
+				{
+					if(!first.ContainsKey(enemy.tag))
+					{
+						SpawnPoint point = Array.Find(entry.spawnPoints, p => p.objectsSpawned.Contains(enemy.gameObject));
+						Assert.Equal(point.spawnTransform.position, enemy.transform.position);
+						first[enemy.tag] = enemy;
+						spawned[enemy] = closest[enemy] = Vector3.Distance(hero, enemy.transform.position);
+						Assert.InRange(spawned[enemy], entry.minDistanceFromPlayer, entry.maxDistanceFromPlayer);
+						end = first.Count == 2 ? i + 90 : end;
+					}
+				}
+				foreach(Enemy enemy in first.Values)
+				{
+					closest[enemy] = Mathf.Min(closest[enemy], Vector3.Distance(hero, enemy.transform.position));
+				}
+			}
+			Assert.Equal(2, first.Count);
+			foreach(Enemy enemy in first.Values)
+			{
+				Assert.True(closest[enemy] < spawned[enemy] - 1f, enemy.tag + " stayed away");
+			}
+		}
+	}
+
+	/// <summary>
+	/// Job 12: the ally keeps its place at the hero's side as the hero walks, and while the hero
+	/// holds fire it fights and kills.
+	/// </summary>
+	[Fact]
+	public void AllyFightsBesideTheHero()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			StartWave(game);
+			PlayerController hero = PlayerController.Instance;
+			Transform ally = AllyManager.Instance.getAllyInstance().transform;
+			Hold(game, KeyCode.D, 90);
+			Until(game, () => EnemyWaveManager.Instance.numSpawnedDead > 0, 900, "kill by the ally");
+			Until(game, () => Array.Exists(hero.allyPositions, place => Vector3.Distance(place.allyPositionTransform.position, ally.position) < 0.5f), 300, "ally at the hero's side");
+		}
+	}
+
+	/// <summary>
+	/// Job 13: the HUD shows the hero's and ally's health in chevrons (one for each fifteenth) and
+	/// the wave as it starts.
+	/// </summary>
+	[Fact]
+	public void HudShowsHealthAndWave()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			StartWave(game);
+			string start = Shown;
+			Assert.Equal(15, Paths(start, "HUD/Background/", "Chevron").Count);
+			Assert.Equal(15, Paths(start, "HUD/AllyBackground/", "Chevron").Count);
+			PlayerController hero = PlayerController.Instance;
+			hero.takeDamage(hero.startingHealth * 2 / 5);
+			game.Frames(1);
+			Assert.Equal(9, Paths(Shown, "HUD/Background/", "Chevron").Count);
+			Assert.Contains("HUD/WaveInfoPanel/WaveNumberLabel \"Wave\"", start);
+			Assert.Contains("HUD/WaveInfoPanel/NumberLabel \"01\"", start);
+		}
+	}
+
+	/// <summary>
+	/// Job 14: the HUD's pause button stops the wave; the pause menu's buttons resume it, and quit
+	/// to the menu.
+	/// </summary>
+	[Fact]
+	public void PauseStopsTheWaveUntilResumedOrQuit()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			StartWave(game);
+			EnemyWaveManager waves = EnemyWaveManager.Instance;
+			game.Frames(30);
+			game.Tap("HUD/PauseButton");
+			Assert.Equal("PauseMenu", Location);
+			float time = waves.currentWaveTime;
+			game.Frames(30);
+			Assert.Equal(time, waves.currentWaveTime);
+
+			game.Tap("PauseMenu/Background/ContinueButton");
+			Assert.Equal("HUD", Location);
+			game.Frames(30);
+			Assert.True(waves.currentWaveTime > time + 0.5f, "the wave stayed paused");
+
+			game.Tap("HUD/PauseButton");
+			game.Tap("PauseMenu/Background/MenuButton");
+			Until(game, () => Scenes.FindScreenPoint("BuildingScreen/ContinueButton") != null, 600, "the menu to load");
+			game.Tap("BuildingScreen/ContinueButton");
+			Assert.Equal("GameMenu", Location);
+			Assert.Equal("Loading", Application.loadedLevelName);
+		}
+	}
+
+	/// <summary>
+	/// Job 24: a trigger placed in a scene signals its receivers when something on its layer
+	/// enters, one at once and one after its delay (as the building screen starts each level).
+	/// </summary>
+	[Fact]
+	public void TriggerSignalsItsReceiversWhenThePlayerEnters()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			game.Setup(GameHarness.ResourcesFolder, game.NewFolder());
+			TimedDestroyer door = new GameObject("Door").AddComponent<TimedDestroyer>();
+			TimedDestroyer light = new GameObject("Light").AddComponent<TimedDestroyer>();
+			door.time = 0.5f;
+			GameObject template = EnginePlayer.CreatePrefab("Trigger");
+			template.AddComponent<BoxCollider>().isTrigger = true;
+			SendSignalsOnTrigger trigger = template.AddComponent<SendSignalsOnTrigger>();
+			trigger.layer = "Player";
+			trigger.signals = new SignalSender();
+			trigger.signals.receivers = new ReceiverItem[] {
+				new ReceiverItem { receiver = door.gameObject, action = "startTimer" },
+				new ReceiverItem { receiver = light.gameObject, action = "startTimer", delay = 1f } };
+			GameObject.Instantiate(template, new Vector3(5f, 0f, 0f), Quaternion.identity);
+
+			GameObject walker = new GameObject("Walker");
+			walker.AddComponent<BoxCollider>();
+			walker.layer = LayerMask.NameToLayer("Enemy");
+			walker.transform.position = new Vector3(5f, 0f, 0f);
+			game.Frames(40);
+			Assert.True(door != null && light != null, "signalled when an enemy entered");
+			walker.transform.position = Vector3.zero;
+			game.Frames(1);
+			walker.layer = LayerMask.NameToLayer("Player");
+			walker.transform.position = new Vector3(5f, 0f, 0f);
+			game.Frames(10);
+			Assert.True(door != null && light != null, "signalled too early");
+			game.Frames(10);
+			Assert.True(door == null && light != null, "the door went early or late");
+			game.Frames(15);
+			Assert.True(light == null, "the delayed signal was not sent");
+		}
+	}
+
+	private static string Location
+	{
+		get { return Facades<FlowFacade>.Instance.CurrentLocation; }
+	}
+
+	private static string Shown
+	{
+		get { return Facades<GUILayoutFacade>.Instance.DescribeScreen(); }
+	}
+
+	private static int Currency
+	{
+		get { return Facades<PlayerDataFacade>.Instance.getCurrency(); }
+	}
+
+	private static int Shots
+	{
+		get { return GameObject.FindObjectsOfType(typeof(Projectile)).Length; }
+	}
+
+	// Survival, time, pickup and overall, as the wave's end left them.
+	private static int[] Ranks
+	{
+		get
+		{
+			GameFacade facade = Facades<GameFacade>.Instance;
+			return new int[] { facade.lastSurvivalRank, facade.lastTimeRank, facade.lastPickupRank, facade.lastOverallRank };
+		}
+	}
+
+	// Boots on a fresh save and taps from the intro menu to City wave 01, until the HUD is up.
+	private static void StartWave(GameHarness game)
+	{
+		game.Boot();
+		Until(game, () => Location == "IntroMenu", 600, "the intro menu");
+		game.Tap("IntroMenu/PlayButton");
+		game.Tap("GameMenu/PlayButton");
+		game.Tap("LevelSelect/CityButton");
+		game.Tap("WaveSelect/Background/Button01");
+		game.Tap("GameplayBonusCountdown/SubmitButton");
+		Until(game, () => Scenes.FindScreenPoint("BuildingScreen/ContinueButton") != null, 600, "the level to load");
+		game.Tap("BuildingScreen/ContinueButton");
+		Assert.Equal("HUD", Location);
+	}
+
+	private static void Until(GameHarness game, Func<bool> done, int frames, string what)
+	{
+		for(int i = 0; i < frames && !done(); i++)
+		{
+			game.Frames(1);
+		}
+		Assert.True(done(), "no " + what + " in " + frames + " frames");
+	}
+
+	private static void Hold(GameHarness game, KeyCode key, int frames)
+	{
+		EnginePlayer.SetKey(key, true);
+		game.Frames(frames);
+		EnginePlayer.SetKey(key, false);
+	}
+
+	// The hero, made as the level starter makes it.
+	private static PlayerController Hero(Vector3 position)
+	{
+		GameObject start = new GameObject("PlayerStart");
+		start.transform.position = position;
+		PlayerController hero = Facades<PlayerDataFacade>.Instance.getPlayer(start.transform).GetComponent<PlayerController>();
+		hero.init();
+		return hero;
+	}
+
+	// The henchman of the enemy data, on the z axis facing the origin.
+	private static Enemy Henchman(float distance)
+	{
+		Facades<GameFacade>.Instance.setLevelName("City");
+		return ResourceLoader.Instance.henchmenDefinitions[0].getInstance(new Vector3(0f, 0f, distance), Quaternion.LookRotation(Vector3.back)).GetComponent<Enemy>();
+	}
+
+	private static void Shoot(GameHarness game, Weapon weapon, RangedAttack attack, Actor target)
+	{
+		Weapon.FireRangedAttack(weapon, attack, target.transform, target.transform.position);
+		Assert.Equal(1, Shots);
+		game.Frames(30);
+		Assert.Equal(0, Shots);
+	}
+
+	// Frames until the actor is hurt; by how much.
+	private static int Hurt(GameHarness game, Actor actor)
+	{
+		int health = actor.currentHealth;
+		for(int i = 0; i < 300 && actor.currentHealth == health; i++)
+		{
+			game.Frames(1);
+		}
+		Assert.True(actor.currentHealth < health, actor.name + " was not hurt");
+		return health - actor.currentHealth;
+	}
+
+	// A fighter's melee or ranged damage, boosted as its weapon deals it.
+	private static int Damage(Actor actor, bool melee)
+	{
+		Weapon weapon = actor.weaponScripts[0];
+		return (int)(melee ? actor.applyMeleeAttackBoosts(weapon.generateBaseMeleeAttack()).primaryDamage : actor.applyRangedAttackBoosts(weapon.generateBaseRangedAttack()).primaryDamage);
+	}
+
+	private static int Stat(string level, string stat)
+	{
+		return (int)Facades<StatisticsFacade>.Instance.getStatisticForCurrentPlayer(level, stat).StatValue;
+	}
+
+	// The shown objects right under the root whose names hold the stem.
+	private static List<string> Paths(string screen, string root, string stem)
+	{
+		List<string> paths = new List<string>();
+		foreach(string line in screen.Split('\n'))
+		{
+			string path = line.Trim().Split(' ')[0];
+			if(path.StartsWith(root) && path.IndexOf('/', root.Length) < 0 && path.IndexOf(stem, root.Length) >= 0)
+			{
+				paths.Add(path);
+			}
+		}
+		return paths;
+	}
+}
