@@ -472,6 +472,8 @@ public static class Scenes
 		enemy.movementTargetTags = new string[] { "Player", "PlayerAlly" };
 		enemy.attackType = isBrain ? EAttackType.MELEE_ONLY : EAttackType.DISTANCE_DETERMINES;
 		enemy.effectiveLevel = 1;
+		// The statistics each kill counts, which the kill achievements read.
+		enemy.statsToIncrementOnDeath = isBrain ? new string[] { "enemiesDefeated", "brainsDefeated" } : new string[] { "enemiesDefeated" };
 		AddWeapon(Child(Wrist(prefab).gameObject, "Weapon", Vector3.zero), ranged, melee);
 		return prefab;
 	}

@@ -80,7 +80,7 @@ public class Actor : MonoBehaviour {
         }
     }
 
-    void OnEnable() {
+    void OnEnabled() {
         init();
     }
 

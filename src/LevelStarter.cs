@@ -103,7 +103,7 @@ public class LevelStarter : MonoBehaviour
 				// Any existing player and ally are removed before new ones are made at
 				// playerStart.
 				Facades<PlayerDataFacade>.Instance.destroyPlayerAndAlly();
-				Facades<PlayerDataFacade>.Instance.getPlayer(playerStart.transform);
+				Facades<PlayerDataFacade>.Instance.getPlayer(playerStart.transform).GetComponent<PlayerController>().init();
 				Facades<PlayerDataFacade>.Instance.spawnPlayerAlly();
 				// Set only when the player data facade exists, so Update keeps retrying until it
 				// does.
