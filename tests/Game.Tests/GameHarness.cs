@@ -91,6 +91,8 @@ public sealed class GameHarness : IDisposable
 	{
 		Clear();
 		EnginePlayer.Setup(WIDTH, HEIGHT, 1f / 30, resourcesFolder, dataFolder);
+		// The same chances each run, whichever tests ran before.
+		UnityEngine.Random.seed = 1;
 		Scenes.RegisterLevels();
 	}
 
