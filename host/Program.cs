@@ -69,10 +69,7 @@ public static class Program
 			break;
 		case "key":
 			if (!ParseKey(words, out key)) break;
-			EnginePlayer.SetKey(key, true);
-			Frames(1);
-			EnginePlayer.SetKey(key, false);
-			Frames(1);
+			Key(key);
 			break;
 		case "hold":
 			if (!ParseKey(words, out key)) break;
@@ -92,18 +89,27 @@ public static class Program
 		return true;
 	}
 
-	static void Frames(int n)
+	public static void Frames(int n)
 	{
 		for (int i = 0; i < n && !EnginePlayer.QuitRequested; i++) EnginePlayer.Step();
 	}
 
 	// X Y in pixels from the top left, as a person sees the screen; the engine counts from the bottom left.
-	static void Click(Vector2 topLeft)
+	public static void Click(Vector2 topLeft)
 	{
 		Vector2 p = new Vector2(topLeft.x, HEIGHT - topLeft.y);
 		EnginePlayer.SetMouse(p, true);
 		Frames(1);
 		EnginePlayer.SetMouse(p, false);
+		Frames(1);
+	}
+
+	// A key down for one frame, then up for one.
+	public static void Key(KeyCode key)
+	{
+		EnginePlayer.SetKey(key, true);
+		Frames(1);
+		EnginePlayer.SetKey(key, false);
 		Frames(1);
 	}
 

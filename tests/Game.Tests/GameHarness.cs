@@ -114,10 +114,7 @@ public sealed class GameHarness : IDisposable
 
 	public void Frames(int n)
 	{
-		for(int i = 0; i < n && !EnginePlayer.QuitRequested; i++)
-		{
-			EnginePlayer.Step();
-		}
+		Program.Frames(n);
 	}
 
 	/// <summary>
@@ -126,11 +123,7 @@ public sealed class GameHarness : IDisposable
 	/// </summary>
 	public void Click(Vector2 topLeft)
 	{
-		Vector2 point = new Vector2(topLeft.x, HEIGHT - topLeft.y);
-		EnginePlayer.SetMouse(point, true);
-		Frames(1);
-		EnginePlayer.SetMouse(point, false);
-		Frames(1);
+		Program.Click(topLeft);
 	}
 
 	/// <summary>
@@ -148,10 +141,7 @@ public sealed class GameHarness : IDisposable
 	/// </summary>
 	public void Key(KeyCode key)
 	{
-		EnginePlayer.SetKey(key, true);
-		Frames(1);
-		EnginePlayer.SetKey(key, false);
-		Frames(1);
+		Program.Key(key);
 	}
 
 	public void Dispose()
