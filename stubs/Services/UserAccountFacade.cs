@@ -1,7 +1,8 @@
 // Stand-in for the online account service: sign-in, the account's cloud save, code redemption and
 // the service's own dialogs. Nothing leaves this machine: the one local player named in the brain
 // config (<localPlayer value="..."/>) signs in, the account's save data is a file in the save
-// folder, every code is refused, and each dialog is printed and answered with its first button.
+// folder, every code is refused, and each dialog is printed with its buttons numbered and waits
+// for the player to press one with its number key (1 for the first).
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
@@ -49,6 +50,7 @@ public class UserAccountFacade : Neuron
 	private bool _signedIn;
 	private Neuron _localPlayer;
 	private List<BrainUserAccountFacade.ReturnFunction> _answers = new List<BrainUserAccountFacade.ReturnFunction>();
+	private List<BrainUserAccountFacade.ReturnFunction> _buttons = new List<BrainUserAccountFacade.ReturnFunction>();
 
 	public bool isSignedIn
 	{
@@ -85,6 +87,18 @@ public class UserAccountFacade : Neuron
 				foreach (BrainUserAccountFacade.ReturnFunction answer in answers)
 				{
 					answer();
+				}
+
+				// The shown dialog's buttons, pressed with the number keys.
+				for (int i = 0; i < _buttons.Count; i++)
+				{
+					if (Input.GetKeyDown(KeyCode.Alpha1 + i))
+					{
+						BrainUserAccountFacade.ReturnFunction press = _buttons[i];
+						_buttons.Clear();
+						press();
+						break;
+					}
 				}
 				break;
 		}
@@ -146,14 +160,18 @@ public class UserAccountFacade : Neuron
 
 	public void LoadState()
 	{
-		if (!_signedIn || !File.Exists(saveFilePath))
+		if (!_signedIn)
 		{
 			answer(createMessage("LOAD_STATE_FAIL"));
 			return;
 		}
 
+		// An account with no saved state loads as empty save data.
 		Neuron message = createMessage("LOAD_STATE_SUCCESS");
-		message.add(File.ReadAllText(saveFilePath), null);
+		if (File.Exists(saveFilePath))
+		{
+			message.add(File.ReadAllText(saveFilePath), null);
+		}
 		answer(message);
 	}
 
@@ -182,28 +200,33 @@ public class UserAccountFacade : Neuron
 	// Dialogs
 	public void ShowUserNotification(string title, string text, string button, BrainUserAccountFacade.ReturnFunction onButton)
 	{
-		Debug.Log("UserAccountFacade: Dialog [" + title + "] [" + text + "] buttons [" + button + "]");
-		pressButton(button, onButton);
+		Debug.Log("UserAccountFacade: Dialog [" + title + "] [" + text + "] buttons 1 [" + button + "]");
+		_buttons.Clear();
+		addButton(button, onButton);
 	}
 
 	public void ShowUserNotification(string title, string text, string button, BrainUserAccountFacade.ReturnFunction onButton, string secondButton, BrainUserAccountFacade.ReturnFunction onSecondButton)
 	{
-		Debug.Log("UserAccountFacade: Dialog [" + title + "] [" + text + "] buttons [" + button + "] [" + secondButton + "]");
-		pressButton(button, onButton);
+		Debug.Log("UserAccountFacade: Dialog [" + title + "] [" + text + "] buttons 1 [" + button + "] 2 [" + secondButton + "]");
+		_buttons.Clear();
+		addButton(button, onButton);
+		addButton(secondButton, onSecondButton);
 	}
 
 	/// <summary>
-	/// The dialog's one named button keeps the local progress; the other callback is the account's.
+	/// The dialog's one named button keeps the local progress; the other, the account's, is button 2.
 	/// </summary>
 	public void ShowProgressNotification(string title, string text, string button, BrainUserAccountFacade.ReturnFunction onButton, BrainUserAccountFacade.ReturnFunction onOtherButton, ProgressInfo progressInfo)
 	{
-		Debug.Log("UserAccountFacade: Dialog [" + title + "] [" + text + "] local progress [" + progressInfo.localProgress + "] points [" + progressInfo.localPoints + "], account progress [" + progressInfo.accountProgress + "] points [" + progressInfo.accountPoints + "], buttons [" + button + "]");
-		pressButton(button, onButton);
+		Debug.Log("UserAccountFacade: Dialog [" + title + "] [" + text + "] local progress [" + progressInfo.localProgress + "] points [" + progressInfo.localPoints + "], account progress [" + progressInfo.accountProgress + "] points [" + progressInfo.accountPoints + "], buttons 1 [" + button + "] 2 [account progress]");
+		_buttons.Clear();
+		addButton(button, onButton);
+		addButton("account progress", onOtherButton);
 	}
 
-	private void pressButton(string button, BrainUserAccountFacade.ReturnFunction onButton)
+	private void addButton(string button, BrainUserAccountFacade.ReturnFunction onButton)
 	{
-		_answers.Add(delegate()
+		_buttons.Add(delegate()
 		{
 			Debug.Log("UserAccountFacade: Pressed [" + button + "]");
 			if (onButton != null)

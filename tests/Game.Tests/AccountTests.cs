@@ -34,9 +34,34 @@ public class AccountTests
 	}
 
 	/// <summary>
+	/// A first sign-in finds the account empty, uploads the local save and goes on as signed in;
+	/// the next run's sign-in finds that save on the account.
+	/// </summary>
+	[Fact]
+	public void FirstSignInUploadsTheLocalSaveToTheEmptyAccount()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			string folder = game.NewFolder();
+			game.Boot(folder);
+			ToIntroMenu(game);
+			SignIn(game);
+			Assert.Contains("LEGO ID 'Player' has no save data, saving local save to LEGO ID", game.Log);
+			Assert.DoesNotContain("Something went wrong when loading", game.Log);
+			Assert.True(Shown("IntroMenu/MyAccountButton"));
+
+			game.Boot(folder);
+			ToIntroMenu(game);
+			game.Tap("IntroMenu/LegoLoginButton");
+			game.Frames(5);
+			Assert.Contains("SaveDataIsEmpty: False", game.Log);
+		}
+	}
+
+	/// <summary>
 	/// Saved to the account in one run, then signed in again on the same save folder: the same
 	/// progress and points load the account's save (the ally chosen then comes back); other points
-	/// ask which progress to keep, and the stand-in's first button keeps the local side.
+	/// ask which progress to keep, and the player's 1 (local) and 1 (yes) keep the local side.
 	/// </summary>
 	[Fact]
 	public void CloudSaveLoadsBackAndTheChosenProgressIsKept()
@@ -65,11 +90,51 @@ public class AccountTests
 			ToIntroMenu(game);
 			player = Facades<PlayerDataFacade>.Instance;
 			player.changeCurrency(7);
-			SignIn(game);
+			game.Tap("IntroMenu/LegoLoginButton");
+			game.Frames(5);
 			Assert.Contains("points [" + (points + 7) + "], account progress [0%] points [" + points + "]", game.Log);
+			game.Key(KeyCode.Alpha1);
+			game.Key(KeyCode.Alpha1);
+			game.Frames(5);
 			Assert.Contains("Select Local Save Game", game.Log);
 			Assert.Equal(points + 7, player.getCurrency());
 			Assert.Equal("IntroMenu", Facades<FlowFacade>.Instance.CurrentLocation);
+		}
+	}
+
+	/// <summary>
+	/// The progress choice waits for the player: 2 picks the account's progress, NO asks again,
+	/// then 2 and YES load the account's points, which the menu shows.
+	/// </summary>
+	[Fact]
+	public void PlayerKeepsTheAccountsProgressAfterAnsweringNo()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			string folder = game.NewFolder();
+			game.Boot(folder);
+			ToIntroMenu(game);
+			SignIn(game);
+			Facades<BrainUserAccountFacade>.Instance.SaveGame();
+			game.Frames(2);
+			int points = Facades<PlayerDataFacade>.Instance.getCurrency();
+
+			game.Boot(folder);
+			ToIntroMenu(game);
+			Facades<PlayerDataFacade>.Instance.changeCurrency(7);
+			game.Tap("IntroMenu/LegoLoginButton");
+			game.Frames(30);
+			Assert.Equal("BuildingScreen", Facades<FlowFacade>.Instance.CurrentLocation);
+
+			game.Key(KeyCode.Alpha2);
+			game.Key(KeyCode.Alpha2);
+			Assert.Equal(2, game.Log.Split("Dialog [QuestionPopUp.WhichProgressTitle]").Length - 1);
+			game.Key(KeyCode.Alpha2);
+			game.Key(KeyCode.Alpha1);
+			game.Frames(5);
+			Assert.Equal("IntroMenu", Facades<FlowFacade>.Instance.CurrentLocation);
+			Assert.Equal(points.ToString(), Text("IntroMenu/titleBar/PointsLabel"));
+			Assert.Equal(points, Facades<PlayerDataFacade>.Instance.getCurrency());
 		}
 	}
 
