@@ -25,7 +25,7 @@ public static class MenuScene
 		// The interface sounds, by clip name; they last across scenes.
 		GameObject sounds = new GameObject("GUISounds");
 		sounds.AddComponent<AudioSource>();
-		string[] clipNames = { "gui_back", "gui_map_highlight", "gui_navigate", "gui_select", "gui_sound_off", "gui_sound_on", "gui_start_game", "gui_upgrade_question_window", "hud_use_item" };
+		string[] clipNames = { "gui_back", "gui_map_highlight", "gui_navigate", "gui_select", "gui_sound_off", "gui_sound_on", "gui_start_game", "gui_upgrade_question_window", "hud_pick_up", "hud_use_item" };
 		sounds.AddComponent<GUISounds>().audioClips = System.Array.ConvertAll(clipNames, name => Resources.Load(name, typeof(AudioClip)) as AudioClip);
 
 		BuildStages();

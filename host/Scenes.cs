@@ -19,6 +19,18 @@ public static class Scenes
 		camera.AddComponent<Camera>();
 		camera.AddComponent<AudioListener>();
 
+		// The splash and loading bar that the copyright screen fills: blank art, laid out for the 1024x768 design,
+		// its fields set before it wakes.
+		GameObject loadingBar = new GameObject("LoadingBar");
+		loadingBar.SetActive(false);
+		LoadingBarGUITexture bar = loadingBar.AddComponent<LoadingBarGUITexture>();
+		bar.splashTexture = Resources.Load("LoadingBar/splash", typeof(Texture2D)) as Texture2D;
+		bar.barTexture = Resources.Load("LoadingBar/bar", typeof(Texture2D)) as Texture2D;
+		bar.barCoverTexture = Resources.Load("LoadingBar/barCover", typeof(Texture2D)) as Texture2D;
+		bar.initialWidth = 1024f;
+		bar.initialHeight = 768f;
+		loadingBar.SetActive(true);
+
 		// Builds the brain, loads the resource groups and ticks the tree.
 		GameObject brain = new GameObject("DeepThought");
 		brain.AddComponent<DeepThoughtBehaviour>();
@@ -271,9 +283,12 @@ public static class Scenes
 		return child;
 	}
 
-	// The standard rig, by the bone paths the game's code looks up; gives the waist.
+	// The standard rig, by the bone paths the game's code looks up, and the skinned body with the character's own material,
+	// which ApplyCharacterMaterial swaps for the level's; gives the waist.
 	static Transform Rig(GameObject body)
 	{
+		Child(body, "mesh", Vector3.zero).AddComponent<SkinnedMeshRenderer>().sharedMaterial = Resources.Load("Materials/" + body.name, typeof(Material)) as Material;
+		body.AddComponent<ApplyCharacterMaterial>();
 		GameObject root = Child(body, "root", Vector3.zero);
 		GameObject waist = Child(root, "waist", new Vector3(0f, 1f, 0f));
 		GameObject spine = Child(waist, "middleSpine", new Vector3(0f, 0.3f, 0f));

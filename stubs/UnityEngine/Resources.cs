@@ -23,6 +23,9 @@ namespace UnityEngine
 			Type type = systemTypeInstance;
 			if (type == null || type == typeof(Object))
 			{
+				// A blank .mat file stands for a material asset, which untyped loads are cast to.
+				string art = Find(path);
+				if (art != null && Path.GetExtension(art) == ".mat") return Placeholder(path, typeof(Material));
 				Object found = LoadText(path);
 				if (found != null) return found;
 				GameObject prefab;
@@ -51,13 +54,7 @@ namespace UnityEngine
 			Object cached;
 			string key = "TextAsset:" + path;
 			if (s_Loaded.TryGetValue(key, out cached) && cached) return (TextAsset)cached;
-			// Paths are matched without regard to case, as on the engine's own platforms.
-			string dir = s_Folder;
-			string[] parts = path.Split('/');
-			for (int i = 0; i < parts.Length - 1 && dir != null; i++)
-				dir = Match(Directory.Exists(dir) ? Directory.GetDirectories(dir) : new string[0], parts[i], false);
-			if (dir == null || !Directory.Exists(dir)) return null;
-			string file = Match(Directory.GetFiles(dir), parts[parts.Length - 1], true);
+			string file = Find(path);
 			if (file != null)
 			{
 				TextAsset t = new TextAsset();
@@ -67,6 +64,17 @@ namespace UnityEngine
 				return t;
 			}
 			return null;
+		}
+
+		// Paths are matched without regard to case, as on the engine's own platforms.
+		static string Find(string path)
+		{
+			string dir = s_Folder;
+			string[] parts = path.Split('/');
+			for (int i = 0; i < parts.Length - 1 && dir != null; i++)
+				dir = Match(Directory.Exists(dir) ? Directory.GetDirectories(dir) : new string[0], parts[i], false);
+			if (dir == null || !Directory.Exists(dir)) return null;
+			return Match(Directory.GetFiles(dir), parts[parts.Length - 1], true);
 		}
 
 		static string Match(string[] entries, string name, bool stem)

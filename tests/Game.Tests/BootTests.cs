@@ -75,4 +75,44 @@ public class BootTests
 			}
 		}
 	}
+
+	/// <summary>
+	/// The boot scene's loading bar shows from the start, the copyright screen finds it and hides it
+	/// under its logos, and when the load lasts past the logos (held paused meanwhile, as on a slow
+	/// device) shows it again for the rest of the load; once the load has finished it is gone.
+	/// </summary>
+	[Fact]
+	public void LoadingBarShowsTheLoadAroundTheCopyrightLogos()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			game.Setup(GameHarness.ResourcesFolder, game.NewFolder());
+			Scenes.BuildBoot();
+			LoadingBarGUITexture bar = (LoadingBarGUITexture)GameObject.FindObjectOfType(typeof(LoadingBarGUITexture));
+			Assert.NotNull(bar);
+			Assert.True(bar.visible);
+
+			ScreenManagerCopyrightScreen copyright = null;
+			for(int i = 0; i < GameHarness.FRAME_LIMIT && (copyright == null || copyright.currentStage != CopyrightDisplayStage.WAITING_FOR_LOAD); i++)
+			{
+				game.Frames(1);
+				copyright = (ScreenManagerCopyrightScreen)GameObject.FindObjectOfType(typeof(ScreenManagerCopyrightScreen));
+				DeepThoughtBehaviour.DO_PAUSE_ASSET_LOADING = copyright != null && copyright.currentStage != CopyrightDisplayStage.WAITING_FOR_LOAD;
+				if(copyright != null && copyright.currentStage == CopyrightDisplayStage.LEGO_SHOWING)
+				{
+					Assert.False(bar.visible);
+				}
+			}
+			Assert.True(bar.visible);
+			Assert.True(DeepThoughtBehaviour.LoadProgress < 1f);
+
+			for(int i = 0; i < GameHarness.FRAME_LIMIT && Facades<FlowFacade>.Instance.CurrentLocation != "IntroMenu"; i++)
+			{
+				game.Frames(1);
+			}
+			Assert.True(DeepThoughtBehaviour.IsLoadFinished);
+			Assert.True(bar == null);
+			Assert.Empty(game.Errors);
+		}
+	}
 }

@@ -167,6 +167,28 @@ public class EffectTests
 	}
 
 	/// <summary>
+	/// Walking into a pickup in the first wave plays the pickup sound on the interface sounds.
+	/// </summary>
+	[Fact]
+	public void PickupPlaysItsSound()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			game.Boot();
+			StartFirstWave(game);
+			PlayerController hero = PlayerController.Instance;
+			AudioSource sounds = GUISounds.Instance.audio;
+			Vector3 spot = hero.transform.position + new Vector3(0, 0, 3);
+			PrefabSpawner.Spawn(Resources.Load("ItemPickup") as GameObject, spot, Quaternion.identity);
+			game.Frames(1);
+			Assert.False(sounds.isPlaying);
+			hero.transform.position = spot;
+			game.Frames(1);
+			Assert.True(sounds.isPlaying);
+		}
+	}
+
+	/// <summary>
 	/// The game booted, then a ground as a level's and the hero made as LevelStarter makes it.
 	/// </summary>
 	private static Actor World(GameHarness game)

@@ -256,6 +256,31 @@ public class GameplayTests
 	}
 
 	/// <summary>
+	/// In City the hero, the ally and the Grunts wear City's character material and the brains its
+	/// HD form; back in the menu, a scene with no material of its own, the models keep their own.
+	/// </summary>
+	[Fact]
+	public void CharactersWearTheLevelsMaterial()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			StartWave(game);
+			Until(game, () => Worn().Exists(w => w.StartsWith("Grunt")) && Worn().Exists(w => w.StartsWith("Brain_Blue")), 600, "both kinds of enemy");
+			List<string> worn = Worn();
+			Assert.Contains(PlayerController.Instance.name + " character_texture_CITY", worn);
+			Assert.Contains(AllyManager.Instance.getAllyInstance().name + " character_texture_CITY", worn);
+			Assert.All(worn, w => Assert.EndsWith(w.StartsWith("Brain") ? " character_texture_CITY_HD" : " character_texture_CITY", w));
+
+			game.Tap("HUD/PauseButton");
+			game.Tap("PauseMenu/Background/MenuButton");
+			Until(game, () => Scenes.FindScreenPoint("BuildingScreen/ContinueButton") != null, 600, "the menu to load");
+			game.Tap("BuildingScreen/ContinueButton");
+			Assert.NotEmpty(Worn());
+			Assert.All(Worn(), w => Assert.Equal(w.Split(' ')[0].Replace("(Clone)", ""), w.Split(' ')[1].Replace("Materials/", "")));
+		}
+	}
+
+	/// <summary>
 	/// Job 13: the HUD shows the hero's and ally's health in chevrons (one for each fifteenth).
 	/// </summary>
 	[Fact]
@@ -458,6 +483,17 @@ public class GameplayTests
 	private static int Stat(string level, string stat)
 	{
 		return (int)Facades<StatisticsFacade>.Instance.getStatisticForCurrentPlayer(level, stat).StatValue;
+	}
+
+	// Each character shown and the material it wears: "Grunt(Clone) character_texture_CITY".
+	private static List<string> Worn()
+	{
+		List<string> worn = new List<string>();
+		foreach(SkinnedMeshRenderer body in GameObject.FindObjectsOfType(typeof(SkinnedMeshRenderer)))
+		{
+			worn.Add(body.transform.parent.name + " " + body.sharedMaterial.name);
+		}
+		return worn;
 	}
 
 	// The shown objects right under the root whose names hold the stem.
