@@ -688,19 +688,19 @@ public class PlayerDataFacade : Neuron {
     }
 
 	public void setArmourOverride(string newArmourOverride) {
-		currentArmour = newArmourOverride;
+		armourOverride = newArmourOverride;
 	}
 
 	public string getArmourOverride() {
-		return NO_OVERRIDE_KEY;
+		return armourOverride;
 	}
 
 	public void setWeaponOverride(string newWeaponOverride) {
-		currentWeaponOne = newWeaponOverride;
+		weaponOverride = newWeaponOverride;
 	}
 
 	public string getWeaponOverride() {
-		return NO_OVERRIDE_KEY;
+		return weaponOverride;
 	}
 
 	public GameObject getPlayer(Transform position) {
@@ -717,7 +717,7 @@ public class PlayerDataFacade : Neuron {
 
 		GameObject player = currentUserArmour.getInstance(position.position,position.rotation);
 
-		WeaponDefinition primaryWeapon = Facades<WeaponFacade>.Instance.GetWeapon(currentWeaponOne);
+		WeaponDefinition primaryWeapon = Facades<WeaponFacade>.Instance.GetWeapon((weaponOverride == NO_OVERRIDE_KEY) ? currentWeaponOne : weaponOverride);
 
 		// Primary weapon
 		if (primaryWeapon != null) {

@@ -1,10 +1,11 @@
 using UnityEngine;
+using System.Collections.Generic;
 using DeepThought;
 
 /// <summary>
 /// Saves and loads the persistent branches of the brain (the children of the node its config
-/// names: settings, earnings, purchases, levels...), each as xml under its own PlayerPrefs key,
-/// protected through an EncryptedNeuronHandler.
+/// names: settings, earnings, purchases, levels...) and AudioFacade's settings, each as xml under
+/// its own PlayerPrefs key, protected through an EncryptedNeuronHandler.
 /// Loading writes the saved values into the live nodes, so the facades holding them see the
 /// change, and ends with LOADALL_COMPLETE.
 /// </summary>
@@ -12,9 +13,11 @@ using DeepThought;
 public class SaveDataFacade : Neuron
 {
 	private const string PERSISTANT_ROOT_NEURON_NAME = "persistantRoot";
+	private const string AUDIO_SETTINGS_NEURON_NAME = "audioSettings";
 	private const string LOADALL_COMPLETE_MESSAGE = "LOADALL_COMPLETE";
 
 	private Neuron persistantRoot;
+	private List<Neuron> branches;
 
 	public SaveDataFacade( Neuron parent, CreationParameters parameters ) : base( parent, parameters )
 	{
@@ -30,6 +33,7 @@ public class SaveDataFacade : Neuron
 			// The facades holding the persistent data have initialised by now, as this comes last
 			// in the config.
 			persistantRoot = getNeuron( getNeuron( PERSISTANT_ROOT_NEURON_NAME ).Text );
+			branches = new List<Neuron>( persistantRoot ) { getNeuron( getNeuron( AUDIO_SETTINGS_NEURON_NAME ).Text ) };
 			LoadAll();
 			break;
 		}
@@ -37,7 +41,7 @@ public class SaveDataFacade : Neuron
 
 	public void LoadAll()
 	{
-		foreach ( Neuron branch in persistantRoot ) {
+		foreach ( Neuron branch in branches ) {
 			string key = getKey( branch.getName() );
 			if ( PlayerPrefs.HasKey( key ) ) {
 				EncryptedNeuronHandler saved = new EncryptedNeuronHandler( Neuron.generate( PlayerPrefs.GetString( key ) ) as EncryptedNeuron );
@@ -50,7 +54,7 @@ public class SaveDataFacade : Neuron
 
 	public void SaveAll()
 	{
-		foreach ( Neuron branch in persistantRoot ) {
+		foreach ( Neuron branch in branches ) {
 			store( branch );
 		}
 		PlayerPrefs.Save();

@@ -861,7 +861,7 @@ public class ScreenManagerCustomiseHero : ScreenManagerBase {
 		}
 
 		//set the upgrade page to the correct selection
-		ScreenManagerUpgradeScreen.Instance.setCurrentPage(isArmourSelect ? UpgradePages.ARMOUR_UPGRADE : UpgradePages.WEAPON_UPGRADE);
+		ScreenManagerUpgradeScreen.Instance.setCurrentPage(isArmourSelect ? UpgradePages.P_ARMOUR_PACK_ONE : UpgradePages.P_WEAPON_PACK_ONE);
 
 		//navigate away to the link
 		Facades<FlowFacade>.Instance.FollowLink("Locked");

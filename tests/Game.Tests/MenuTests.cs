@@ -219,6 +219,56 @@ public class MenuTests
 	}
 
 	/// <summary>
+	/// Locked, on an armour of the armour pack, leads to the upgrade screen open at that pack's page.
+	/// </summary>
+	[Fact]
+	public void LockedPackArmourOpensTheArmourPackPage()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			FlowFacade flow = ToIntroMenu(game);
+			ToUpgradePages(game);
+			game.Tap("IntroMenu/PlayButton");
+			game.Tap("GameMenu/ShopButton");
+			game.Frames(20);
+			for(int i = 0; i < 5; i++)
+			{
+				game.Tap("CustomiseHero/RightButton");
+				game.Frames(10);
+			}
+			Assert.Contains("CustomiseHero/ItemStatsPanel/ArmourNameLabel \"Pack Armour\"", Shown());
+			game.Frames(10);
+			game.Tap("CustomiseHero/LockedButton");
+			Assert.Equal("UpgradeScreen", flow.CurrentLocation);
+			Assert.Contains("UpgradeScreen/P_ARMOUR_PACK_ONE\n", Shown().Replace("\r", ""));
+			Assert.Empty(game.Errors);
+		}
+	}
+
+	/// <summary>
+	/// Each page of the upgrade screen has its product's title, not its id.
+	/// </summary>
+	[Fact]
+	public void UpgradePagesShowTheirTitles()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			ToIntroMenu(game);
+			ToUpgradePages(game);
+			game.Tap("IntroMenu/PlayButton");
+			game.Tap("GameMenu/PlayButton");
+			game.Tap("LevelSelect/ScrapyardButton_LOCKED");
+			foreach(string page in new[] { "P_LEVEL_PACK_ONE/backdrop/panelTitle/titleLbl \"Level Pack\"", "P_COMBO_PACK_ONE/backdrop/panelTitle/titleLbl \"Combo Pack\"",
+				"P_WEAPON_PACK_ONE/backdrop/panelTitle/titleLbl \"Weapon Pack\"", "P_ARMOUR_PACK_ONE/backdrop/panelTitle/titleLbl \"Armour Pack\"" })
+			{
+				Assert.Contains("UpgradeScreen/" + page, Shown());
+				game.Tap("UpgradeScreen/RightButton");
+			}
+			Assert.Empty(game.Errors);
+		}
+	}
+
+	/// <summary>
 	/// Boots and waits on the intro menu until its first sign-in check has come back to it.
 	/// </summary>
 	private static FlowFacade ToIntroMenu(GameHarness game)
@@ -231,6 +281,19 @@ public class MenuTests
 		}
 		Assert.Equal("IntroMenu", flow.CurrentLocation);
 		return flow;
+	}
+
+	/// <summary>
+	/// Runs frames until the upgrade screen has made its pages (its product data comes 15 seconds
+	/// after it loads).
+	/// </summary>
+	private static void ToUpgradePages(GameHarness game)
+	{
+		for(int i = 0; i < 600 && !ScreenManagerUpgradeScreen.Instance.HasGotProductData; i++)
+		{
+			game.Frames(1);
+		}
+		Assert.True(ScreenManagerUpgradeScreen.Instance.HasGotProductData);
 	}
 
 	private static string Shown()

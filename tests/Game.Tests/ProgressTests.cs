@@ -65,6 +65,50 @@ public class ProgressTests
 	}
 
 	/// <summary>
+	/// The bonus screen's "Looking Good" armour is worn in the next wave and shown on the game menu,
+	/// over the player's own armour, which the shop still shows equipped and the save keeps.
+	/// </summary>
+	[Fact]
+	public void BonusArmourIsWornForTheWaveAndTheOwnIsKept()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			string folder = game.NewFolder();
+			game.Boot(folder);
+			until(game, () => Facades<FlowFacade>.Instance.CurrentLocation == "IntroMenu");
+			// Two waits passed, as the bonus screen upgrades after each: level 2, an armour not owned.
+			Facades<PlayerIncentiveFacade>.Instance.upgradeIncentive();
+			Facades<PlayerIncentiveFacade>.Instance.upgradeIncentive();
+			game.Tap("IntroMenu/PlayButton");
+			game.Tap("GameMenu/PlayButton");
+			game.Tap("LevelSelect/CityButton");
+			game.Tap("WaveSelect/Background/Button01");
+			Assert.Contains("leftPanel/innerPanel/innerTitleBar/bonusTitleLbl \"Looking Good\"", shown());
+			string armour = Facades<PlayerIncentiveFacade>.Instance.IncentiveName;
+			game.Tap("GameplayBonusScreen/CurrentBonusButton");
+			until(game, () => Scenes.FindScreenPoint("BuildingScreen/ContinueButton") != null);
+			game.Tap("BuildingScreen/ContinueButton");
+			Assert.Equal(armour + "(Clone)", PlayerController.Instance.name);
+
+			game.Tap("HUD/PauseButton");
+			game.Tap("PauseMenu/Background/MenuButton");
+			until(game, () => Scenes.FindScreenPoint("BuildingScreen/ContinueButton") != null);
+			game.Tap("BuildingScreen/ContinueButton");
+			game.Frames(5);
+			Assert.NotNull(GameObject.Find(armour + "_HD(Clone)"));
+			game.Tap("GameMenu/ShopButton");
+			game.Frames(20);
+			Assert.Contains("CustomiseHero/ItemStatsPanel/ArmourNameLabel \"Standard Suit\"", shown());
+			Assert.Contains("CustomiseHero/EquippedImage", shown());
+			Facades<BrainUserAccountFacade>.Instance.SaveGame();
+
+			game.Boot(folder);
+			Assert.Equal("Armour_05", Facades<PlayerDataFacade>.Instance.currentArmour);
+			Assert.Empty(game.Errors);
+		}
+	}
+
+	/// <summary>
 	/// On the HUD, a completed achievement reaches GameFacade, which lists it for the wave and
 	/// shows the notification.
 	/// </summary>
@@ -167,6 +211,31 @@ public class ProgressTests
 	}
 
 	/// <summary>
+	/// The options' mute and volumes are saved with the game and back on the next run.
+	/// </summary>
+	[Fact]
+	public void AudioSettingsAreSavedAndLoadedOnTheNextRun()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			string folder = game.NewFolder();
+			game.Boot(folder);
+			AudioFacade audio = Facades<AudioFacade>.Instance;
+			audio.isMute = true;
+			audio.musicVolume = 0.8f;
+			audio.sfxVolume = 0.2f;
+			Facades<BrainUserAccountFacade>.Instance.SaveGame();
+
+			game.Boot(folder);
+
+			audio = Facades<AudioFacade>.Instance;
+			Assert.True(audio.isMute);
+			Assert.Equal(0.8f * AudioFacade.MUSIC_MASTER_MODIFIER, audio.musicVolume, 4);
+			Assert.Equal(0.2f, audio.sfxVolume, 4);
+		}
+	}
+
+	/// <summary>
 	/// An account's saved progress, taken in place of the local one, replaces each value: no
 	/// statistic is added to, no later purchase or achievement kept.
 	/// </summary>
@@ -252,6 +321,20 @@ public class ProgressTests
 	{
 		Facades<StatisticsFacade>.Instance.modifyStat(level, "wave" + wave.ToString("D2"), rank);
 		Facades<StatisticsFacade>.Instance.modifyStat(level, "progress", Facades<LevelSettingsFacade>.Instance.getWaveSettings(level, wave - 1).completionValue);
+	}
+
+	private static string shown()
+	{
+		return Facades<GUILayoutFacade>.Instance.DescribeScreen();
+	}
+
+	private static void until(GameHarness game, System.Func<bool> done)
+	{
+		for(int i = 0; i < 1000 && !done(); i++)
+		{
+			game.Frames(1);
+		}
+		Assert.True(done());
 	}
 
 	private static string[] names(List<Achievement> achievements)
