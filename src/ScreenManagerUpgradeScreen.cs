@@ -94,16 +94,16 @@ public class ScreenManagerUpgradeScreen : ScreenManagerBase
 			switch(upgradePageEnum)
 			{
 				case UpgradePages.P_COMBO_PACK_ONE:
-					setScreen(upgradePageEnumVal, upgradePageEnumVal, string.Empty, "GBP", "1.38");
+					setScreen(upgradePageEnumVal, upgradePageEnumVal, string.Empty, "1.38", "GBP");
 					break;
 				case UpgradePages.P_ARMOUR_PACK_ONE:
-					setScreen(upgradePageEnumVal, upgradePageEnumVal, Facades<LocalisationFacade>.Instance.GetString("Upgrade/Page04Upgrade3"), "GBP", "0.69");
+					setScreen(upgradePageEnumVal, upgradePageEnumVal, Facades<LocalisationFacade>.Instance.GetString("Upgrade/Page04Upgrade3"), "0.69", "GBP");
 					break;
 				case UpgradePages.P_WEAPON_PACK_ONE:
-					setScreen(upgradePageEnumVal, upgradePageEnumVal, Facades<LocalisationFacade>.Instance.GetString("Upgrade/Page04Upgrade1"), "GBP", "0.69");
+					setScreen(upgradePageEnumVal, upgradePageEnumVal, Facades<LocalisationFacade>.Instance.GetString("Upgrade/Page04Upgrade1"), "0.69", "GBP");
 					break;
 				case UpgradePages.P_LEVEL_PACK_ONE:
-					setScreen(upgradePageEnumVal, upgradePageEnumVal, Facades<LocalisationFacade>.Instance.GetString("Upgrade/Page04Upgrade2"), "GBP", "0.69");
+					setScreen(upgradePageEnumVal, upgradePageEnumVal, Facades<LocalisationFacade>.Instance.GetString("Upgrade/Page04Upgrade2"), "0.69", "GBP");
 					break;
 			}
 

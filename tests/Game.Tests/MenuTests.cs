@@ -246,10 +246,10 @@ public class MenuTests
 	}
 
 	/// <summary>
-	/// Each page of the upgrade screen has its product's title, not its id.
+	/// Each page of the upgrade screen has its product's title, not its id, and its price after its currency.
 	/// </summary>
 	[Fact]
-	public void UpgradePagesShowTheirTitles()
+	public void UpgradePagesShowTheirTitlesAndPrices()
 	{
 		using(GameHarness game = new GameHarness())
 		{
@@ -258,6 +258,7 @@ public class MenuTests
 			game.Tap("IntroMenu/PlayButton");
 			game.Tap("GameMenu/PlayButton");
 			game.Tap("LevelSelect/ScrapyardButton_LOCKED");
+			Assert.Contains("UpgradeScreen/P_LEVEL_PACK_ONE/backdrop/panelTitle/priceLbl \"GBP 0.69\"", Shown());
 			foreach(string page in new[] { "P_LEVEL_PACK_ONE/backdrop/panelTitle/titleLbl \"Level Pack\"", "P_COMBO_PACK_ONE/backdrop/panelTitle/titleLbl \"Combo Pack\"",
 				"P_WEAPON_PACK_ONE/backdrop/panelTitle/titleLbl \"Weapon Pack\"", "P_ARMOUR_PACK_ONE/backdrop/panelTitle/titleLbl \"Armour Pack\"" })
 			{
