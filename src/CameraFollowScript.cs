@@ -107,6 +107,12 @@ public class CameraFollowScript : MonoBehaviour {
 			}
 		}
 
+		// A frame with no time (the game paused) leaves the camera as it is: the styles below
+		// divide by the frame's time.
+		if (Time.deltaTime == 0) {
+			return;
+		}
+
 		// Blend factor for this frame, reaching the target in about 0.25 s of accumulated steps.
 		// At 60 fps it is 0.0167 / 0.25 ≈ 0.067, and it is capped at 1 for long frames.
 		float time = Mathf.Clamp01(Time.deltaTime / 0.25f);

@@ -330,6 +330,10 @@ public class EnemyWaveManager : WaveManager
 	public void startNextWaveTwo() {
 		currentWave = waves[currentWaveIdx];
 		reset();
+		// The wave's time starts again here, not in reset, so endLevel still reads the time of the
+		// wave that reset ended.
+		currentWaveTime = 0;
+		_repeatWaveTime = 0;
 		
 		//Set the number of enemies to kill this wave
 		totalNumber = 0;
@@ -361,8 +365,6 @@ public class EnemyWaveManager : WaveManager
 	}
 	
 	public void reset() {
-		currentWaveTime = 0;
-		_repeatWaveTime = 0;
 		additionalSpawnsDead = 0;
 		currentWaveClearTime = 2.0f; //Delay before looping through again this number of seconds.
 		

@@ -23,10 +23,39 @@ public class FlowFacade : Neuron
 
 	private string currentLocation;
 
+	/// <summary>
+	/// The screen that the next tick shows: its callers follow a link and then set up what the
+	/// screen's onShow reads (as the HUD's wave banner), so the screen shows only once they are done.
+	/// </summary>
+	private GUIScreenDock dockToShow;
+
 	public FlowFacade(Neuron parent, CreationParameters parameters) : base(parent, parameters)
 	{
 		loadFlow();
 		Facades<FlowFacade>.Register(this);
+	}
+
+	public override void onMessage(Neuron messageItem, Neuron resultItem)
+	{
+		base.onMessage(messageItem, resultItem);
+
+		switch(messageItem.getName())
+		{
+			case INITIALISE_STRING:
+				Relay tickRelay = Extensions.CreateNode(getName() + "_relay", "relay", Facades<DeepThoughtRoot>.Instance.GetTickRelayList(), string.Empty) as Relay;
+				tickRelay.SetTarget(this);
+				break;
+			case TICK_STRING:
+				GUIScreenDock dock = dockToShow;
+				dockToShow = null;
+				if(dock != null)
+				{
+					dock.active = true;
+				}
+				break;
+			default:
+				break;
+		}
 	}
 
 	/// <summary>
@@ -118,7 +147,7 @@ public class FlowFacade : Neuron
 
 	/// <summary>
 	/// The location changes before any screen is told, so the screens' onHide and onShow already
-	/// see the new CurrentLocation.
+	/// see the new CurrentLocation. The old screen hides at once; the new one shows on the next tick.
 	/// </summary>
 	private void moveTo(string target, string reason)
 	{
@@ -139,10 +168,7 @@ public class FlowFacade : Neuron
 			fromDock.active = false;
 		}
 
-		// A screen still up under an overlay is not shown again.
-		if(toDock != null && !toDock.active)
-		{
-			toDock.active = true;
-		}
+		// A screen still up under an overlay is not shown again; one not yet shown is left unshown.
+		dockToShow = toDock != null && !toDock.active ? toDock : null;
 	}
 }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -111,6 +113,7 @@ public class GameplayTests
 				game.Frames(1);
 			}
 			EnginePlayer.SetKey(KeyCode.Space, false);
+			game.Frames(1);
 
 			Assert.Equal("EndOfWave", Location);
 			Assert.Equal(0, left);
@@ -147,6 +150,29 @@ public class GameplayTests
 	}
 
 	/// <summary>
+	/// A won wave's time medal comes from the time the wave took: the log gives the wave's own
+	/// finish time, and the time rank is the one that time reaches.
+	/// </summary>
+	[Fact]
+	public void TimeMedalComesFromTheWavesFinishTime()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			StartWave(game);
+			float begun = Time.time;
+			EnginePlayer.SetKey(KeyCode.Space, true);
+			Until(game, () => Location != "HUD", GameHarness.FRAME_LIMIT, "the wave to end");
+			float took = Time.time - begun;
+
+			Match finish = Regex.Match(game.Log, @"Speed rank acheieved \[\d\]\. Finish time \[([0-9.]+)\]");
+			Assert.True(finish.Success, "no finish time in the log");
+			float time = float.Parse(finish.Groups[1].Value, CultureInfo.InvariantCulture);
+			Assert.InRange(time, took - 5f, took + 1f);
+			Assert.Equal(time < 90f ? 3 : time < 110f ? 2 : 1, Facades<GameFacade>.Instance.lastTimeRank);
+		}
+	}
+
+	/// <summary>
 	/// The hero's death fails the wave: the HUD says so, a hint leads away, and the results show
 	/// no ranks, pay nothing and leave the next wave locked.
 	/// </summary>
@@ -162,6 +188,7 @@ public class GameplayTests
 			game.Frames(1);
 			Assert.Contains("HUD/WaveInfoPanel/NumberLabel \"Failed\"", Shown);
 			Until(game, () => Location != "HUD", 300, "the lost wave to end");
+			game.Frames(1);
 
 			Assert.Equal("LeadAwayScreen", Location);
 			Assert.Equal(new int[] { -1, -1, -1, -1 }, Ranks);
@@ -191,6 +218,29 @@ public class GameplayTests
 			Vector3 moved = hero.position - start;
 			moved.y = 0f;
 			Assert.True(moved.magnitude > 1f && Vector3.Angle(moved, right) < 30f, "D moved the hero by " + moved);
+			Assert.True(Vector3.Distance(view.position, seen) > moved.magnitude / 2f, "the camera stayed at " + seen);
+		}
+	}
+
+	/// <summary>
+	/// Job 9 after job 14: resumed from a pause, the keys still move the hero along the view and
+	/// the camera still follows.
+	/// </summary>
+	[Fact]
+	public void CameraStillFollowsAfterAPause()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			StartWave(game);
+			game.Tap("HUD/PauseButton");
+			game.Frames(5);
+			game.Tap("PauseMenu/Background/ContinueButton");
+			Transform hero = PlayerController.Instance.transform, view = Camera.main.transform;
+			Vector3 start = hero.position, seen = view.position, right = view.right;
+			Hold(game, KeyCode.D, 15);
+			Vector3 moved = hero.position - start;
+			moved.y = 0f;
+			Assert.True(moved.magnitude > 1f && Vector3.Angle(moved, right) < 30f, "D moved the hero by " + moved + ", the view's right " + right);
 			Assert.True(Vector3.Distance(view.position, seen) > moved.magnitude / 2f, "the camera stayed at " + seen);
 		}
 	}
@@ -271,6 +321,40 @@ public class GameplayTests
 			hero.takeDamage(hero.startingHealth * 2 / 5);
 			game.Frames(1);
 			Assert.Equal(9, Paths(Shown, "HUD/Background/", "Chevron").Count);
+		}
+	}
+
+	/// <summary>
+	/// Job 13: an enemy off the view has its icon at the screen's edge.
+	/// </summary>
+	[Fact]
+	public void HudShowsEdgeIconsForEnemiesOffTheView()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			StartWave(game);
+			Until(game, () => Paths(Shown, "HUD/", "IconHenchman").Count + Paths(Shown, "HUD/", "IconBrain").Count > 0, 300, "an edge icon");
+		}
+	}
+
+	/// <summary>
+	/// Job 13: "Wave 01" shows as the first wave starts and goes after its time; a resume from a
+	/// pause later does not bring it back.
+	/// </summary>
+	[Fact]
+	public void WaveBannerShowsAtTheStartOnly()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			StartWave(game);
+			game.Frames(1);
+			Assert.Contains("HUD/WaveInfoPanel/NumberLabel \"01\"", Shown);
+			game.Frames(90);
+			Assert.DoesNotContain("HUD/WaveInfoPanel/", Shown);
+			game.Tap("HUD/PauseButton");
+			game.Tap("PauseMenu/Background/ContinueButton");
+			game.Frames(1);
+			Assert.DoesNotContain("HUD/WaveInfoPanel/", Shown);
 		}
 	}
 
@@ -384,7 +468,7 @@ public class GameplayTests
 	private static void StartWave(GameHarness game)
 	{
 		game.Boot();
-		Until(game, () => Location == "IntroMenu", 600, "the intro menu");
+		Until(game, () => Scenes.FindScreenPoint("IntroMenu/PlayButton") != null, 600, "the intro menu");
 		game.Tap("IntroMenu/PlayButton");
 		game.Tap("GameMenu/PlayButton");
 		game.Tap("LevelSelect/CityButton");

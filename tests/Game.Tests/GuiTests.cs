@@ -62,7 +62,7 @@ public class GuiTests
 			game.Boot();
 			GUILayoutFacade layout = Facades<GUILayoutFacade>.Instance;
 			Assert.Contains("CopyrightInfoScreen/copyLabel \"All names", layout.DescribeScreen());
-			for(int i = 0; i < 1000 && Facades<FlowFacade>.Instance.CurrentLocation != "IntroMenu"; i++)
+			for(int i = 0; i < 1000 && Scenes.FindScreenPoint("IntroMenu/PlayButton") == null; i++)
 			{
 				game.Frames(1);
 			}

@@ -24,6 +24,7 @@ public class MenuTests
 			Assert.Equal("Home", flow.PreviousLocation);
 			flow.FollowLink("Ask");
 			Assert.Equal("Pop", flow.CurrentLocation);
+			game.Frames(1);
 			flow.GoBack(string.Empty);
 			Assert.Equal("Next", flow.CurrentLocation);
 			Assert.Equal("Home", flow.PreviousLocation);
@@ -225,7 +226,7 @@ public class MenuTests
 	{
 		game.Boot();
 		FlowFacade flow = Facades<FlowFacade>.Instance;
-		for(int i = 0; i < 1000 && !(flow.CurrentLocation == "IntroMenu" && game.Log.Contains("BuildingScreen -> IntroMenu")); i++)
+		for(int i = 0; i < 1000 && !(Scenes.FindScreenPoint("IntroMenu/PlayButton") != null && game.Log.Contains("BuildingScreen -> IntroMenu")); i++)
 		{
 			game.Frames(1);
 		}
