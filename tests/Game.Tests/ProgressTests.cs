@@ -75,7 +75,7 @@ public class ProgressTests
 		{
 			string folder = game.NewFolder();
 			game.Boot(folder);
-			until(game, () => Facades<FlowFacade>.Instance.CurrentLocation == "IntroMenu");
+			until(game, () => Scenes.FindScreenPoint("IntroMenu/PlayButton") != null);
 			// Two waits passed, as the bonus screen upgrades after each: level 2, an armour not owned.
 			Facades<PlayerIncentiveFacade>.Instance.upgradeIncentive();
 			Facades<PlayerIncentiveFacade>.Instance.upgradeIncentive();
