@@ -53,27 +53,32 @@ public static class Scenes
 
 		loader.weaponDefinitions = new WeaponDefinition[] {
 			WeaponDefinition("Weapon_01", WeaponCategory.DEFAULT_GAME_WEAPON, StartingAvalibilty.OWNED_BY_DEFAULT, 0, 20f,
-				Ranged(bullet, ERangedAttackLocomotion.LINE, 25f, 0.4f, 30f, 30f, 0f), Melee(30f, 5f, 60f, 1f)),
+				Ranged(bullet, ERangedAttackLocomotion.LINE, 25f, 0.4f, 30f, 30f, 0f, Special(ESpecialType.FIRE, 0.2f), Special(ESpecialType.KNOCK_BACK, 0.2f)),
+				Melee(30f, 5f, 60f, 1f, Special(ESpecialType.KNOCK_DOWN, 0.5f))),
 			WeaponDefinition("Weapon_02", WeaponCategory.DEFAULT_GAME_WEAPON, StartingAvalibilty.NOT_OWNED_BY_DEFAULT, 120, 40f,
-				Ranged(grenade, ERangedAttackLocomotion.ARC, 40f, 1.2f, 30f, 15f, 4f), Melee(30f, 5f, 60f, 1f)),
+				Ranged(grenade, ERangedAttackLocomotion.ARC, 40f, 1.2f, 30f, 15f, 4f, Special(ESpecialType.KNOCK_DOWN, 0.5f)), Melee(30f, 5f, 60f, 1f)),
 			WeaponDefinition("Weapon_03", WeaponCategory.SEASON_TWO_WEAPON, StartingAvalibilty.NOT_OWNED_BY_DEFAULT, 200, 60f,
-				Ranged(bolt, ERangedAttackLocomotion.LAZER, 35f, 0.8f, 30f, 60f, 0f), Melee(40f, 5f, 60f, 1f)),
+				Ranged(bolt, ERangedAttackLocomotion.LAZER, 35f, 0.8f, 30f, 60f, 0f, Special(ESpecialType.SHORT_CIRCUIT, 0.3f)), Melee(40f, 5f, 60f, 1f)),
 		};
 		loader.noveltyWeaponDefinitions = new WeaponDefinition[0];
 
 		List<AllyDefinition> allies = new List<AllyDefinition>();
 		foreach (string ally in AllyManager.SEASON_ONE_ALLIES)
-			allies.Add(AllyDefinition(ally, Ranged(bullet, ERangedAttackLocomotion.LINE, 15f, 0.6f, 30f, 30f, 0f)));
+			allies.Add(AllyDefinition(ally, Ranged(bullet, ERangedAttackLocomotion.LINE, 15f, 0.6f, 30f, 30f, 0f,
+				Special(ESpecialType.FREEZE, 0.2f), Special(ESpecialType.DANCE_FRENZY, 0.1f), Special(ESpecialType.KNOCK_BACK, 0.2f))));
 		loader.allyDefinitions = allies.ToArray();
 
 		loader.brainDefinitions = new EnemyDefinition[] {
-			EnemyDefinition("Brain_Blue", true, 60, Ranged(null, ERangedAttackLocomotion.LINE, 0f, 1f, 0f, 1f, 0f), Melee(12f, 3f, 90f, 1f)),
+			EnemyDefinition("Brain_Blue", true, 60, Ranged(null, ERangedAttackLocomotion.LINE, 0f, 1f, 0f, 1f, 0f), Melee(12f, 3f, 90f, 1f,
+				Special(ESpecialType.VIRUS, 0.5f), Special(ESpecialType.STUN, 0.3f))),
 		};
 		loader.henchmenDefinitions = new EnemyDefinition[] {
-			EnemyDefinition("Grunt", false, 100, Ranged(enemyBullet, ERangedAttackLocomotion.LINE, 8f, 1.5f, 24f, 20f, 0f), Melee(10f, 3f, 60f, 1f)),
+			EnemyDefinition("Grunt", false, 100, Ranged(enemyBullet, ERangedAttackLocomotion.LINE, 8f, 1.5f, 24f, 20f, 0f,
+				Special(ESpecialType.ACID, 0.2f), Special(ESpecialType.SHORT_CIRCUIT, 0.1f), Special(ESpecialType.KNOCK_DOWN, 0.1f)),
+				Melee(10f, 3f, 60f, 1f, Special(ESpecialType.KNOCK_BACK, 0.5f))),
 		};
 		GameObject pyrox = EnemyPrefab("Pyrox", null, false, 500,
-			Ranged(enemyBullet, ERangedAttackLocomotion.LINE, 12f, 1f, 24f, 20f, 0f), Melee(20f, 3f, 60f, 1f));
+			Ranged(enemyBullet, ERangedAttackLocomotion.LINE, 12f, 1f, 24f, 20f, 0f, Special(ESpecialType.FIRE, 0.5f)), Melee(20f, 3f, 60f, 1f));
 		pyrox.GetComponent<Enemy>().effectiveLevel = 3;
 		HDModel("Pyrox_HD", "Pyrox_HD", true);
 		loader.namedEnemies = new GameObject[] { pyrox };
@@ -305,7 +310,8 @@ public static class Scenes
 		capsule.direction = 1;
 	}
 
-	static RangedAttack Ranged(GameObject projectile, ERangedAttackLocomotion locomotion, float damage, float rateOfFire, float range, float speed, float radius)
+	// Each effect is what a hit may also do, at its chance.
+	static RangedAttack Ranged(GameObject projectile, ERangedAttackLocomotion locomotion, float damage, float rateOfFire, float range, float speed, float radius, params SpecialEffect[] effects)
 	{
 		RangedAttack attack = new RangedAttack();
 		attack.projectilePrefab = projectile;
@@ -317,13 +323,13 @@ public static class Scenes
 		attack.projectileSpeed = speed;
 		attack.primaryDamageRadius = radius;
 		attack.secondaryDamageRadius = radius * 2f;
-		attack.specialEffects = new SpecialEffect[0];
+		attack.specialEffects = effects;
 		attack.subProjectiles = new RangedAttack[0];
 		return attack;
 	}
 
 	// The radii are squared distances, as Weapon.FireMeleeAttack compares them.
-	static MeleeAttack Melee(float damage, float radius, float arc, float rateOfFire)
+	static MeleeAttack Melee(float damage, float radius, float arc, float rateOfFire, params SpecialEffect[] effects)
 	{
 		MeleeAttack attack = new MeleeAttack();
 		attack.primaryDamage = damage;
@@ -333,9 +339,17 @@ public static class Scenes
 		attack.primaryDamageArc = arc;
 		attack.secondaryDamageArc = arc * 1.5f;
 		attack.rateOfFire = rateOfFire;
-		attack.specialEffects = new SpecialEffect[0];
+		attack.specialEffects = effects;
 		attack.soundEffects = new AudioAndVolume[0];
 		return attack;
+	}
+
+	static SpecialEffect Special(ESpecialType type, float chance)
+	{
+		SpecialEffect effect = new SpecialEffect();
+		effect.specialType = type;
+		effect.decimalChance = chance;
+		return effect;
 	}
 
 	static AudioAndVolume[] Sounds(string path)
@@ -486,7 +500,9 @@ public static class Scenes
 		definition.prefabLocation = "Enemies/" + name;
 		definition.health = health;
 		definition.effectiveLevel = 1;
-		definition.powerLevels = new float[] { health / 10f, health / 8f, health / 6f, health / 4f };
+		// On the scale of PlayerDataFacade.difficultyLevel's thresholds (about 260, 520, 1050 and 1570 for a new
+		// save): City's wave select rates wave 01 trivial and wave 02 easy, its wave manager wave 06 above trivial.
+		definition.powerLevels = new float[] { health * 0.85f, health * 1.05f, health * 1.4f, health * 2.1f };
 		definition.primaryRangedAttack = ranged;
 		return definition;
 	}

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -162,6 +163,64 @@ public class EffectTests
 			Assert.Equal(damage + 1, hero.attackEffects.rangedAttackDamage, 3);
 			Seconds(game, 6);
 			Assert.Equal(damage, hero.attackEffects.rangedAttackDamage, 3);
+			Assert.Empty(game.Errors);
+		}
+	}
+
+	/// <summary>
+	/// In the first wave, played again until each is seen, the attacks start their effects: the
+	/// Grunts' shots and the brains' blows acid, virus, short circuit, stun and knock down on the
+	/// hero or ally; the hero's and ally's shots fire, freeze, dance frenzy and knock back on the
+	/// enemies. The hero lets them come for fifteen seconds, then holds fire to the wave's end.
+	/// </summary>
+	[Fact]
+	public void AttackEffectsStartInTheFirstWave()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			game.Boot();
+			StartFirstWave(game);
+			string[] expected = { "ACID on hero's side", "VIRUS on hero's side", "SHORT_CIRCUIT on hero's side", "STUN on hero's side",
+				"KNOCK_DOWN on hero's side", "FIRE on enemy", "FREEZE on enemy", "DANCE_FRENZY on enemy", "KNOCK_BACK on enemy" };
+			HashSet<string> seen = new HashSet<string>();
+			for(int wave = 0; wave < 3 && !seen.IsSupersetOf(expected); wave++)
+			{
+				if(wave > 0)
+				{
+					if(Facades<FlowFacade>.Instance.CurrentLocation == "LeadAwayScreen")
+					{
+						game.Tap("LeadAwayScreen/RefuseButton");
+					}
+					game.Frames(15);
+					game.Tap("EndOfWave/ReplayButton");
+				}
+				for(int i = 0; i < GameHarness.FRAME_LIMIT && Facades<FlowFacade>.Instance.CurrentLocation == "HUD"; i++)
+				{
+					EnginePlayer.SetKey(KeyCode.Space, i > 15 * FRAME_RATE);
+					game.Frames(1);
+					foreach(Actor actor in UnityEngine.Object.FindObjectsOfType(typeof(Actor)))
+					{
+						string side = actor is Enemy ? " on enemy" : " on hero's side";
+						foreach(ESpecialType type in Enum.GetValues(typeof(ESpecialType)))
+						{
+							if(HasVisual(actor, type))
+							{
+								seen.Add(type + side);
+							}
+						}
+						if(actor.animation != null && actor.animation.IsPlaying("fall_over"))
+						{
+							seen.Add("KNOCK_DOWN" + side);
+						}
+						else if(actor.transform.position.y > 0.1f)
+						{
+							seen.Add("KNOCK_BACK" + side);
+						}
+					}
+				}
+				EnginePlayer.SetKey(KeyCode.Space, false);
+			}
+			Assert.Superset(new HashSet<string>(expected), seen);
 			Assert.Empty(game.Errors);
 		}
 	}

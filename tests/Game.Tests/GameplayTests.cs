@@ -238,6 +238,63 @@ public class GameplayTests
 	}
 
 	/// <summary>
+	/// Job 10: the wave select rates each open wave against the new hero by its enemies' power, so
+	/// the later waves of a level show harder than its first.
+	/// </summary>
+	[Fact]
+	public void LaterWavesRateHarderInTheWaveSelect()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			game.Boot();
+			Until(game, () => Location == "IntroMenu", 600, "the intro menu");
+			Facades<StatisticsFacade>.Instance.modifyStat("City", "progress", 19);
+			game.Tap("IntroMenu/PlayButton");
+			game.Tap("GameMenu/PlayButton");
+			game.Tap("LevelSelect/CityButton");
+			string waves = Shown;
+			// Trivial, easy, normal, difficult and, for the endless last wave, hard.
+			string[] rated = { "Button01/Difficulty_01", "Button02/Difficulty_02", "Button07/Difficulty_03", "Button16/Difficulty_04", "Button20/Difficulty_05" };
+			foreach(string wave in rated)
+			{
+				string button = "WaveSelect/Background/" + wave.Split('/')[0] + "/";
+				Assert.Equal(new List<string> { "WaveSelect/Background/" + wave }, Paths(waves, button, "Difficulty_"));
+			}
+		}
+	}
+
+	/// <summary>
+	/// Job 10: from wave 06, which rates above trivial, a named enemy joins the wave while the hero
+	/// stays unhurt (kept at full health here).
+	/// </summary>
+	[Fact]
+	public void NamedEnemyComesInWaveSix()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			game.Boot();
+			Until(game, () => Location == "IntroMenu", 600, "the intro menu");
+			Facades<StatisticsFacade>.Instance.modifyStat("City", "progress", 5);
+			game.Tap("IntroMenu/PlayButton");
+			game.Tap("GameMenu/PlayButton");
+			game.Tap("LevelSelect/CityButton");
+			game.Tap("WaveSelect/Background/Button06");
+			game.Tap("GameplayBonusScreen/NextBonusButton");
+			Until(game, () => Scenes.FindScreenPoint("BuildingScreen/ContinueButton") != null, 600, "the level to load");
+			game.Tap("BuildingScreen/ContinueButton");
+			EnginePlayer.SetKey(KeyCode.Space, true);
+			bool named = false;
+			for(int i = 0; i < GameHarness.FRAME_LIMIT && Location == "HUD" && !named; i++)
+			{
+				game.Frames(1);
+				PlayerController.Instance.currentHealth = PlayerController.Instance.startingHealth;
+				named = GameObject.Find("Pyrox(Clone)") != null;
+			}
+			Assert.True(named, "no named enemy in wave 06");
+		}
+	}
+
+	/// <summary>
 	/// Job 12: the ally keeps its place at the hero's side as the hero walks, and while the hero
 	/// holds fire it fights and kills.
 	/// </summary>
