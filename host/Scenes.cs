@@ -72,7 +72,11 @@ public static class Scenes
 			WeaponDefinition("Weapon_03", WeaponCategory.SEASON_TWO_WEAPON, StartingAvalibilty.NOT_OWNED_BY_DEFAULT, 200, 60f,
 				Ranged(bolt, ERangedAttackLocomotion.LAZER, 35f, 0.8f, 30f, 60f, 0f, Special(ESpecialType.SHORT_CIRCUIT, 0.3f)), Melee(40f, 5f, 60f, 1f)),
 		};
-		loader.noveltyWeaponDefinitions = new WeaponDefinition[0];
+		// The bonus ladder's fifth step lends one of these at random.
+		loader.noveltyWeaponDefinitions = new WeaponDefinition[] {
+			WeaponDefinition("NoveltyWeapon_01", WeaponCategory.DEFAULT_GAME_WEAPON, StartingAvalibilty.NOT_OWNED_BY_DEFAULT, 0, 30f,
+				Ranged(bullet, ERangedAttackLocomotion.LINE, 20f, 0.3f, 30f, 30f, 0f, Special(ESpecialType.DANCE_FRENZY, 0.3f)), Melee(30f, 5f, 60f, 1f)),
+		};
 
 		List<AllyDefinition> allies = new List<AllyDefinition>();
 		foreach (string ally in AllyManager.SEASON_ONE_ALLIES)
@@ -119,7 +123,7 @@ public static class Scenes
 		// The bonus screen finds its icons by texture name.
 		List<Texture2D> icons = new List<Texture2D>();
 		foreach (string icon in new string[] { "healthBonus", "speedBonus", "weaponPowerBonus", "airstrikeBonus", "turretBonus", "autofireBonus",
-			"teamBonus", "armourBonus", "weaponBonus", "gamepointBonus" })
+			"teamBonus", "armourBonus", "weaponBonus", "gamepointBonus", "x2Bonus", "damageBonus", "mysteryBonus" })
 			icons.Add(Resources.Load(icon, typeof(Texture2D)) as Texture2D);
 		loader.gameplayBonusIcons = icons.ToArray();
 

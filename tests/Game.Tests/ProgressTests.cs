@@ -109,6 +109,35 @@ public class ProgressTests
 	}
 
 	/// <summary>
+	/// The bonus ladder's fifth step, "Bundle of Fun", lends a novelty weapon for the wave; the
+	/// bonus screen shows it beside the next step, double points.
+	/// </summary>
+	[Fact]
+	public void FifthBonusLendsANoveltyWeapon()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			game.Boot(game.NewFolder());
+			until(game, () => Scenes.FindScreenPoint("IntroMenu/PlayButton") != null);
+			for(int i = 0; i < 5; i++)
+			{
+				Facades<PlayerIncentiveFacade>.Instance.upgradeIncentive();
+			}
+			game.Tap("IntroMenu/PlayButton");
+			game.Tap("GameMenu/PlayButton");
+			game.Tap("LevelSelect/CityButton");
+			game.Tap("WaveSelect/Background/Button01");
+			Assert.Contains("bonusTitleLbl \"Bundle of Fun\"", shown());
+			Assert.Contains("bonusTitleLbl \"Double points\"", shown());
+			game.Tap("GameplayBonusScreen/CurrentBonusButton");
+			until(game, () => Scenes.FindScreenPoint("BuildingScreen/ContinueButton") != null);
+			game.Tap("BuildingScreen/ContinueButton");
+			Assert.StartsWith("NoveltyWeapon_", PlayerController.Instance.GetComponentInChildren<Weapon>().name);
+			Assert.Empty(game.Errors);
+		}
+	}
+
+	/// <summary>
 	/// On the HUD, a completed achievement reaches GameFacade, which lists it for the wave and
 	/// shows the notification.
 	/// </summary>
