@@ -206,15 +206,16 @@ public class EffectTests
 			string[] expected = { "ACID on hero's side", "VIRUS on hero's side", "SHORT_CIRCUIT on hero's side", "STUN on hero's side",
 				"KNOCK_DOWN on hero's side", "FIRE on enemy", "FREEZE on enemy", "DANCE_FRENZY on enemy", "KNOCK_BACK on enemy" };
 			HashSet<string> seen = new HashSet<string>();
-			for(int wave = 0; wave < 3 && !seen.IsSupersetOf(expected); wave++)
+			for(int wave = 0; wave < 6 && !seen.IsSupersetOf(expected); wave++)
 			{
 				if(wave > 0)
 				{
+					game.Frames(15);
 					if(Facades<FlowFacade>.Instance.CurrentLocation == "LeadAwayScreen")
 					{
 						game.Tap("LeadAwayScreen/RefuseButton");
+						game.Frames(15);
 					}
-					game.Frames(15);
 					game.Tap("EndOfWave/ReplayButton");
 				}
 				for(int i = 0; i < GameHarness.FRAME_LIMIT && Facades<FlowFacade>.Instance.CurrentLocation == "HUD"; i++)

@@ -297,7 +297,7 @@ public class GameplayTests
 		using(GameHarness game = new GameHarness())
 		{
 			game.Boot();
-			Until(game, () => Location == "IntroMenu", 600, "the intro menu");
+			Until(game, () => Scenes.FindScreenPoint("IntroMenu/PlayButton") != null, 600, "the intro menu");
 			Facades<StatisticsFacade>.Instance.modifyStat("City", "progress", 19);
 			game.Tap("IntroMenu/PlayButton");
 			game.Tap("GameMenu/PlayButton");
@@ -323,7 +323,7 @@ public class GameplayTests
 		using(GameHarness game = new GameHarness())
 		{
 			game.Boot();
-			Until(game, () => Location == "IntroMenu", 600, "the intro menu");
+			Until(game, () => Scenes.FindScreenPoint("IntroMenu/PlayButton") != null, 600, "the intro menu");
 			Facades<StatisticsFacade>.Instance.modifyStat("City", "progress", 5);
 			game.Tap("IntroMenu/PlayButton");
 			game.Tap("GameMenu/PlayButton");
