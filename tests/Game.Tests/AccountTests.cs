@@ -214,10 +214,7 @@ public class AccountTests
 		{
 			game.Boot();
 			ToIntroMenu(game);
-			game.Tap("IntroMenu/PlayButton");
-			game.Tap("GameMenu/PlayButton");
-			game.Tap("LevelSelect/CityButton");
-			game.Tap("WaveSelect/Background/Button01");
+			game.TapToWaveOne();
 			Assert.Equal("GameplayBonusScreen", Facades<FlowFacade>.Instance.CurrentLocation);
 			Assert.Equal("[1/9]", Text("GameplayBonusScreen/leftPanel/innerPanel/innerTitleBar/bonusNumber"));
 			Assert.Equal("[2/9]", Text("GameplayBonusScreen/rightPanel/innerPanel/innerTitleBar/bonusNumber"));

@@ -323,14 +323,9 @@ public class EffectTests
 	{
 		Until(game, () => Facades<FlowFacade>.Instance.CurrentLocation == "IntroMenu");
 		game.Frames(5);
-		game.Tap("IntroMenu/PlayButton");
-		game.Tap("GameMenu/PlayButton");
-		game.Tap("LevelSelect/CityButton");
-		game.Tap("WaveSelect/Background/Button01");
-		// The bonus countdown, or the bonus screen when a bonus is due.
-		game.Tap(Scenes.FindScreenPoint("GameplayBonusCountdown/SubmitButton") != null ? "GameplayBonusCountdown/SubmitButton" : "GameplayBonusScreen/NextBonusButton");
-		Until(game, () => Scenes.FindScreenPoint("BuildingScreen/ContinueButton") != null);
-		game.Tap("BuildingScreen/ContinueButton");
+		game.TapToWaveOne();
+		game.Tap("GameplayBonusScreen/NextBonusButton");
+		game.ContinueWhenLoaded();
 		Until(game, () => PlayerController.Instance != null);
 	}
 

@@ -137,6 +137,29 @@ public sealed class GameHarness : IDisposable
 	}
 
 	/// <summary>
+	/// From the intro menu, by the buttons, to City's wave 01, which leads to the bonus screen.
+	/// </summary>
+	public void TapToWaveOne()
+	{
+		Tap("IntroMenu/PlayButton");
+		Tap("GameMenu/PlayButton");
+		Tap("LevelSelect/CityButton");
+		Tap("WaveSelect/Background/Button01");
+	}
+
+	/// <summary>
+	/// Runs frames until the building screen's Continue shows (the scene it loads is in), then taps it.
+	/// </summary>
+	public void ContinueWhenLoaded()
+	{
+		for(int i = 0; i < 600 && Scenes.FindScreenPoint("BuildingScreen/ContinueButton") == null; i++)
+		{
+			Frames(1);
+		}
+		Tap("BuildingScreen/ContinueButton");
+	}
+
+	/// <summary>
 	/// Presses a key for a frame, then lets it go for a frame.
 	/// </summary>
 	public void Key(KeyCode key)

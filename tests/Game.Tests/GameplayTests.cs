@@ -330,8 +330,7 @@ public class GameplayTests
 			game.Tap("LevelSelect/CityButton");
 			game.Tap("WaveSelect/Background/Button06");
 			game.Tap("GameplayBonusScreen/NextBonusButton");
-			Until(game, () => Scenes.FindScreenPoint("BuildingScreen/ContinueButton") != null, 600, "the level to load");
-			game.Tap("BuildingScreen/ContinueButton");
+			game.ContinueWhenLoaded();
 			EnginePlayer.SetKey(KeyCode.Space, true);
 			bool named = false;
 			for(int i = 0; i < GameHarness.FRAME_LIMIT && Location == "HUD" && !named; i++)
@@ -380,8 +379,7 @@ public class GameplayTests
 
 			game.Tap("HUD/PauseButton");
 			game.Tap("PauseMenu/Background/MenuButton");
-			Until(game, () => Scenes.FindScreenPoint("BuildingScreen/ContinueButton") != null, 600, "the menu to load");
-			game.Tap("BuildingScreen/ContinueButton");
+			game.ContinueWhenLoaded();
 			Assert.NotEmpty(Worn());
 			Assert.All(Worn(), w => Assert.Equal(w.Split(' ')[0].Replace("(Clone)", ""), w.Split(' ')[1].Replace("Materials/", "")));
 		}
@@ -465,8 +463,7 @@ public class GameplayTests
 
 			game.Tap("HUD/PauseButton");
 			game.Tap("PauseMenu/Background/MenuButton");
-			Until(game, () => Scenes.FindScreenPoint("BuildingScreen/ContinueButton") != null, 600, "the menu to load");
-			game.Tap("BuildingScreen/ContinueButton");
+			game.ContinueWhenLoaded();
 			Assert.Equal("GameMenu", Location);
 			Assert.Equal("Loading", Application.loadedLevelName);
 		}
@@ -551,13 +548,9 @@ public class GameplayTests
 	{
 		game.Boot();
 		Until(game, () => Scenes.FindScreenPoint("IntroMenu/PlayButton") != null, 600, "the intro menu");
-		game.Tap("IntroMenu/PlayButton");
-		game.Tap("GameMenu/PlayButton");
-		game.Tap("LevelSelect/CityButton");
-		game.Tap("WaveSelect/Background/Button01");
+		game.TapToWaveOne();
 		game.Tap("GameplayBonusScreen/NextBonusButton");
-		Until(game, () => Scenes.FindScreenPoint("BuildingScreen/ContinueButton") != null, 600, "the level to load");
-		game.Tap("BuildingScreen/ContinueButton");
+		game.ContinueWhenLoaded();
 		Assert.Equal("HUD", Location);
 	}
 

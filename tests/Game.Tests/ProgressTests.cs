@@ -79,21 +79,16 @@ public class ProgressTests
 			// Two waits passed, as the bonus screen upgrades after each: level 2, an armour not owned.
 			Facades<PlayerIncentiveFacade>.Instance.upgradeIncentive();
 			Facades<PlayerIncentiveFacade>.Instance.upgradeIncentive();
-			game.Tap("IntroMenu/PlayButton");
-			game.Tap("GameMenu/PlayButton");
-			game.Tap("LevelSelect/CityButton");
-			game.Tap("WaveSelect/Background/Button01");
+			game.TapToWaveOne();
 			Assert.Contains("leftPanel/innerPanel/innerTitleBar/bonusTitleLbl \"Looking Good\"", shown());
 			string armour = Facades<PlayerIncentiveFacade>.Instance.IncentiveName;
 			game.Tap("GameplayBonusScreen/CurrentBonusButton");
-			until(game, () => Scenes.FindScreenPoint("BuildingScreen/ContinueButton") != null);
-			game.Tap("BuildingScreen/ContinueButton");
+			game.ContinueWhenLoaded();
 			Assert.Equal(armour + "(Clone)", PlayerController.Instance.name);
 
 			game.Tap("HUD/PauseButton");
 			game.Tap("PauseMenu/Background/MenuButton");
-			until(game, () => Scenes.FindScreenPoint("BuildingScreen/ContinueButton") != null);
-			game.Tap("BuildingScreen/ContinueButton");
+			game.ContinueWhenLoaded();
 			game.Frames(5);
 			Assert.NotNull(GameObject.Find(armour + "_HD(Clone)"));
 			game.Tap("GameMenu/ShopButton");
@@ -123,15 +118,11 @@ public class ProgressTests
 			{
 				Facades<PlayerIncentiveFacade>.Instance.upgradeIncentive();
 			}
-			game.Tap("IntroMenu/PlayButton");
-			game.Tap("GameMenu/PlayButton");
-			game.Tap("LevelSelect/CityButton");
-			game.Tap("WaveSelect/Background/Button01");
+			game.TapToWaveOne();
 			Assert.Contains("bonusTitleLbl \"Bundle of Fun\"", shown());
 			Assert.Contains("bonusTitleLbl \"Double points\"", shown());
 			game.Tap("GameplayBonusScreen/CurrentBonusButton");
-			until(game, () => Scenes.FindScreenPoint("BuildingScreen/ContinueButton") != null);
-			game.Tap("BuildingScreen/ContinueButton");
+			game.ContinueWhenLoaded();
 			Assert.StartsWith("NoveltyWeapon_", PlayerController.Instance.GetComponentInChildren<Weapon>().name);
 			Assert.Empty(game.Errors);
 		}
