@@ -24,9 +24,9 @@ namespace UnityEngine
 			if (type == null || type == typeof(Object))
 			{
 				// A blank .mat file stands for a material asset, which untyped loads are cast to.
-				string art = Find(path);
-				if (art != null && Path.GetExtension(art) == ".mat") return Placeholder(path, typeof(Material));
-				Object found = LoadText(path);
+				string file = Find(path);
+				if (file != null && Path.GetExtension(file) == ".mat") return Placeholder(path, typeof(Material));
+				Object found = file != null ? LoadText(path) : null;
 				if (found != null) return found;
 				GameObject prefab;
 				if (World.s_Prefabs.TryGetValue(path, out prefab) && prefab) return prefab;
