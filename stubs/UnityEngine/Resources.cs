@@ -26,7 +26,7 @@ namespace UnityEngine
 				// A blank .mat file stands for a material asset, which untyped loads are cast to.
 				string file = Find(path);
 				if (file != null && Path.GetExtension(file) == ".mat") return Placeholder(path, typeof(Material));
-				Object found = file != null ? LoadText(path) : null;
+				Object found = file != null ? LoadText(path, file) : null;
 				if (found != null) return found;
 				GameObject prefab;
 				if (World.s_Prefabs.TryGetValue(path, out prefab) && prefab) return prefab;
@@ -49,12 +49,13 @@ namespace UnityEngine
 			return null;
 		}
 
-		static TextAsset LoadText(string path)
+		// The file, when the caller has found it already, saves a second walk of the folders.
+		static TextAsset LoadText(string path, string file = null)
 		{
 			Object cached;
 			string key = "TextAsset:" + path;
 			if (s_Loaded.TryGetValue(key, out cached) && cached) return (TextAsset)cached;
-			string file = Find(path);
+			file = file ?? Find(path);
 			if (file != null)
 			{
 				TextAsset t = new TextAsset();
