@@ -321,20 +321,11 @@ public class EffectTests
 	/// </summary>
 	private static void StartFirstWave(GameHarness game)
 	{
-		Until(game, () => Facades<FlowFacade>.Instance.CurrentLocation == "IntroMenu");
+		game.Until(() => Facades<FlowFacade>.Instance.CurrentLocation == "IntroMenu");
 		game.Frames(5);
 		game.TapToWaveOne();
 		game.Tap("GameplayBonusScreen/NextBonusButton");
 		game.ContinueWhenLoaded();
-		Until(game, () => PlayerController.Instance != null);
-	}
-
-	private static void Until(GameHarness game, Func<bool> done)
-	{
-		for(int i = 0; i < GameHarness.FRAME_LIMIT && !done(); i++)
-		{
-			game.Frames(1);
-		}
-		Assert.True(done(), "not reached in " + GameHarness.FRAME_LIMIT + " frames");
+		game.Until(() => PlayerController.Instance != null);
 	}
 }

@@ -152,11 +152,28 @@ public sealed class GameHarness : IDisposable
 	/// </summary>
 	public void ContinueWhenLoaded()
 	{
-		for(int i = 0; i < 600 && Scenes.FindScreenPoint("BuildingScreen/ContinueButton") == null; i++)
+		Until(() => Scenes.FindScreenPoint("BuildingScreen/ContinueButton") != null, 600, "the building screen's Continue");
+		Tap("BuildingScreen/ContinueButton");
+	}
+
+	/// <summary>
+	/// Runs frames until done holds, at most the given number, and fails the test if it never does.
+	/// </summary>
+	public void Until(Func<bool> done, int frames = FRAME_LIMIT, string what = "the wait")
+	{
+		for(int i = 0; i < frames && !done(); i++)
 		{
 			Frames(1);
 		}
-		Tap("BuildingScreen/ContinueButton");
+		Assert.True(done(), "waited " + frames + " frames for " + what);
+	}
+
+	/// <summary>
+	/// Each active screen and its visible objects with their text, as the host's "screen" prints them.
+	/// </summary>
+	public string Shown
+	{
+		get { return Facades<GUILayoutFacade>.Instance.DescribeScreen(); }
 	}
 
 	/// <summary>

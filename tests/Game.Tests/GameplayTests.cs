@@ -79,7 +79,7 @@ public class GameplayTests
 			EnginePlayer.SetKey(KeyCode.Space, true);
 			Assert.NotEqual(Damage(hero, true), Hurt(game, enemy));
 			hero.transform.position = new Vector3(0f, 0f, 5f);
-			Until(game, () => Shots == 0, 60, "the shots to land");
+			game.Until(() => Shots == 0, 60, "the shots to land");
 			Assert.Equal(Damage(hero, true), Hurt(game, enemy));
 		}
 	}
@@ -104,7 +104,7 @@ public class GameplayTests
 			for(int i = 0; i < GameHarness.FRAME_LIMIT && Location == "HUD"; i++)
 			{
 				currency = Currency;
-				hud = Shown;
+				hud = game.Shown;
 				left = 0;
 				foreach(Enemy enemy in GameObject.FindObjectsOfType(typeof(Enemy)))
 				{
@@ -137,14 +137,14 @@ public class GameplayTests
 					medals.Add(RESULTS + names[i] + "Medal_0" + ranks[i]);
 				}
 			}
-			Assert.Equal(medals, Paths(Shown, RESULTS, "Medal_"));
+			Assert.Equal(medals, Paths(game.Shown, RESULTS, "Medal_"));
 			Assert.Equal(currency + 8 + ranks[3], Currency);
 
 			game.Frames(15);
 			game.Tap("EndOfWave/NextLevelButton");
 			Assert.Equal("HUD", Location);
-			Assert.Contains("HUD/WaveInfoPanel/NumberLabel \"02\"", Shown);
-			Until(game, () => waves.isActive && waves.currentWaveTime > 1f, 300, "wave 02 to run");
+			Assert.Contains("HUD/WaveInfoPanel/NumberLabel \"02\"", game.Shown);
+			game.Until(() => waves.isActive && waves.currentWaveTime > 1f, 300, "wave 02 to run");
 			Assert.Equal(1, waves.currentWaveIdx);
 		}
 	}
@@ -161,7 +161,7 @@ public class GameplayTests
 			StartWave(game);
 			float begun = Time.time;
 			EnginePlayer.SetKey(KeyCode.Space, true);
-			Until(game, () => Location != "HUD", GameHarness.FRAME_LIMIT, "the wave to end");
+			game.Until(() => Location != "HUD", GameHarness.FRAME_LIMIT, "the wave to end");
 			float took = Time.time - begun;
 
 			Match finish = Regex.Match(game.Log, @"Speed rank acheieved \[\d\]\. Finish time \[([0-9.]+)\]");
@@ -186,15 +186,15 @@ public class GameplayTests
 			int currency = Currency;
 			PlayerController.Instance.takeDamage(PlayerController.Instance.currentHealth);
 			game.Frames(1);
-			Assert.Contains("HUD/WaveInfoPanel/NumberLabel \"Failed\"", Shown);
-			Until(game, () => Location != "HUD", 300, "the lost wave to end");
+			Assert.Contains("HUD/WaveInfoPanel/NumberLabel \"Failed\"", game.Shown);
+			game.Until(() => Location != "HUD", 300, "the lost wave to end");
 			game.Frames(1);
 
 			Assert.Equal("LeadAwayScreen", Location);
 			Assert.Equal(new int[] { -1, -1, -1, -1 }, Ranks);
 			game.Tap("LeadAwayScreen/RefuseButton");
 			Assert.Equal("EndOfWave", Location);
-			string results = Shown;
+			string results = game.Shown;
 			Assert.Empty(Paths(results, RESULTS, "Medal_"));
 			Assert.Contains("EndOfWave/NextLevelDisabledButton", results);
 			Assert.Equal(currency, Currency);
@@ -296,13 +296,8 @@ public class GameplayTests
 	{
 		using(GameHarness game = new GameHarness())
 		{
-			game.Boot();
-			Until(game, () => Scenes.FindScreenPoint("IntroMenu/PlayButton") != null, 600, "the intro menu");
-			Facades<StatisticsFacade>.Instance.modifyStat("City", "progress", 19);
-			game.Tap("IntroMenu/PlayButton");
-			game.Tap("GameMenu/PlayButton");
-			game.Tap("LevelSelect/CityButton");
-			string waves = Shown;
+			ToWaveSelect(game, 19);
+			string waves = game.Shown;
 			// Trivial, easy, normal, difficult and, for the endless last wave, hard.
 			string[] rated = { "Button01/Difficulty_01", "Button02/Difficulty_02", "Button07/Difficulty_03", "Button16/Difficulty_04", "Button20/Difficulty_05" };
 			foreach(string wave in rated)
@@ -322,12 +317,7 @@ public class GameplayTests
 	{
 		using(GameHarness game = new GameHarness())
 		{
-			game.Boot();
-			Until(game, () => Scenes.FindScreenPoint("IntroMenu/PlayButton") != null, 600, "the intro menu");
-			Facades<StatisticsFacade>.Instance.modifyStat("City", "progress", 5);
-			game.Tap("IntroMenu/PlayButton");
-			game.Tap("GameMenu/PlayButton");
-			game.Tap("LevelSelect/CityButton");
+			ToWaveSelect(game, 5);
 			game.Tap("WaveSelect/Background/Button06");
 			game.Tap("GameplayBonusScreen/NextBonusButton");
 			game.ContinueWhenLoaded();
@@ -356,8 +346,8 @@ public class GameplayTests
 			PlayerController hero = PlayerController.Instance;
 			Transform ally = AllyManager.Instance.getAllyInstance().transform;
 			Hold(game, KeyCode.D, 90);
-			Until(game, () => EnemyWaveManager.Instance.numSpawnedDead > 0, 900, "the ally's first kill");
-			Until(game, () => Array.Exists(hero.allyPositions, place => Vector3.Distance(place.allyPositionTransform.position, ally.position) < 0.5f), 300, "the ally at the hero's side");
+			game.Until(() => EnemyWaveManager.Instance.numSpawnedDead > 0, 900, "the ally's first kill");
+			game.Until(() => Array.Exists(hero.allyPositions, place => Vector3.Distance(place.allyPositionTransform.position, ally.position) < 0.5f), 300, "the ally at the hero's side");
 		}
 	}
 
@@ -371,7 +361,7 @@ public class GameplayTests
 		using(GameHarness game = new GameHarness())
 		{
 			StartWave(game);
-			Until(game, () => Worn().Exists(w => w.StartsWith("Grunt")) && Worn().Exists(w => w.StartsWith("Brain_Blue")), 600, "both kinds of enemy");
+			game.Until(() => Worn().Exists(w => w.StartsWith("Grunt")) && Worn().Exists(w => w.StartsWith("Brain_Blue")), 600, "both kinds of enemy");
 			List<string> worn = Worn();
 			Assert.Contains(PlayerController.Instance.name + " character_texture_CITY", worn);
 			Assert.Contains(AllyManager.Instance.getAllyInstance().name + " character_texture_CITY", worn);
@@ -394,13 +384,13 @@ public class GameplayTests
 		using(GameHarness game = new GameHarness())
 		{
 			StartWave(game);
-			string start = Shown;
+			string start = game.Shown;
 			Assert.Equal(15, Paths(start, "HUD/Background/", "Chevron").Count);
 			Assert.Equal(15, Paths(start, "HUD/AllyBackground/", "Chevron").Count);
 			PlayerController hero = PlayerController.Instance;
 			hero.takeDamage(hero.startingHealth * 2 / 5);
 			game.Frames(1);
-			Assert.Equal(9, Paths(Shown, "HUD/Background/", "Chevron").Count);
+			Assert.Equal(9, Paths(game.Shown, "HUD/Background/", "Chevron").Count);
 		}
 	}
 
@@ -413,7 +403,7 @@ public class GameplayTests
 		using(GameHarness game = new GameHarness())
 		{
 			StartWave(game);
-			Until(game, () => Paths(Shown, "HUD/", "IconHenchman").Count + Paths(Shown, "HUD/", "IconBrain").Count > 0, 300, "an edge icon");
+			game.Until(() => Paths(game.Shown, "HUD/", "IconHenchman").Count + Paths(game.Shown, "HUD/", "IconBrain").Count > 0, 300, "an edge icon");
 		}
 	}
 
@@ -428,13 +418,13 @@ public class GameplayTests
 		{
 			StartWave(game);
 			game.Frames(1);
-			Assert.Contains("HUD/WaveInfoPanel/NumberLabel \"01\"", Shown);
+			Assert.Contains("HUD/WaveInfoPanel/NumberLabel \"01\"", game.Shown);
 			game.Frames(90);
-			Assert.DoesNotContain("HUD/WaveInfoPanel/", Shown);
+			Assert.DoesNotContain("HUD/WaveInfoPanel/", game.Shown);
 			game.Tap("HUD/PauseButton");
 			game.Tap("PauseMenu/Background/ContinueButton");
 			game.Frames(1);
-			Assert.DoesNotContain("HUD/WaveInfoPanel/", Shown);
+			Assert.DoesNotContain("HUD/WaveInfoPanel/", game.Shown);
 		}
 	}
 
@@ -517,11 +507,6 @@ public class GameplayTests
 		get { return Facades<FlowFacade>.Instance.CurrentLocation; }
 	}
 
-	private static string Shown
-	{
-		get { return Facades<GUILayoutFacade>.Instance.DescribeScreen(); }
-	}
-
 	private static int Currency
 	{
 		get { return Facades<PlayerDataFacade>.Instance.getCurrency(); }
@@ -547,20 +532,11 @@ public class GameplayTests
 	private static void StartWave(GameHarness game)
 	{
 		game.Boot();
-		Until(game, () => Scenes.FindScreenPoint("IntroMenu/PlayButton") != null, 600, "the intro menu");
+		game.Until(() => Scenes.FindScreenPoint("IntroMenu/PlayButton") != null, 600, "the intro menu");
 		game.TapToWaveOne();
 		game.Tap("GameplayBonusScreen/NextBonusButton");
 		game.ContinueWhenLoaded();
 		Assert.Equal("HUD", Location);
-	}
-
-	private static void Until(GameHarness game, Func<bool> done, int frames, string what)
-	{
-		for(int i = 0; i < frames && !done(); i++)
-		{
-			game.Frames(1);
-		}
-		Assert.True(done(), "waited " + frames + " frames for " + what);
 	}
 
 	private static void Hold(GameHarness game, KeyCode key, int frames)
@@ -617,6 +593,17 @@ public class GameplayTests
 	private static int Stat(string level, string stat)
 	{
 		return (int)Facades<StatisticsFacade>.Instance.getStatisticForCurrentPlayer(level, stat).StatValue;
+	}
+
+	// Boots on a fresh save with that much of City's progress and taps from the intro menu to its wave select.
+	private static void ToWaveSelect(GameHarness game, int progress)
+	{
+		game.Boot();
+		game.Until(() => Scenes.FindScreenPoint("IntroMenu/PlayButton") != null, 600, "the intro menu");
+		Facades<StatisticsFacade>.Instance.modifyStat("City", "progress", progress);
+		game.Tap("IntroMenu/PlayButton");
+		game.Tap("GameMenu/PlayButton");
+		game.Tap("LevelSelect/CityButton");
 	}
 
 	// Each character shown and the material it wears: "Grunt(Clone) character_texture_CITY".

@@ -73,8 +73,8 @@ public class MenuTests
 			game.Tap("IntroMenu/PlayButton");
 			game.Tap("GameMenu/PlayButton");
 			game.Frames(1);
-			Assert.Contains("LevelSelect/CityButton [button]", Shown());
-			Assert.DoesNotContain("LevelSelect/ScrapyardButton [button]", Shown());
+			Assert.Contains("LevelSelect/CityButton [button]", game.Shown);
+			Assert.DoesNotContain("LevelSelect/ScrapyardButton [button]", game.Shown);
 
 			game.Tap("LevelSelect/ScrapyardButton_LOCKED");
 			Assert.Equal("UpgradeScreen", flow.CurrentLocation);
@@ -85,17 +85,17 @@ public class MenuTests
 			Facades<StatisticsFacade>.Instance.modifyStat("City", "progress", 2);
 			game.Tap("GameMenu/PlayButton");
 			game.Frames(1);
-			Assert.DoesNotContain("LevelSelect/ScrapyardButton_LOCKED", Shown());
+			Assert.DoesNotContain("LevelSelect/ScrapyardButton_LOCKED", game.Shown);
 			game.Tap("LevelSelect/CityButton");
 			Assert.Equal("WaveSelect", flow.CurrentLocation);
-			Assert.Contains("WaveSelect/Background/Button03 ", Shown());
-			Assert.DoesNotContain("WaveSelect/Background/Button04", Shown());
+			Assert.Contains("WaveSelect/Background/Button03 ", game.Shown);
+			Assert.DoesNotContain("WaveSelect/Background/Button04", game.Shown);
 
 			game.Tap("WaveSelect/BackButton");
 			game.Tap("LevelSelect/ScrapyardButton");
 			Assert.Equal("Scrapyard", Facades<GameFacade>.Instance.getCurrentLevelName());
-			Assert.Contains("WaveSelect/Background/Button01 ", Shown());
-			Assert.DoesNotContain("WaveSelect/Background/Button02", Shown());
+			Assert.Contains("WaveSelect/Background/Button01 ", game.Shown);
+			Assert.DoesNotContain("WaveSelect/Background/Button02", game.Shown);
 
 			game.Tap("WaveSelect/BackButton");
 			game.Tap("LevelSelect/BackButton");
@@ -129,8 +129,8 @@ public class MenuTests
 
 			game.Tap("OptionsMenu/mainPanel/SoundOnButton");
 			Assert.True(audio.isMute);
-			Assert.Contains("OptionsMenu/mainPanel/SoundOffButton \"Sound: Off\" [button]", Shown());
-			Assert.DoesNotContain("SoundOnButton", Shown());
+			Assert.Contains("OptionsMenu/mainPanel/SoundOffButton \"Sound: Off\" [button]", game.Shown);
+			Assert.DoesNotContain("SoundOnButton", game.Shown);
 			game.Frames(25);
 			Assert.Equal(0f, AudioListener.volume);
 			bool fullScreen = Screen.fullScreen;
@@ -145,22 +145,22 @@ public class MenuTests
 			game.Tap("OptionsMenu/AchievementsButton");
 			int pages = (Facades<AchievementsFacade>.Instance.AchievementLookup.Count + 3) / 4;
 			Assert.InRange(pages, 2, 9);
-			Assert.Contains("paginationBG/pageLbl \"1/" + pages + "\"", Shown());
-			Assert.Contains("paginationBG/Pip0" + pages + "\n", Shown().Replace("\r", ""));
-			Assert.DoesNotContain("paginationBG/Pip0" + (pages + 1), Shown());
+			Assert.Contains("paginationBG/pageLbl \"1/" + pages + "\"", game.Shown);
+			Assert.Contains("paginationBG/Pip0" + pages + "\n", game.Shown.Replace("\r", ""));
+			Assert.DoesNotContain("paginationBG/Pip0" + (pages + 1), game.Shown);
 			game.Tap("Achievements/RightButton");
-			Assert.Contains("paginationBG/pageLbl \"2/" + pages + "\"", Shown());
-			Assert.Contains("paginationBG/Pip02/Current", Shown());
-			Assert.DoesNotContain("paginationBG/Pip01/Current", Shown());
+			Assert.Contains("paginationBG/pageLbl \"2/" + pages + "\"", game.Shown);
+			Assert.Contains("paginationBG/Pip02/Current", game.Shown);
+			Assert.DoesNotContain("paginationBG/Pip01/Current", game.Shown);
 			game.Tap("Achievements/LeftButton");
 			game.Tap("Achievements/LeftButton");
-			Assert.Contains("paginationBG/pageLbl \"1/" + pages + "\"", Shown());
-			Assert.Contains("paginationBG/Pip01/Current", Shown());
+			Assert.Contains("paginationBG/pageLbl \"1/" + pages + "\"", game.Shown);
+			Assert.Contains("paginationBG/Pip01/Current", game.Shown);
 
 			game.Tap("Achievements/HiScoresButton");
 			Assert.Equal("HighscoresScreen", flow.CurrentLocation);
 			game.Tap("HighscoresScreen/OptionsButton");
-			Assert.Contains("OptionsMenu/mainPanel/SoundOffButton", Shown());
+			Assert.Contains("OptionsMenu/mainPanel/SoundOffButton", game.Shown);
 			game.Tap("OptionsMenu/mainPanel/SoundOffButton");
 			Assert.False(audio.isMute);
 			game.Tap("OptionsMenu/BackButton");
@@ -185,7 +185,7 @@ public class MenuTests
 			Assert.Equal("CustomiseHero", flow.CurrentLocation);
 			game.Frames(20);
 			game.Tap("CustomiseHero/RightButton");
-			string screen = Shown();
+			string screen = game.Shown;
 			Assert.Contains("CustomiseHero/ItemStatsPanel/ArmourNameLabel \"Fire Guard\"", screen);
 			Assert.Contains("CustomiseHero/ArmourBackground/MainArmourLabel \"13\"", screen);
 			Assert.Contains("CustomiseHero/ArmourBackground/DiffArmourLabel \"1\"", screen);
@@ -196,7 +196,7 @@ public class MenuTests
 			game.Tap("CustomiseHero/WeaponOneButton");
 			game.Frames(20);
 			game.Tap("CustomiseHero/RightButton");
-			screen = Shown();
+			screen = game.Shown;
 			Assert.Contains("CustomiseHero/ItemStatsPanel/ArmourNameLabel \"Grenade Launcher\"", screen);
 			Assert.Contains("CustomiseHero/WeaponBackground/MainPowerLabel \"40\"", screen);
 			Assert.Contains("CustomiseHero/WeaponBackground/DiffPowerLabel \"15\"", screen);
@@ -208,13 +208,13 @@ public class MenuTests
 			game.Tap("CustomiseHero/BackButton");
 			game.Tap("GameMenu/SidekickButton");
 			game.Frames(30);
-			Assert.Contains("SideKickSelect/NameLabel \"Furno\"", Shown());
+			Assert.Contains("SideKickSelect/NameLabel \"Furno\"", game.Shown);
 			game.Tap("SideKickSelect/RightButton");
-			Assert.Contains("SideKickSelect/NameLabel \"Bulk\"", Shown());
+			Assert.Contains("SideKickSelect/NameLabel \"Bulk\"", game.Shown);
 			game.Tap("SideKickSelect/selectButton");
 			Assert.Equal("LevelSelect", flow.CurrentLocation);
 			game.Tap("LevelSelect/BackButton");
-			Assert.Contains("GameMenu/backgroundPanel/innerPolyShape/wingmanNameLbl \"Bulk\"", Shown());
+			Assert.Contains("GameMenu/backgroundPanel/innerPolyShape/wingmanNameLbl \"Bulk\"", game.Shown);
 			Assert.Empty(game.Errors);
 		}
 	}
@@ -237,11 +237,11 @@ public class MenuTests
 				game.Tap("CustomiseHero/RightButton");
 				game.Frames(10);
 			}
-			Assert.Contains("CustomiseHero/ItemStatsPanel/ArmourNameLabel \"Pack Armour\"", Shown());
+			Assert.Contains("CustomiseHero/ItemStatsPanel/ArmourNameLabel \"Pack Armour\"", game.Shown);
 			game.Frames(10);
 			game.Tap("CustomiseHero/LockedButton");
 			Assert.Equal("UpgradeScreen", flow.CurrentLocation);
-			Assert.Contains("UpgradeScreen/P_ARMOUR_PACK_ONE\n", Shown().Replace("\r", ""));
+			Assert.Contains("UpgradeScreen/P_ARMOUR_PACK_ONE\n", game.Shown.Replace("\r", ""));
 			Assert.Empty(game.Errors);
 		}
 	}
@@ -259,11 +259,11 @@ public class MenuTests
 			game.Tap("IntroMenu/PlayButton");
 			game.Tap("GameMenu/PlayButton");
 			game.Tap("LevelSelect/ScrapyardButton_LOCKED");
-			Assert.Contains("UpgradeScreen/P_LEVEL_PACK_ONE/backdrop/panelTitle/priceLbl \"GBP 0.69\"", Shown());
+			Assert.Contains("UpgradeScreen/P_LEVEL_PACK_ONE/backdrop/panelTitle/priceLbl \"GBP 0.69\"", game.Shown);
 			foreach(string page in new[] { "P_LEVEL_PACK_ONE/backdrop/panelTitle/titleLbl \"Level Pack\"", "P_COMBO_PACK_ONE/backdrop/panelTitle/titleLbl \"Combo Pack\"",
 				"P_WEAPON_PACK_ONE/backdrop/panelTitle/titleLbl \"Weapon Pack\"", "P_ARMOUR_PACK_ONE/backdrop/panelTitle/titleLbl \"Armour Pack\"" })
 			{
-				Assert.Contains("UpgradeScreen/" + page, Shown());
+				Assert.Contains("UpgradeScreen/" + page, game.Shown);
 				game.Tap("UpgradeScreen/RightButton");
 			}
 			Assert.Empty(game.Errors);
@@ -296,11 +296,6 @@ public class MenuTests
 			game.Frames(1);
 		}
 		Assert.True(ScreenManagerUpgradeScreen.Instance.HasGotProductData);
-	}
-
-	private static string Shown()
-	{
-		return Facades<GUILayoutFacade>.Instance.DescribeScreen();
 	}
 
 	/// <summary>

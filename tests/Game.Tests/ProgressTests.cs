@@ -75,12 +75,12 @@ public class ProgressTests
 		{
 			string folder = game.NewFolder();
 			game.Boot(folder);
-			until(game, () => Scenes.FindScreenPoint("IntroMenu/PlayButton") != null);
+			game.Until(() => Scenes.FindScreenPoint("IntroMenu/PlayButton") != null, 1000, "the intro menu");
 			// Two waits passed, as the bonus screen upgrades after each: level 2, an armour not owned.
 			Facades<PlayerIncentiveFacade>.Instance.upgradeIncentive();
 			Facades<PlayerIncentiveFacade>.Instance.upgradeIncentive();
 			game.TapToWaveOne();
-			Assert.Contains("leftPanel/innerPanel/innerTitleBar/bonusTitleLbl \"Looking Good\"", shown());
+			Assert.Contains("leftPanel/innerPanel/innerTitleBar/bonusTitleLbl \"Looking Good\"", game.Shown);
 			string armour = Facades<PlayerIncentiveFacade>.Instance.IncentiveName;
 			game.Tap("GameplayBonusScreen/CurrentBonusButton");
 			game.ContinueWhenLoaded();
@@ -93,8 +93,8 @@ public class ProgressTests
 			Assert.NotNull(GameObject.Find(armour + "_HD(Clone)"));
 			game.Tap("GameMenu/ShopButton");
 			game.Frames(20);
-			Assert.Contains("CustomiseHero/ItemStatsPanel/ArmourNameLabel \"Standard Suit\"", shown());
-			Assert.Contains("CustomiseHero/EquippedImage", shown());
+			Assert.Contains("CustomiseHero/ItemStatsPanel/ArmourNameLabel \"Standard Suit\"", game.Shown);
+			Assert.Contains("CustomiseHero/EquippedImage", game.Shown);
 			Facades<BrainUserAccountFacade>.Instance.SaveGame();
 
 			game.Boot(folder);
@@ -113,14 +113,14 @@ public class ProgressTests
 		using(GameHarness game = new GameHarness())
 		{
 			game.Boot(game.NewFolder());
-			until(game, () => Scenes.FindScreenPoint("IntroMenu/PlayButton") != null);
+			game.Until(() => Scenes.FindScreenPoint("IntroMenu/PlayButton") != null, 1000, "the intro menu");
 			for(int i = 0; i < 5; i++)
 			{
 				Facades<PlayerIncentiveFacade>.Instance.upgradeIncentive();
 			}
 			game.TapToWaveOne();
-			Assert.Contains("bonusTitleLbl \"Bundle of Fun\"", shown());
-			Assert.Contains("bonusTitleLbl \"Double points\"", shown());
+			Assert.Contains("bonusTitleLbl \"Bundle of Fun\"", game.Shown);
+			Assert.Contains("bonusTitleLbl \"Double points\"", game.Shown);
 			game.Tap("GameplayBonusScreen/CurrentBonusButton");
 			game.ContinueWhenLoaded();
 			Assert.StartsWith("NoveltyWeapon_", PlayerController.Instance.GetComponentInChildren<Weapon>().name);
@@ -341,20 +341,6 @@ public class ProgressTests
 	{
 		Facades<StatisticsFacade>.Instance.modifyStat(level, "wave" + wave.ToString("D2"), rank);
 		Facades<StatisticsFacade>.Instance.modifyStat(level, "progress", Facades<LevelSettingsFacade>.Instance.getWaveSettings(level, wave - 1).completionValue);
-	}
-
-	private static string shown()
-	{
-		return Facades<GUILayoutFacade>.Instance.DescribeScreen();
-	}
-
-	private static void until(GameHarness game, System.Func<bool> done)
-	{
-		for(int i = 0; i < 1000 && !done(); i++)
-		{
-			game.Frames(1);
-		}
-		Assert.True(done());
 	}
 
 	private static string[] names(List<Achievement> achievements)
