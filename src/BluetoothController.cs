@@ -49,10 +49,9 @@ public class BluetoothController
 		for(int i = 0; i < allButtons.Length; ++i)
 		{
 			allButtons[i] = new ControllerButton();
-			// Each string needs at least two chars. Char 0 clears isDown and char 1 sets it,
-			// whatever the field names say.
-			allButtons[i].upKey = pressAndReleaseKeys[i][PRESS_KEY];
-			allButtons[i].downKey = pressAndReleaseKeys[i][RELEASE_KEY];
+			// Each string needs at least two chars. Char 0 sets isDown and char 1 clears it.
+			allButtons[i].upKey = pressAndReleaseKeys[i][RELEASE_KEY];
+			allButtons[i].downKey = pressAndReleaseKeys[i][PRESS_KEY];
 		}
 	}
 	

@@ -118,9 +118,9 @@ public class ControlStickManager {
         // third of the half width already gives full output.
         offsetRatio = Mathf.Clamp01(offsetRatio * 3.0f);
 
-        // The sum of absolute axes over the free travel radius (half the area minus half the
-        // stick) decides whether the graphic gets capped.
-        float pixelDistance = (Mathf.Abs(screenTouch.x)+ Mathf.Abs(screenTouch.y)) / (controlBounds.width * 0.5f - stickSize.x * 0.5f);
+        // The distance over the free travel radius (half the area minus half the stick) decides
+        // whether the graphic gets capped.
+        float pixelDistance = screenTouch.magnitude / (controlBounds.width * 0.5f - stickSize.x * 0.5f);
         // if the diatance diagonally is > 1, then we need to cap... 
         if(pixelDistance > 1.0f)
         {

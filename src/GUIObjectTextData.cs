@@ -250,12 +250,13 @@ public class GUIObjectTextData
 	{
 		this.SetFlag(GUIObjectTextData.GUITextFlags.IsRefreshing, true);
 		// Rotation takes priority over fitting, and both skip the rebuild. A full rebuild is used
-		// only when neither flag is set, and it reapplies fitting and rotation itself.
-		if (this.CheckFlag(GUIObjectTextData.GUITextFlags.RefreshRotation))
+		// when it is forced or neither flag is set, and it reapplies fitting and rotation itself.
+		bool fullRefresh = this.CheckFlag(GUIObjectTextData.GUITextFlags.ForceFullRefresh);
+		if (!fullRefresh && this.CheckFlag(GUIObjectTextData.GUITextFlags.RefreshRotation))
 		{
 			this.RefreshRotation();
 		}
-		else if (this.CheckFlag(GUIObjectTextData.GUITextFlags.RefreshFitting))
+		else if (!fullRefresh && this.CheckFlag(GUIObjectTextData.GUITextFlags.RefreshFitting))
 		{
 			this.RefreshFitting();
 		}
@@ -498,6 +499,7 @@ public class GUIObjectTextData
 		mesh.uv = array2;
 		mesh.uv2 = array3;
 		mesh.colors = array5;
+		UnityEngine.Object.DestroyImmediate(meshFilter.sharedMesh);
 		meshFilter.mesh = mesh;
 		Texture texture = this._font.GetPageFromId(b);
 		if (texture == null)
@@ -642,6 +644,7 @@ public class GUIObjectTextData
 				Color.white
 			};
 			mesh.uv2 = null;
+			UnityEngine.Object.DestroyImmediate(meshFilter.sharedMesh);
 			meshFilter.mesh = mesh;
 			this._shaderName = text;
 		}
@@ -650,9 +653,15 @@ public class GUIObjectTextData
 		{
 			text3 = string.Format("{0}-{1}", text3, textStyleRef.getName());
 		}
-		// At runtime an existing material is kept unless a layout refresh is in progress. This
-		// preserves any unique material created for fading.
-		if (!Application.isPlaying || meshRenderer.sharedMaterial == null || Facades<GUILayoutFacade>.Instance.Refreshing)
+		// A baked text draws its own texture, so its material is named after that texture.
+		if (flag)
+		{
+			text3 = string.Format("{0}-{1}", text3, texture.GetInstanceID());
+		}
+		// At runtime an existing material is kept unless a layout refresh is in progress or the text
+		// was just baked (the bake material is still set). This preserves any unique material
+		// created for fading.
+		if (flag || !Application.isPlaying || meshRenderer.sharedMaterial == null || Facades<GUILayoutFacade>.Instance.Refreshing)
 		{
 			meshRenderer.sharedMaterial = Facades<GUIRenderFacade>.Instance.GetSharedGuiMaterial(text3, texture, this._shaderName, string.Empty, this._font._pFontDistance);
 		}

@@ -42,11 +42,11 @@ public class IconManager
 		screenPos.y *= Screen.height;
 
 		Vector3 objectDir = objectTracked.transform.position - CameraFollowScript.CurrentCamera.transform.position;
-		// For a target behind the camera the projection is mirrored, so it is negated to point the
-		// right way.
+		// For a target behind the camera the projection is mirrored through the screen's centre, so
+		// it is mirrored back to point the right way.
 		if (Vector3.Dot(CameraFollowScript.CurrentCamera.transform.forward, objectDir) <= 0) {
-			screenPos.x *= -1;
-			screenPos.y *= -1;
+			screenPos.x = Screen.width - screenPos.x;
+			screenPos.y = Screen.height - screenPos.y;
 		}
 
 		screenPos.x = Mathf.Clamp(screenPos.x, 0, Screen.width - iconSize.x);

@@ -47,9 +47,9 @@ public class LoadingBarGUITexture : MonoBehaviour  {
 		
 		// Make the new image recat from the info gotten from the original
 		barRect = new Rect((_initialX+Screen.width/2.0f), Screen.height*0.9f, fixedWidth, fixedHeight);
-		// The cover slides right by progress times the unscaled image width, uncovering the bar
+		// The cover slides right by progress times the scaled bar width, uncovering the bar
 		// beneath.
-		barCoverRect = new Rect((_initialX+_lastProgress*imageRect.width+Screen.width/2.0f), Screen.height*0.9f, fixedWidth, fixedHeight);
+		barCoverRect = new Rect((_initialX+_lastProgress*fixedWidth+Screen.width/2.0f), Screen.height*0.9f, fixedWidth, fixedHeight);
 	}
 	
 	void setUpSplashRect() {

@@ -52,7 +52,7 @@ public class SelectAreaPlanarInputTracker {
 	private Vector2 trackMouse(Rect screenRectToTrackIn)
 	{
 		// Make sure that the mouse is held down and in the viewport rect.
-		if (!Input.GetMouseButton(0) || !screenRectToTrackIn.Contains(Input.mousePosition))
+		if (!Input.GetMouseButton(0) || !screenRectToTrackIn.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y)))
 		{
 			if (wasMouseDown && Time.realtimeSinceStartup - mousePressStartTime < SWIPE_TIME)
 			{
@@ -126,12 +126,14 @@ public class SelectAreaPlanarInputTracker {
 		// Loop through all of the finger touches, and return once you find one that you are tracking.
 		foreach (Touch touch in Input.touches)
 		{			
+			// Touches, as the mouse above, are flipped to the rect's top-down space.
+			Vector2 touchPos = new Vector2(touch.position.x, Screen.height - touch.position.y);
 			// A lot of conditionals basically say this.
 			// If we are not currently tracking a touch, then we can track this one.
 			// If it is our finger being tracked, then update the ratios and return.
 			// Otherwise, move on to the next.
 			if (touch.fingerId != touchTracked && 
-				(touchTracked != -1 || !screenRectToTrackIn.Contains(touch.position)))
+				(touchTracked != -1 || !screenRectToTrackIn.Contains(touchPos)))
 			{
 				continue;
 			}
@@ -141,13 +143,13 @@ public class SelectAreaPlanarInputTracker {
 			{
 				// We must not be tracking this touch yet.
 				// Save the position when we started touching and save it as our tracked touch index.
-				touchStartPos = touch.position;
+				touchStartPos = touchPos;
 				fingerTouchStartTime = Time.realtimeSinceStartup;
 			}
 			touchTracked = touch.fingerId;
 			
 			// Save the previous touch position for our dragging calculations.
-			previousTouchPos = touch.position;
+			previousTouchPos = touchPos;
 			
 			// We need enough time to pass to signify that it could be a drag.
 			if (Time.realtimeSinceStartup - fingerTouchStartTime < SWIPE_TIME)

@@ -58,6 +58,8 @@ public class TexturePack : MonoBehaviour
 			if(kv.Length != 2)
 			{
 				Debug.LogError("Texture Pack Parse Error: " + texture.name);
+				count--;
+				continue;
 			}
 			string		k	= kv[0].Trim();
 			string		v	= kv[1].Trim();
@@ -67,7 +69,8 @@ public class TexturePack : MonoBehaviour
 			float		y;
 			float		w;
 			float		h;
-			if(!float.TryParse(vs[0], out x) ||
+			if(vs.Length < 4 ||
+				!float.TryParse(vs[0], out x) ||
 				!float.TryParse(vs[1], out y) ||
 				!float.TryParse(vs[2], out w) ||
 				!float.TryParse(vs[3], out h))

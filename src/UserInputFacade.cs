@@ -60,7 +60,7 @@ public class UserInputFacade : Neuron {
         AddKey("select");
         AddKey("back");
 
-		// The pad's buttons in BluetoothController's order, each a release char then a press char.
+		// The pad's buttons in BluetoothController's order, each a press char then a release char.
 		_bluetoothController = new BluetoothController(_keybindings.GetStringOrEmpty("bluetooth").Split(new char[]{'|'}));
 
         Facades<UserInputFacade>.Register(this);
