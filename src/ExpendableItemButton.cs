@@ -7,15 +7,14 @@ public class ExpendableItemButton
 {
     public ExpendableItemButton(GUIEd_Object buttonObj)
     {
-        // buttonObj is dereferenced here before the null check below, so a null argument throws at
-        // this line.
-        buttonObject = buttonObj._object;
+        // A null argument leaves the button empty, with a warning.
+        buttonObject = buttonObj != null ? buttonObj._object : null;
 
         if(buttonObj == null)
         {
             if(Debug.isDebugBuild == true)
             {
-                Debug.LogWarning("Button neuron [" + buttonObj.name + "] was not a GUIObject.");
+                Debug.LogWarning("Button neuron was not a GUIObject.");
             }
 
             return;

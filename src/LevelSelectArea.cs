@@ -45,6 +45,7 @@ public class LevelSelectArea {
         bool levelLocked    = Facades<LevelSettingsFacade>.Instance.getIsLevelLocked(levelName, gameProgress);
         
         titleTextObj.isActive       =   true;
+        progressLabelTextObj.isActive   =   true;
         
         unlockedButton.isVisible    =   !levelLocked;
         lockedButton.isVisible      =   levelLocked;

@@ -101,9 +101,9 @@ public class ScreenManagerAchievements : ScreenManagerBase
 	
 	private void displayAchievementsForPage(int pageIndex)
 	{
-		// With zero pages the clamp range is 0..-1 and Unity's Clamp returns 0, so every bar is
-		// disabled and the label reads "1/0".
-		currentPageIndex = Mathf.Clamp(pageIndex, 0, numPages - 1);
+		// With zero pages the upper bound is held at 0, so every bar is disabled and the label
+		// reads "1/0".
+		currentPageIndex = Mathf.Clamp(pageIndex, 0, Mathf.Max(numPages - 1, 0));
 		
 		int firstAchIndex = currentPageIndex * NUM_ACH_BARS;
 		

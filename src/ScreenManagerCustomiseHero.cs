@@ -165,17 +165,19 @@ public class ScreenManagerCustomiseHero : ScreenManagerBase {
 
 		// The 3D stage is the parent object of ArmourViewManager and is initialised once. onShow
 		// repeats this for when ArmourViewManager was not ready at this point.
-		if(customiseHeroInstance == null) {
+		if(customiseHeroInstance == null && ArmourViewManager.Instance != null) {
 			customiseHeroInstance = ArmourViewManager.Instance.gameObject.transform.parent.gameObject;
 			ArmourViewManager.Instance.init();
 		}
 
-		customiseHeroCamera = customiseHeroInstance.transform.Find("CameraTether/Camera").gameObject.GetComponent<Camera>();
-		customiseHeroCamera.enabled = false;
+		if(customiseHeroInstance != null) {
+			customiseHeroCamera = customiseHeroInstance.transform.Find("CameraTether/Camera").gameObject.GetComponent<Camera>();
+			customiseHeroCamera.enabled = false;
 
-		lightSources = customiseHeroInstance.GetComponentsInChildren<Light>();
-		foreach(Light l in lightSources) {
-			l.enabled = false;
+			lightSources = customiseHeroInstance.GetComponentsInChildren<Light>();
+			foreach(Light l in lightSources) {
+				l.enabled = false;
+			}
 		}
 
 		weaponPower = new ComparisonManager(
@@ -919,10 +921,10 @@ public class ScreenManagerCustomiseHero : ScreenManagerBase {
 			// the target stays where it is.
 			if(displayLevel >= Facades<PlayerDataFacade>.Instance.coreLevel) {
 				if(xpBarHeightRatio < Facades<PlayerDataFacade>.Instance.getProgressToNextExperienceLevelAsDecimal()) {
-					// XP bar fill: the ratio rises by deltaTime multiplied by this constant, so a
-					// full bar takes about 1 / 1.5 ≈ 0.67 seconds rather than 1.5 seconds. Clamp01
-					// keeps the ratio within 0..1 even after a long frame.
-					xpBarHeightRatio = Mathf.Clamp01(xpBarHeightRatio + (Time.deltaTime * XP_BOX_TIME_TO_COMPLETELY_FILL));
+					// XP bar fill: the ratio rises by deltaTime divided by this constant, so a full
+					// bar takes 1.5 seconds. Clamp01 keeps the ratio within 0..1 even after a long
+					// frame.
+					xpBarHeightRatio = Mathf.Clamp01(xpBarHeightRatio + (Time.deltaTime / XP_BOX_TIME_TO_COMPLETELY_FILL));
 					xpBarElement.height = xpBarHeightRatio * xpBarHeight;
 					xpBarElement.PollImageProperties();
 				}
@@ -934,7 +936,7 @@ public class ScreenManagerCustomiseHero : ScreenManagerBase {
 			// purchase. Each pass fills the bar completely, then bumps displayLevel by one and
 			// resets the bar to empty. Going from level 3 to level 5 therefore plays two full
 			// fills before the bar settles on the partial target.
-			xpBarHeightRatio = Mathf.Clamp01(xpBarHeightRatio + (Time.deltaTime * XP_BOX_TIME_TO_COMPLETELY_FILL));
+			xpBarHeightRatio = Mathf.Clamp01(xpBarHeightRatio + (Time.deltaTime / XP_BOX_TIME_TO_COMPLETELY_FILL));
 			if(xpBarHeightRatio >= 1.0f) {
 				displayLevel++;
 				xpBarHeightRatio = 0.0f;

@@ -48,6 +48,7 @@ public class ScreenManagerFadeIn : ScreenManagerBase {
 	protected override void onShow() {
 		currentAlpha = 1.0f;
 		backgroundImageData.alphaInShader = currentAlpha;
+		_screenRenderer.enabled = true;
 		doWaitFrame = true;
 	}
 

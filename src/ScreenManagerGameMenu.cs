@@ -40,12 +40,15 @@ public class ScreenManagerGameMenu : ScreenManagerBase {
 		backBtnObj = _screen.GetGUIObject("BackButton");
 		topBarManager = new TopBarManager(_screen.GetGUIObject("titleBar"));
 		
-		gameMenuInstance = GameMenu.Instance.gameObject;
-		gameMenuCamera = gameMenuInstance.transform.Find("Camera").gameObject.camera;
-		gameMenuCamera.enabled = false;
-		lightSources = GameMenu.Instance.gameObject.GetComponentsInChildren<Light>();
-		foreach (Light light in lightSources) {
-			light.enabled = false;
+		// The 3D menu scene may not be loaded yet; onShow then looks the camera up once it is.
+		if (GameMenu.Instance != null) {
+			gameMenuInstance = GameMenu.Instance.gameObject;
+			gameMenuCamera = gameMenuInstance.transform.Find("Camera").gameObject.camera;
+			gameMenuCamera.enabled = false;
+			lightSources = GameMenu.Instance.gameObject.GetComponentsInChildren<Light>();
+			foreach (Light light in lightSources) {
+				light.enabled = false;
+			}
 		}
 		
 		base.initialise();

@@ -45,10 +45,11 @@ public class ScreenManagerLeadAwayScreen : ScreenManagerBase
 
         if (didWin)
         {
-            // An infinite-wave win adds YOU_WIN and returns early. The streaks, the
+            // An infinite-wave win offers only YOU_WIN and returns early. The streaks, the
             // games-since-message counter and the pack flags are not updated for this round.
             if (Facades<GameFacade>.Instance.IsInfiniteWave)
             {
+                validMessages.Clear();
                 validMessages.Add(LeadAwayMessage.YOU_WIN);
                 return true;
             }
@@ -513,10 +514,9 @@ public class ScreenManagerLeadAwayScreen : ScreenManagerBase
                 camComponent.transform.localEulerAngles = new Vector3(10f, 180f, 0);
                 ScreenManagerBase.changeGUIObjectTexture(staticBackgroundImageObj._object, ResourceLoader.Instance.heroLeadAwayBG);
 
-                // The YOU_WIN case spawns no actor of its own. hdActor keeps whatever value it
-                // already held when this case runs.
-                bone = null;
-                break;
+                // The YOU_WIN case spawns no actor of its own; a random hero gives the win
+                // message, as in the default case.
+                goto default;
             }
             default:
             {

@@ -135,8 +135,10 @@ public class ScreenManagerQuestionPopUp : ScreenManagerBase
 
 	protected override void onShow()
 	{
-		// Buttons are rebuilt on every show because popUpType may have changed while hidden.
+		// Text and buttons are rebuilt on every show because popUpType may have changed while
+		// hidden, and initialise and onHide clear the text.
 		bool waitingPopUp = popUpType == QuestionPopUpType.WAITING;
+		setText();
 		setButtons();
 		if(GUISounds.Instance != null)
 		{
@@ -437,7 +439,7 @@ public class ScreenManagerQuestionPopUp : ScreenManagerBase
 				// case are treated the same.
 				AllyManager.Instance.generateFakeTestingFriend(labelAndInputInputTextObj.textid.ToUpper());
 				// The popup stays open and turns into the success message. onShow rebuilds the
-				// buttons for the new type.
+				// text and buttons for the new type.
 				popUpType = QuestionPopUpType.SIDEKICK_REQUEST_SUCESS;
 				onShow();
 			break;

@@ -193,7 +193,7 @@ public class ScreenManagerSideKickSelect : ScreenManagerBase
 		setButtons(Facades<BrainUserAccountFacade>.Instance.isSignedIn);
 		// Blocks swipes until ShowAllies has refilled every slot.
 		hasInitialisedPositions = false;	
-		StartCoroutine(ShowAllies());
+		StartCoroutine("ShowAllies");
 	}
 	
 	/// <summary>
@@ -404,7 +404,9 @@ public class ScreenManagerSideKickSelect : ScreenManagerBase
 		
 		AllyDefinition allyDef = AllyManager.Instance.GetAlly(allAllyNames[allyIndex]);
 
-		GameObject newAlly = allyDef.InstantiateHDPrefab(sidekickPositions[0].position.position, sidekickPositions[sidekickPositions.Length - 1].position.rotation, true);
+		GameObject newAlly = allyDef.InstantiateHDPrefab(sidekickPositions[0].position.position, sidekickPositions[0].position.rotation, true);
+		
+		ObjectPositionManager.removeShadow(newAlly);
 		
 		GameObject shadow = PrefabSpawner.Spawn(shadowPrefab, newAlly.transform.position, newAlly.transform.rotation);
 		shadow.transform.parent = newAlly.transform;

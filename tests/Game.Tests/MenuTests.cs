@@ -271,6 +271,138 @@ public class MenuTests
 	}
 
 	/// <summary>
+	/// A level's area hidden and shown again shows its progress percentage again, not only its
+	/// title; the achievements screen with no achievements shows one empty page.
+	/// </summary>
+	[Fact]
+	public void AreaShownAgainShowsItsPercentAndNoAchievementsIsOneEmptyPage()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			ToIntroMenu(game);
+			game.Tap("IntroMenu/PlayButton");
+			game.Tap("GameMenu/PlayButton");
+			game.Frames(1);
+			Assert.Contains("LevelSelect/CityButton/percentComplete \"0%\"", game.Shown);
+			LevelSelectArea city = new LevelSelectArea(Facades<GUILayoutFacade>.Instance.GetDock("LevelSelect").MonoScreen, "City");
+			city.isVisible = false;
+			Assert.DoesNotContain("LevelSelect/CityButton/percentComplete", game.Shown);
+			city.isVisible = true;
+			Assert.Contains("LevelSelect/CityButton/percentComplete \"0%\"", game.Shown);
+			Assert.Contains("LevelSelect/CityButton/levelTitle", game.Shown);
+
+			Facades<AchievementsFacade>.Instance.AchievementLookup.Clear();
+			game.Tap("LevelSelect/BackButton");
+			game.Tap("GameMenu/BackButton");
+			game.Tap("IntroMenu/LegoLoginButton");
+			game.Frames(5);
+			game.Tap("IntroMenu/MyAccountButton");
+			game.Tap("OptionsMenu/AchievementsButton");
+			Assert.Contains("paginationBG/pageLbl \"1/0\"", game.Shown);
+			game.Tap("Achievements/RightButton");
+			Assert.Contains("paginationBG/pageLbl \"1/0\"", game.Shown);
+			Assert.Empty(game.Errors);
+		}
+	}
+
+	/// <summary>
+	/// The game menu and customise hero screens first show (and initialise) before their 3D
+	/// stages are in, and show on them once they are.
+	/// </summary>
+	[Fact]
+	public void MenuScreensInitialiseBeforeTheirStagesAreIn()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			game.Setup(GameHarness.ResourcesFolder, game.NewFolder());
+			Scenes.BuildBoot();
+			GameObject gameMenu = ((GameMenu)Object.FindObjectOfType(typeof(GameMenu))).gameObject;
+			GameObject customiseHero = ((ArmourViewManager)Object.FindObjectOfType(typeof(ArmourViewManager))).transform.parent.gameObject;
+			gameMenu.SetActive(false);
+			customiseHero.SetActive(false);
+			game.Until(() => Scenes.FindScreenPoint("IntroMenu/PlayButton") != null && game.Log.Contains("BuildingScreen -> IntroMenu"), 1000, "the intro menu");
+			game.Tap("IntroMenu/PlayButton");
+			game.Frames(5);
+			gameMenu.SetActive(true);
+			game.Frames(5);
+			Assert.Contains("GameMenu/backgroundPanel/innerPolyShape/wingmanNameLbl \"Furno\"", game.Shown);
+
+			game.Tap("GameMenu/ShopButton");
+			game.Frames(5);
+			customiseHero.SetActive(true);
+			game.Frames(20);
+			game.Tap("CustomiseHero/RightButton");
+			Assert.Contains("CustomiseHero/ItemStatsPanel/ArmourNameLabel \"Fire Guard\"", game.Shown);
+			Assert.Empty(game.Errors);
+		}
+	}
+
+	/// <summary>
+	/// The question popup shows its title and body the first time it shows (the equip question
+	/// after a buy), and an accepted ally request turns it into the success message.
+	/// </summary>
+	[Fact]
+	public void QuestionPopUpShowsItsTextFirstTimeAndAfterAnAllyRequest()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			FlowFacade flow = ToIntroMenu(game);
+			GameFacade.DO_ENABLE_INVITES = true;
+			game.Tap("IntroMenu/LegoLoginButton");
+			game.Frames(5);
+			Facades<PlayerDataFacade>.Instance.changeCurrency(10000);
+			game.Tap("IntroMenu/PlayButton");
+			game.Tap("GameMenu/ShopButton");
+			game.Frames(20);
+			game.Tap("CustomiseHero/RightButton");
+			game.Frames(10);
+			game.Tap("CustomiseHero/BuyButton");
+			game.Frames(1);
+			Assert.Equal("QuestionPopUp", flow.CurrentLocation);
+			Assert.Contains("innerPanelTitleBar/TitleLabel \"Equip\"", game.Shown);
+			Assert.Contains("labelOnly/Label \"Do you want to equip it now?\"", game.Shown);
+			game.Tap("QuestionPopUp/RefuseButton");
+
+			game.Tap("CustomiseHero/BackButton");
+			game.Tap("GameMenu/SidekickButton");
+			game.Frames(30);
+			game.Tap("SideKickSelect/inviteButton");
+			game.Frames(1);
+			Assert.Contains("labelAndInput/Label \"Enter your friend's sidekick code.\"", game.Shown);
+			game.Tap("QuestionPopUp/AcceptButton");
+			Assert.Contains("innerPanelTitleBar/TitleLabel \"Sidekick\"", game.Shown);
+			Assert.Contains("labelOnly/Label \"Your friend has joined as a sidekick.\"", game.Shown);
+			Assert.Empty(game.Errors);
+		}
+	}
+
+	/// <summary>
+	/// A win on the infinite wave, after a lost round left its hints, leads away with the win
+	/// message and a hero to give it.
+	/// </summary>
+	[Fact]
+	public void InfiniteWaveWinLeadsAwayWithTheWinMessage()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			ToIntroMenu(game);
+			game.TapToWaveOne();
+			game.Tap("GameplayBonusScreen/NextBonusButton");
+			game.ContinueWhenLoaded();
+			Assert.True(ScreenManagerLeadAwayScreen.Instance.gameEnded(false));
+			// The wave manager as the infinite wave's end leaves it, for the end of the level only.
+			EnemyWaveManager waves = EnemyWaveManager.Instance;
+			waves.currentWaveIdx = waves.waves.Length - 1;
+			Facades<GameFacade>.Instance.endLevel(false);
+			waves.currentWaveIdx = 0;
+			game.Frames(2);
+			Assert.Equal("LeadAwayScreen", Facades<FlowFacade>.Instance.CurrentLocation);
+			Assert.Contains("Congratulations! The City Streets has been cleared of brains!", game.Shown);
+			Assert.Empty(game.Errors);
+		}
+	}
+
+	/// <summary>
 	/// Boots and waits on the intro menu until its first sign-in check has come back to it.
 	/// </summary>
 	private static FlowFacade ToIntroMenu(GameHarness game)
