@@ -347,7 +347,7 @@ public static class Scenes
 		return attack;
 	}
 
-	// The radii are squared distances, as Weapon.FireMeleeAttack compares them.
+	// The radii are distances, as Weapon.FireMeleeAttack and CombatAI measure them.
 	static MeleeAttack Melee(float damage, float radius, float arc, float rateOfFire, params SpecialEffect[] effects)
 	{
 		MeleeAttack attack = new MeleeAttack();

@@ -80,7 +80,7 @@ public class Actor : MonoBehaviour {
         }
     }
 
-    void OnEnabled() {
+    void OnEnable() {
         init();
     }
 

@@ -175,7 +175,7 @@ public class AllyDefinition
 	{
 		if( !getPrefab() ) return null;
 		
-		PlayerAlly playerAlly = null;
+		PlayerAlly playerAlly = IsSpawned ? _spawnedObject.GetComponent<PlayerAlly>() : null;
 		if( !IsSpawned ) {
 			_spawnedObject = PrefabSpawner.Spawn(_prefab,position, rotation);
 
@@ -562,6 +562,8 @@ public class AllyManager {
 			allyNames[i] = allyName;
 			i++;
 		}
+		// Only as long as the names kept, without the skipped villains' empty places.
+		System.Array.Resize(ref allyNames, i);
 				
 		return allyNames;
 	}

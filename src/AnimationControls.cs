@@ -98,6 +98,8 @@ public class AnimationControls : MonoBehaviour {
 			
 		} else if( upperIdle != null ) {
 			animation.CrossFade(upperIdleAnimName);
+		} else if( upperRun != null ) {
+			animation.Stop(upperRunAnimName);
 		}
 	}
 	

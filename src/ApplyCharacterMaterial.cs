@@ -70,7 +70,8 @@ public class ApplyCharacterMaterial : MonoBehaviour {
 	
 	private void ApplyLevelSpecificMaterial()
 	{
-		// Recorded before the swap, so the list holds the original materials and their textures.
+		// Recorded before the swap, so a level without its own material keeps the originals; after
+		// a swap the list is recorded again, with the level material that is drawn.
 		addAllMaterials(false);
 		
 		// as the applyCharacterMaterial is used on pooled objects reactivation of the material i necessary.
@@ -136,6 +137,7 @@ public class ApplyCharacterMaterial : MonoBehaviour {
 			smr.sharedMaterial = mat;
 			smr.useLightProbes = false;
 		}
+		addAllMaterials(true);
 		
 		hasAppliedMaterial = true;
 	}

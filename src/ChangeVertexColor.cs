@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class ChangeVertexColor : MonoBehaviour {
 	/// <summary>
-	/// Set by the first Apply. Every later call, including one from forceApply, returns at once.
+	/// Set by the first Apply, so a later call returns at once; forceApply clears it to apply again.
 	/// </summary>
 	bool inited;
 	// Use this for initialization
@@ -15,6 +15,7 @@ public class ChangeVertexColor : MonoBehaviour {
 		if(forceApply)
 		{
 			forceApply = false;
+			inited = false;
 			Apply();
 		}
 	}	

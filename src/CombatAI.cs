@@ -213,7 +213,7 @@ public class CombatAI : Actor
 				isBeingKnockedBack = false;
 				
 				// A dead actor keeps its agent disabled.
-				if(navMeshAgent != null && (!isDead || !navMeshAgent.enabled))
+				if(navMeshAgent != null && !isDead)
 				{
 					navMeshAgent.enabled = true;
 				}
@@ -263,7 +263,7 @@ public class CombatAI : Actor
 		currentMovementTargetUpdateTime = MovementTargetUpdateTime;
 
 		targets.Clear();
-		PrefabSpawner.FindGameObjectsWithTags(firingTargetTags, ref targets);
+		PrefabSpawner.FindGameObjectsWithTags(movementTargetTags, ref targets);
 		List<GameObjectAndDistance> sortedPlayers = SortList.SortListByDistance(targets, gameObject, true);
 
 		if(sortedPlayers == null || sortedPlayers.Count == 0)
@@ -536,11 +536,14 @@ public class CombatAI : Actor
 		}
 
 		Vector3 nextPosition = transform.position + direction * force;
-		// Flight time is distance over 4, so a force of 8 gives a 2-second flight; zero force
-		// divides by zero.
+		// Flight time is distance over 4, so a force of 8 gives a 2-second flight; a zero force or
+		// a straight up or down direction gives no flight, and no velocity.
 		float timeToTarget = (Vector3.Distance(nextPosition, transform.position) / 4.0f);
 		Vector3 forceVec = nextPosition - transform.position;
-		forceVec /= timeToTarget;
+		if(timeToTarget > 0)
+		{
+			forceVec /= timeToTarget;
+		}
 		// Adds the upward speed that makes the arc return to the start height after timeToTarget.
 		forceVec += (-0.5f * Physics.gravity * timeToTarget);
 		knockBackVelocity = forceVec;

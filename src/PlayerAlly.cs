@@ -133,7 +133,7 @@ public class PlayerAlly : CombatAI {
             // AND with int.MaxValue leaves it unchanged.
             layers &= ((int)Mathf.Pow(2, targetObjects[0].objectInQuestion.layer) | (int)Mathf.Pow(2, LayerMask.NameToLayer("Default")));
 
-            if (targetObjects[0].squareDistanceToObject > rangeToPlayer){
+            if (targetObjects[0].squareDistanceToObject > rangeToPlayer * rangeToPlayer){
             	navMeshAgent.destination = targetObjects[0].objectInQuestion.transform.position;
             }
             else if (checkLineOfSight(targetObjects[0].objectInQuestion, rangeToPlayer, layers)){

@@ -835,10 +835,11 @@ public class PlayerController : Actor {
         if (Debug.isDebugBuild) { Debug.Log("Game Over Dude, Game Over!"); }
 
         isGameOver = true;
-        // The whole hierarchy is deactivated, then the root alone is reactivated so that Update
-        // keeps running the grace timer.
-        gameObject.SetActiveRecursively(false);
-        gameObject.active = true;
+        // The hierarchy below the root is deactivated; the root stays active so that Update
+        // keeps running the grace timer, and its OnEnable (which resets the actor) does not run.
+        foreach (Transform child in transform) {
+            child.gameObject.SetActiveRecursively(false);
+        }
     }
 
     /// <summary>
@@ -859,10 +860,10 @@ public class PlayerController : Actor {
         direction.Normalize();
         Vector3 targetMovement = transform.position + direction * force;
         float targetDistance = Vector3.Distance(targetMovement, transform.position);
-        // n is direction times force divided by its own length, so it is always a unit vector,
-        // whatever the force; a zero force or direction makes the length zero.
+        // n is direction times force made a unit vector, whatever the force; a zero force or a
+        // straight up or down direction leaves it zero, so there is no push.
         Vector3 n = (targetMovement - transform.position);
-        n /= targetDistance;
+        n.Normalize();
         // Upward lift scales with the push distance: force 10 under gravity of -9.81 adds about
         // 4.9 upward.
         n += (0.05f * -Physics.gravity * targetDistance);

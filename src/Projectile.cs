@@ -139,7 +139,7 @@ public class Projectile : MonoBehaviour {
 			Weapon.rangedAttackHit(true, targetHit, rangedAttack, transform.forward);
 		}
 
-		// Radius damage: the radii are squared distances, as in Weapon.FireMeleeAttack.
+		// Radius damage: the radii are squared distances, as RangedAttack's fields say.
 		if(rangedAttack.primaryDamageRadius > 0 || rangedAttack.secondaryDamageRadius > 0) {
 			foreach(GameObject nearby in PrefabSpawner.FindGameObjectsWithTag(targetTags)) {
 				Actor nearbyActor = nearby.GetComponent<Actor>();
@@ -159,10 +159,11 @@ public class Projectile : MonoBehaviour {
 			PrefabSpawner.Spawn(rangedAttack.impactPrefab, point, transform.rotation);
 		}
 
-		// Chains, clusters and parallel lines split from the point of impact; spreads and splits
-		// were fired with the shot.
+		// Splits, chains, clusters and parallel lines split from the point of impact; spreads were
+		// fired with the shot.
 		if(rangedAttack.numberOfSubProjectiles > 0 && rangedAttack.subProjectiles != null && rangedAttack.subProjectiles.Length > 0) {
 			switch(rangedAttack.subProjectileType) {
+			case ESubProjectileType.SPLIT_ON_COLLISION:
 			case ESubProjectileType.CHAIN:
 			case ESubProjectileType.CLUSTER:
 			case ESubProjectileType.PARALLEL:

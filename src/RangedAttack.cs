@@ -142,13 +142,13 @@ public class RangedAttack {
 			// Cache size covers one projectile's flight time, range divided by speed, at the given
 			// fire rate. For example, range 20 at speed 10 with rate 1 needs 2.
 			int numberInCache = Mathf.CeilToInt ((1 / parentROF) * (rangedAttack.range / rangedAttack.projectileSpeed) * multiplier);
+			int cacheLimit = Application.targetFrameRate > 0 ? Application.targetFrameRate : numberInCache;
 			if (rangedAttack.projectilePrefab != null) {
 				Debug.Log ("IEnumerator: Prepopulated [" + numberInCache + "] projectiles of type [" + rangedAttack.projectilePrefab.name + "]");
-				// Capped at the target frame rate. A negative target frame rate would make this
-				// Min negative.
+				// Capped at the target frame rate when one is set (it is -1 by default).
 				yield return coRoutineObject.StartCoroutine(PrefabSpawner.PrePopulateCache (coRoutineObject, 
 				                                                                     rangedAttack.projectilePrefab, 
-				                                                                     Mathf.Min (numberInCache, Application.targetFrameRate)));
+				                                                                     Mathf.Min (numberInCache, cacheLimit)));
 			}
 
 			yield return new WaitForEndOfFrame();
@@ -156,7 +156,7 @@ public class RangedAttack {
 			if (rangedAttack.impactPrefab != null) {
 				yield return coRoutineObject.StartCoroutine(PrefabSpawner.PrePopulateCache (coRoutineObject, 
 				                                                                     rangedAttack.impactPrefab, 
-				                                                                     Mathf.Min (numberInCache, Application.targetFrameRate)));
+				                                                                     Mathf.Min (numberInCache, cacheLimit)));
 			}
 
 			// What about sub-projectiles? Only spawned upon impact so will have relevant numberInCache

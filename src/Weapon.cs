@@ -121,14 +121,14 @@ public class Weapon : ProjectileSpawner
 		
 		List<GameObjectAndDistance> targetList = SortList.SortListByDistance(sourceTargets, origin, true);
 		
-		// squareDistanceToObject is compared directly with these radii, so the radii act as
-		// squared distances (a radius of 9 reaches 3 units).
+		// The radii are distances, squared here to compare with squareDistanceToObject (a radius
+		// of 3 reaches 3 units).
 		float maxRange = Mathf.Max(meleeAttack.primaryDamageRadius, meleeAttack.secondaryDamageRadius);
 		
 		for ( int i = 0; i < targetList.Count; i++ )
 		{
 			// Targets are sorted nearest first, so the first one out of range ends the loop.
-			if (targetList[i].squareDistanceToObject < maxRange )
+			if (targetList[i].squareDistanceToObject < maxRange * maxRange )
 			{
 				Actor target = targetList[i].objectInQuestion.GetComponent<Actor>();
 				if (target != null)
@@ -136,14 +136,13 @@ public class Weapon : ProjectileSpawner
 					float impactAngle = Mathf.Abs(Vector3.Angle(target.coreTransform.position - origin.transform.position, origin.transform.forward));					
 					// Primary is tried first; a target that fails it may still take the secondary
 					// hit if it is inside that wider radius or arc.
-					if ( targetList[i].squareDistanceToObject < meleeAttack.primaryDamageRadius && impactAngle < meleeAttack.primaryDamageArc )
+					if ( targetList[i].squareDistanceToObject < meleeAttack.primaryDamageRadius * meleeAttack.primaryDamageRadius && impactAngle < meleeAttack.primaryDamageArc )
 					{
 						meleeAttackHit(true, targetList[i].objectInQuestion, meleeAttack, target.coreTransform.position - origin.transform.position);
 					}
-					else if ( targetList[i].squareDistanceToObject < meleeAttack.secondaryDamageRadius && impactAngle < meleeAttack.secondaryDamageArc)
+					else if ( targetList[i].squareDistanceToObject < meleeAttack.secondaryDamageRadius * meleeAttack.secondaryDamageRadius && impactAngle < meleeAttack.secondaryDamageArc)
 					{
-						// This call also passes true, so a secondary-zone hit deals primaryDamage.
-						meleeAttackHit(true, targetList[i].objectInQuestion, meleeAttack, target.coreTransform.position - origin.transform.position);
+						meleeAttackHit(false, targetList[i].objectInQuestion, meleeAttack, target.coreTransform.position - origin.transform.position);
 					}
 				}
 				
@@ -236,9 +235,9 @@ public class Weapon : ProjectileSpawner
 	}
 	
 	/// <summary>
-	/// Spawns one projectile on a layer chosen from the owner's layer, aims it, then fires
-	/// SPLIT_ON_COLLISION or SPREAD sub-projectiles straight away. previousChainTargets is passed
-	/// on so chains do not revisit targets.
+	/// Spawns one projectile on a layer chosen from the owner's layer, aims it, then fires SPREAD
+	/// sub-projectiles straight away (the projectile fires the rest where it hits).
+	/// previousChainTargets is passed on so chains do not revisit targets.
 	/// </summary>
 	static void FireRangedAttack( ProjectileSpawner weaponScript, RangedAttack rangedAttack, Transform target, Vector3 targetLocation, Vector3 rotationEulerModifier, Vector3 spawnPointOffset, List<GameObject> previousChainTargets = null )
 	{
@@ -297,7 +296,6 @@ public class Weapon : ProjectileSpawner
 		{			
 			switch(rangedAttack.subProjectileType)
 			{
-			case ESubProjectileType.SPLIT_ON_COLLISION:
 			case ESubProjectileType.SPREAD:
 				FireRangedAttackSubProjectiles(weaponScript, rangedAttack, target, target == null ? targetLocation :target.position, projectile, previousChainTargets, Vector3.zero, initialRot);					
 				break;
@@ -377,9 +375,8 @@ public class Weapon : ProjectileSpawner
 				spawnAttack = rangedAttack.subProjectiles[Mathf.FloorToInt(Random.Range(0f,(float)rangedAttack.subProjectiles.Length))];
 				break;
 			case ESubProjectileOrder.PING_PONG:
-				// The float division by 2 equals zero only in the first pass, so indices run
-				// forward once and backwards after that, never back and forth again.
-				bool directionFlag = Mathf.Floor((float)i / (float)rangedAttack.subProjectiles.Length) / 2 == 0;
+				// Even passes run the indices forward, odd passes backwards.
+				bool directionFlag = Mathf.Floor((float)i / (float)rangedAttack.subProjectiles.Length) % 2 == 0;
 				int index = i % rangedAttack.subProjectiles.Length;
 				spawnAttack = rangedAttack.subProjectiles[directionFlag ? index : rangedAttack.subProjectiles.Length - 1 - index];
 				break;

@@ -118,13 +118,13 @@ public class WeaponAutoFire {
 
 	/// <summary>
 	/// Measured as Weapon.FireMeleeAttack measures its hits: squared distance from the melee
-	/// origin against the primary radius.
+	/// origin against the primary radius squared.
 	/// </summary>
 	private bool isInMeleeReach(GameObject target) {
 		if(nextMeleeAttack.primaryDamage <= 0 || target.GetComponent<Actor>() == null) {
 			return false;
 		}
-		return new GameObjectAndDistance(target, meleeOrigin).squareDistanceToObject < nextMeleeAttack.primaryDamageRadius;
+		return new GameObjectAndDistance(target, meleeOrigin).squareDistanceToObject < nextMeleeAttack.primaryDamageRadius * nextMeleeAttack.primaryDamageRadius;
 	}
 
 	private GameObject meleeOrigin {

@@ -73,8 +73,7 @@ public class WeaponDefinition
 	}
 	
 	/// <summary>
-	/// Uses the standard prefab at the requested pose when no HD prefab loads; the HD prefab always
-	/// spawns at the origin.
+	/// Uses the standard prefab when no HD prefab loads; either spawns at the requested pose.
 	/// </summary>
 	public GameObject getHDInstance(Vector3 position, Quaternion rotation)
 	{
@@ -82,7 +81,7 @@ public class WeaponDefinition
 		{
 			return PrefabSpawner.Spawn(_prefab, position, rotation);
 		}
-		return PrefabSpawner.Spawn(_hdPrefab, new Vector3(), new Quaternion() );
+		return PrefabSpawner.Spawn(_hdPrefab, position, rotation);
 	}
 	
 	/// <summary>

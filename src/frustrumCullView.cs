@@ -6,6 +6,7 @@ public class frustrumCullView : MonoBehaviour {
 	private Camera		cam;
 	private Plane[]		planes;
 	private Vector3		camPos;
+	private Quaternion	camRot;
 	private MeshRenderer[] allMRs;
 	private List<MeshRenderer> filteredMRs;
 	private List<MeshRenderer> inViewMRs;
@@ -14,7 +15,8 @@ public class frustrumCullView : MonoBehaviour {
 		
         cam = Camera.main;
 		camPos = cam.transform.position;
-		// Planes are cached and rebuilt only when the camera's position changes.
+		camRot = cam.transform.rotation;
+		// Planes are cached and rebuilt only when the camera moves or turns.
 		planes = GeometryUtility.CalculateFrustumPlanes(cam);
 	}
 	
@@ -22,9 +24,10 @@ public class frustrumCullView : MonoBehaviour {
 	void Update () {
 		
 		/* no need to run this unless camera has moved */
-		if(camPos != cam.transform.position){
+		if(camPos != cam.transform.position || camRot != cam.transform.rotation){
 			planes = GeometryUtility.CalculateFrustumPlanes(cam);
 			camPos = cam.transform.position; 
+			camRot = cam.transform.rotation;
 		}
 			
 		/* find all MRS each update in the scene then cache the ones in the "world" layer */
