@@ -250,6 +250,189 @@ public class EffectTests
 	}
 
 	/// <summary>
+	/// A Grunt killed and put back in its cache, as its death ends, comes out of it again as new:
+	/// alive and at full health.
+	/// </summary>
+	[Fact]
+	public void GruntReusedFromItsCacheIsAliveAgain()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			World(game);
+			Actor grunt = Grunt(new Vector3(0, 0, 40));
+			game.Frames(2);
+			int health = grunt.currentHealth;
+			grunt.takeDamage(health);
+			// Its death ends so, but outside a level it fails first on the level's statistics.
+			PrefabSpawner.Destroy(grunt.gameObject);
+
+			Assert.Same(grunt, Grunt(new Vector3(0, 0, 40)));
+			game.Frames(1);
+			Assert.False(grunt.IsDead);
+			Assert.Equal(health, grunt.currentHealth);
+		}
+	}
+
+	/// <summary>
+	/// A blow reaches as far as its radii in units: primary damage within the primary radius (3),
+	/// secondary damage out to the secondary one (5), nothing further (Grunts 2, 4 and 6 ahead).
+	/// </summary>
+	[Fact]
+	public void MeleeHitsByItsRadiiInUnits()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			World(game);
+			Actor[] grunts = { Grunt(new Vector3(0, 0, 2)), Grunt(new Vector3(0, 0, 4)), Grunt(new Vector3(0, 0, 6)) };
+			game.Frames(2);
+			int health = grunts[0].currentHealth;
+			MeleeAttack blow = new MeleeAttack() { primaryDamage = 20, secondaryDamage = 10, primaryDamageRadius = 3, secondaryDamageRadius = 5,
+				primaryDamageArc = 60, secondaryDamageArc = 60, specialEffects = new SpecialEffect[0] };
+
+			Weapon.FireMeleeAttack(new GameObject("Origin"), blow, new string[] { "Enemy" });
+			Assert.Equal(new int[] { 20, 10, 0 }, Array.ConvertAll(grunts, grunt => health - grunt.currentHealth));
+		}
+	}
+
+	/// <summary>
+	/// A push straight down (as from a blast right above) or with no force moves neither the hero
+	/// nor a Grunt off to a position that is no number.
+	/// </summary>
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void PushWithNoSidewaysForceMovesNobodyAway(bool onHero)
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			Actor hero = World(game);
+			Actor target = onHero ? hero : Grunt(new Vector3(0, 0, 40));
+			game.Frames(2);
+			Vector3 position = target.transform.position;
+			target.applyForce(Vector3.down, 2, false);
+			target.applyForce(Vector3.forward, 0, true);
+			Seconds(game, 1);
+			Assert.InRange(Vector3.Distance(position, target.transform.position), 0f, 5f);
+		}
+	}
+
+	/// <summary>
+	/// In the first wave, the sidekick asked for again while it fights is the one already
+	/// fighting.
+	/// </summary>
+	[Fact]
+	public void AllySpawnedAgainIsTheOneFighting()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			game.Boot();
+			StartFirstWave(game);
+			GameObject ally = AllyManager.Instance.getAllyInstance();
+			Assert.Same(ally, Facades<PlayerDataFacade>.Instance.spawnPlayerAlly());
+			Assert.Empty(game.Errors);
+		}
+	}
+
+	/// <summary>
+	/// A sidekick with no place at the hero's side comes no closer once it sees the hero within
+	/// its range (4): 3 units off, it stays.
+	/// </summary>
+	[Fact]
+	public void AllyWithoutAPlaceStaysWithinItsRange()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			Actor hero = World(game);
+			game.Frames(2);
+			PlayerAlly ally = Facades<PlayerDataFacade>.Instance.spawnPlayerAlly().GetComponent<PlayerAlly>();
+			game.Frames(2);
+			ally.allyPosition = null;
+			ally.transform.position = hero.transform.position + new Vector3(3, 0, 0);
+			Seconds(game, 2);
+			Assert.InRange(Vector3.Distance(hero.transform.position, ally.transform.position), 2.5f, 3.5f);
+		}
+	}
+
+	/// <summary>
+	/// A shot that splits on collision flies alone from the gun and splits where it hits the
+	/// Grunt, whom the split hits again.
+	/// </summary>
+	[Fact]
+	public void ShotSplitsWhereItHits()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			game.Boot();
+			Actor grunt = Grunt(new Vector3(0, 0, 10));
+			Weapon weapon = Facades<WeaponFacade>.Instance.GetWeapon("Weapon_01").getInstance().GetComponent<Weapon>();
+			weapon.transform.position = Vector3.up;
+			RangedAttack attack = weapon.generateBaseRangedAttack();
+			attack.targetTags = new string[] { "Enemy" };
+			attack.aimingAccuracy = 1000f;
+			attack.specialEffects = new SpecialEffect[0];
+			attack.subProjectileType = ESubProjectileType.SPLIT_ON_COLLISION;
+			attack.numberOfSubProjectiles = 1;
+			attack.subProjectiles = new RangedAttack[] { attack.GetClone() };
+			game.Frames(2);
+			grunt.enabled = false;
+			int health = grunt.currentHealth;
+
+			Weapon.FireRangedAttack(weapon, attack, grunt.transform, grunt.transform.position);
+			Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(Projectile)));
+			Seconds(game, 1);
+			Assert.Equal(health - 2 * (int)attack.primaryDamage, grunt.currentHealth);
+		}
+	}
+
+	/// <summary>
+	/// Things shown in the menus and the view: a weapon's model stands where it is asked to; the
+	/// culling follows the camera as it turns; a thruster flame stays upright above its turning
+	/// parent; a vertex colour changed at run time is applied.
+	/// </summary>
+	[Fact]
+	public void ShownThingsFollowWhatChanges()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			game.Boot();
+			GameObject model = Facades<WeaponFacade>.Instance.GetWeapon("Weapon_01").getHDInstance(new Vector3(1, 2, 3), Quaternion.Euler(0, 90, 0));
+			Assert.Equal(0f, Vector3.Distance(new Vector3(1, 2, 3), model.transform.position), 3);
+			Assert.Equal(0f, Quaternion.Angle(Quaternion.Euler(0, 90, 0), model.transform.rotation), 3);
+
+			Transform view = Camera.main.transform;
+			GameObject box = new GameObject("Box");
+			box.transform.position = view.position + view.forward * 10;
+			box.AddComponent<MeshRenderer>();
+			new GameObject("Culling").AddComponent<frustrumCullView>();
+			game.Frames(2);
+			Assert.True(box.renderer.enabled);
+			view.Rotate(0, 180, 0);
+			game.Frames(1);
+			Assert.False(box.renderer.enabled);
+
+			Transform body = new GameObject("Body").transform;
+			Transform flame = new GameObject("Flame").transform;
+			flame.parent = body;
+			flame.localPosition = Vector3.up;
+			flame.gameObject.AddComponent<AlwaysPointUp>();
+			game.Frames(1);
+			body.eulerAngles = new Vector3(90, 0, 0);
+			game.Frames(1);
+			Assert.Equal(0f, Vector3.Distance(body.position + Vector3.up, flame.position), 3);
+			Assert.Equal(0f, Vector3.Angle(Vector3.up, flame.up), 3);
+
+			MeshFilter mesh = new GameObject("Painted").AddComponent<MeshFilter>();
+			mesh.mesh.vertices = new Vector3[3];
+			ChangeVertexColor paint = mesh.gameObject.AddComponent<ChangeVertexColor>();
+			game.Frames(1);
+			paint.newColor = Color.red;
+			paint.forceApply = true;
+			game.Frames(1);
+			Assert.Equal(Color.red, mesh.mesh.colors[0]);
+		}
+	}
+
+	/// <summary>
 	/// The game booted, then a ground as a level's and the hero made as LevelStarter makes it.
 	/// </summary>
 	private static Actor World(GameHarness game)
