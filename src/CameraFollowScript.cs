@@ -43,15 +43,15 @@ public class CameraFollowScript : MonoBehaviour {
 		// the inspector is overwritten here.
 		heightAndLateralDistance = Application.isEditor || Application.isWebPlayer || Application.platform == RuntimePlatform.IPhonePlayer ? WEB_CAMERA : IPHONE_CAMERA;
 		if (doInvertX) {
-			// Mirrors the camera to the other side of the player. heightAngle below is derived
-			// from the mirrored value.
+			// Mirrors the camera to the other side of the player. heightAngle below is the same
+			// on either side.
 			heightAndLateralDistance.x = -heightAndLateralDistance.x;
 		}
 		initHeightAndLateralDistance = heightAndLateralDistance;
-		// Elevation of the camera above the player, measured from behind. With x = -4.4 and y =
-		// 12.36 this is atan2(12.36, 4.4) ≈ 1.23 rad (about 70°). The UP avoid mode raises this
-		// angle from here and lowers it back to here.
-		heightAngle = initHeightAngle = Mathf.Atan2(heightAndLateralDistance.y, -heightAndLateralDistance.x);
+		// Elevation of the camera above the player, measured from its own side. With x = ±4.4
+		// and y = 12.36 this is atan2(12.36, 4.4) ≈ 1.23 rad (about 70°). The UP avoid mode
+		// raises this angle from here and lowers it back to here.
+		heightAngle = initHeightAngle = Mathf.Atan2(heightAndLateralDistance.y, Mathf.Abs(heightAndLateralDistance.x));
 		currentStyle = defaultStyle;
 
 		CurrentCamera = Camera.main;
@@ -67,9 +67,10 @@ public class CameraFollowScript : MonoBehaviour {
 		
 		// The style logic writes the target pose here every frame, and the real transform eases
 		// toward it. The UP avoid mode raycasts from this target pose rather than from the current
-		// one.
+		// one. It sits beside the camera, not under it, so the camera's own moves leave it as
+		// written.
 		desiredCameraTransform = new GameObject().transform;
-		desiredCameraTransform.parent = transform;
+		desiredCameraTransform.parent = transform.parent;
 		desiredCameraTransform.position = transform.position;
 		desiredCameraTransform.rotation = transform.rotation;
 		desiredCameraTransform.gameObject.name = "Desired Camera Position";
@@ -290,9 +291,9 @@ public class CameraFollowScript : MonoBehaviour {
 					heightAngle -= Time.deltaTime * Mathf.PI / 2;
 				}
 				// Keeps the camera at the original distance from the player, about 13.1 units for
-				// (-4.4, 12.36), and only changes the angle.
+				// (-4.4, 12.36), and on its own side, and only changes the angle.
 				heightAndLateralDistance.y = Mathf.Sin(heightAngle) * initHeightAndLateralDistance.magnitude;
-				heightAndLateralDistance.x = -Mathf.Cos(heightAngle) * initHeightAndLateralDistance.magnitude;
+				heightAndLateralDistance.x = Mathf.Sign(initHeightAndLateralDistance.x) * Mathf.Cos(heightAngle) * initHeightAndLateralDistance.magnitude;
 				break;
 		}
 	}
@@ -400,7 +401,7 @@ public class CameraFollowScript : MonoBehaviour {
 		if (occupiedZones.Count != 0) {
 			// Control falls back to the oldest remaining zone, not the most recently entered one.
 			currentCameraZone = occupiedZones[0];
-			CurrentCamera = occupiedZones[0].zoneCamera;
+			CurrentCamera = occupiedZones[0].zoneCamera != null ? occupiedZones[0].zoneCamera : Camera.main;
 			currentStyle = EFollowStyle.ZONE_CONTROLLED;
 		} else {
 			currentCameraZone = null;
@@ -519,8 +520,8 @@ internal class CameraObstruction {
 		}
 		currentAlpha = initialAlpha;
 		originalShader = material.shader;
-		// Requires that the current camera carries CameraFollowScript.
-		cam = CameraFollowScript.CurrentCamera.GetComponent<CameraFollowScript>();
+		// Requires that the main camera carries CameraFollowScript; a zone's own camera does not.
+		cam = Camera.main.GetComponent<CameraFollowScript>();
 		
 		// INIT ALPHA SHADER
 		Shader alphaShader = Shader.Find("Custom/FadeOut");

@@ -25,6 +25,7 @@ public class CameraZoneTunnel : CameraZone {
 	
 	public override Transform getCameraTransform() {
 		
+		if (!findPlayer()) return cameraTransform; // the player may spawn after the zone was entered
 		//get floating point progress and use as index to iterpolate inbetween waypoints
 		float progress = measureProgress(playerTransform);
 		// Progress is a fractional waypoint index: 2.4 means 40% of the way from waypoint 2 to 3.
@@ -34,8 +35,8 @@ public class CameraZoneTunnel : CameraZone {
 		int upperIndex = isBehindThePlayerInTermsOfProgress ? Mathf.FloorToInt(progress) : Mathf.CeilToInt(progress);
 		int outerIndex = Mathf.Clamp(isBehindThePlayerInTermsOfProgress ? upperIndex-1 : upperIndex+1, 0, waypoints.Length-1);
 		
-		//smooth progress value
-		float blendValue = isBehindThePlayerInTermsOfProgress ? progress-Mathf.Floor(progress) : 1-(progress-Mathf.Floor(progress));
+		//smooth progress value; ahead at a whole number it is 0, so the camera is on the outer waypoint
+		float blendValue = isBehindThePlayerInTermsOfProgress ? progress-Mathf.Floor(progress) : Mathf.Ceil(progress)-progress;
 		
 		//setting position and target
 		cameraTransform.position = Vector3.Lerp(waypoints[outerIndex].position, waypoints[upperIndex].position, blendValue);
@@ -57,9 +58,11 @@ public class CameraZoneTunnel : CameraZone {
 	}
 
 	protected override void OnTriggerEnter() {
-		findPlayer(); // the player may spawn after Start
+		bool isPlayerFound = findPlayer(); // the player may spawn after Start
 		base.OnTriggerEnter();
 		isPlayerInside = true;
+		// Entered before the player spawned: the player's own entry picks the side.
+		if (!isPlayerFound) return;
 		
 		//figure out if we need to clamp from below or from above - whichi side is closer?
 		int closestIndex = -1;
@@ -163,7 +166,7 @@ public class CameraZoneTunnel : CameraZone {
 			int lowerIndex = isBehindThePlayerInTermsOfProgress ? Mathf.FloorToInt(lastProgress) : Mathf.CeilToInt(lastProgress);
 			int upperIndex = Mathf.Clamp(isBehindThePlayerInTermsOfProgress ? lowerIndex-1 : lowerIndex+1, 0, waypoints.Length-1);
 		
-			float blendValue = isBehindThePlayerInTermsOfProgress ? lastProgress-Mathf.Floor(lastProgress) : 1-(lastProgress-Mathf.Floor(lastProgress));
+			float blendValue = isBehindThePlayerInTermsOfProgress ? lastProgress-Mathf.Floor(lastProgress) : Mathf.Ceil(lastProgress)-lastProgress;
 			Vector3 pterp = Vector3.Lerp(waypoints[upperIndex].position, waypoints[lowerIndex].position, blendValue);
 						
 			Gizmos.color = Color.red;

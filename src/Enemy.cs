@@ -284,7 +284,7 @@ public class EnemyDefinition{
         // A "<path>_Destroyed" prefab fills in only when the prefab has no destroyed prefab of its
         // own. It is written onto the loaded prefab's component.
         _enemyDestroyedPrefab = Resources.Load(prefabLocation + "_Destroyed") as GameObject;
-        if (_enemyScript.destroyedPrefab == null && _enemyDestroyedPrefab != null){
+        if (_enemyScript != null && _enemyScript.destroyedPrefab == null && _enemyDestroyedPrefab != null){
             _enemyScript.destroyedPrefab = _enemyDestroyedPrefab;
         }
 
@@ -293,8 +293,8 @@ public class EnemyDefinition{
 
     public float powerLevel{
         get{
-            // Only the first entry is used, and a null array gives 0.
-            return powerLevels == null ? 0 : powerLevels[0];
+            // Only the first entry is used, and a null or empty array gives 0.
+            return powerLevels == null || powerLevels.Length == 0 ? 0 : powerLevels[0];
         }
     }
 
@@ -333,7 +333,7 @@ public class EnemyDefinition{
 
         Enemy script = instantiatedObject.GetComponent<Enemy>();
         
-        if (script.destroyedPrefab == null){
+        if (script != null && script.destroyedPrefab == null){
             script.destroyedPrefab = _enemyDestroyedPrefab;
         }
 

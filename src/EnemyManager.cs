@@ -107,10 +107,14 @@ public class EnemyManager{
     public EnemyDefinition getEnemyRelativeToLevel(int level){
     	List<EnemyDefinition> enemies = getEnemiesRelativeToLevel(level);
 
-    	return enemies[Mathf.FloorToInt(enemies.Count * Random.value)];
+    	return enemies.Count == 0 ? null : enemies[Random.Range(0, enemies.Count)];
     }
 
     public NamedEnemyDefinition getNamedEnemy(){
+        if (!hasRetreivedAllEnemies) {
+            getAllEnemies();
+        }
+
         return namedEnemyDefinitions[Random.Range(0, namedEnemyDefinitions.Count)];
     }
 

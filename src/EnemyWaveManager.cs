@@ -103,8 +103,7 @@ public class EnemyWaveManager : WaveManager
 				// 2 groups starts groups at 0, 5, 10, 15, 20 and 25 seconds.
 				newGroup.spawnTimeIndex = j*durationOfEachSubWave + i*spawnTimePerGroup;
 				
-				// Random.value can return 1.0, which would index one past the end of the list.
-				EnemyDefinition enemyDef = availableEnemyDefinitions[Mathf.FloorToInt(availableEnemyDefinitions.Count * UnityEngine.Random.value)];
+				EnemyDefinition enemyDef = availableEnemyDefinitions[UnityEngine.Random.Range(0, availableEnemyDefinitions.Count)];
 				// Removing the pick keeps each enemy type to one group per sub wave.
 				availableEnemyDefinitions.Remove(enemyDef);
 				newGroup.spawnDefinition = enemyDef;
@@ -230,12 +229,16 @@ public class EnemyWaveManager : WaveManager
 			return;
 		}
 		
-		// Assumes the first entry point is player relative and that at least one spawn point lies
-		// in range; readiness is ignored so a cooling point can still be used.
+		// Assumes the first entry point is player relative; readiness is ignored so a cooling point
+		// can still be used.
 		PlayerRelativeEntryPoint entryPoint = potentialEntryPoints[0] as PlayerRelativeEntryPoint;
 		
 		spawnPoints.Clear();
 		entryPoint.getValidSpawnPoints(ref spawnPoints, false);
+		if(spawnPoints.Count == 0) {
+			Debug.Log("EnemyWaveManager: Unable to spawn. No spawn point is in range of the player.");
+			return;
+		}
 		SpawnPoint sp = spawnPoints[UnityEngine.Random.Range(0,spawnPoints.Count)];			
 		
 		GameObject brain = namedEnemyDef.createNamedEnemy(sp.spawnTransform.position, sp.spawnTransform.rotation);

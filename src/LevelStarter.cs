@@ -144,7 +144,7 @@ public class LevelStarter : MonoBehaviour
 		}
 		
 		//This is an infinite wave, there is no way for us to judge when the player is ready for it, so just play it always
-		if( Facades<GameFacade>.Instance.IsInfiniteWave ) {
+		if( Facades<GameFacade>.Instance != null && Facades<GameFacade>.Instance.IsInfiniteWave ) {
 			Facades<AudioFacade>.Instance.playNewMusicClip(ResourceLoader.Instance.infiniteBrainAttackMusic, true, 2.0f, true);
 		}
 		// The starter removes itself so the level cannot be started twice.

@@ -194,11 +194,10 @@ public class PlayerRelativeEntryPoint : WaveEntryPoint
 			} while(!orderedCorrectly);
 			
 			//Trim the validSpawnPointsToTwo
-			do {
-				// Keeps the two closest by path; with exactly two left this removes one, leaving
-				// one.
+			while(validSpawnPoints.Count > 2) {
+				// Keeps the two closest by path.
 				validSpawnPoints.RemoveAt(validSpawnPoints.Count - 1);
-			} while(validSpawnPoints.Count > 2);
+			}
 		}
 		// Stops ConfigureSpawnPoints redoing the navmesh work more than once per frame.
 		hasSetPointsThisFrame = true;

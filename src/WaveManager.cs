@@ -188,9 +188,8 @@ public class WaveManager : MonoBehaviour
 			WaveEntryPoint curEntryPoint = null;
 			switch(curGroup.waveEntry) {
 			case EEntryType.ALL_IN_ONE_RANDOM:
-				// Random.value can reach 1, in which case the index equals Length and is out of
-				// range; an empty array fails here too.
-				int index = Mathf.FloorToInt((curGroup.potentialEntryPoints.Length*UnityEngine.Random.value));
+				// An empty array fails here.
+				int index = UnityEngine.Random.Range(0, curGroup.potentialEntryPoints.Length);
 				// Put this here to adjust spawn points dynamically (random extra enemies)
 				curEntryPoint = curGroup.potentialEntryPoints[index];
 				curEntryPoint.ConfigureSpawnPoints();
@@ -208,7 +207,7 @@ public class WaveManager : MonoBehaviour
 				break;
 			case EEntryType.SPREAD_RANDOMLY:
 				for(int i = 0; i < curGroup.numToSpawn; i++) {
-					index = Mathf.FloorToInt((curGroup.potentialEntryPoints.Length*UnityEngine.Random.value));
+					index = UnityEngine.Random.Range(0, curGroup.potentialEntryPoints.Length);
 					// Put this here to adjust spawn points dynamically (random extra enemies)
 					curEntryPoint = curGroup.potentialEntryPoints[index];
 					curEntryPoint.ConfigureSpawnPoints();

@@ -502,6 +502,185 @@ public class GameplayTests
 		}
 	}
 
+	/// <summary>
+	/// Job 9: the camera eases straight towards a zone's pose and fades scenery that hides the hero
+	/// there; leaving the zone in control for an earlier one without a camera of its own hands the
+	/// view back to the main camera.
+	/// </summary>
+	[Fact]
+	public void CameraZonesHandTheViewOnAndBack()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			StartWave(game);
+			Vector3 hero = PlayerController.Instance.transform.position;
+			CameraZone pivot = (CameraZone)GameObject.FindObjectOfType(typeof(CameraZonePivot));
+			CameraZone zone = GameObject.Find("CameraZone").GetComponent<CameraZone>();
+			pivot.transform.position = hero;
+			game.Frames(2);
+			zone.transform.position = hero;
+			game.Frames(2);
+			Assert.Same(zone.zoneCamera, CameraFollowScript.CurrentCamera);
+			Transform view = Camera.main.transform;
+			Vector3 seen = view.position, pose = zone.cameraTransform.position;
+			game.Frames(1);
+			Vector3 eased = Vector3.Lerp(seen, pose, Time.deltaTime / zone.moveTime);
+			float off = Vector3.Distance(eased, view.position);
+			Assert.True(off < 0.001f, "the camera went " + off + " off its straight way");
+			GameObject wall = new GameObject("Wall");
+			wall.layer = LayerMask.NameToLayer("Scenery");
+			wall.transform.position = Vector3.Lerp(view.position, hero, 0.5f);
+			wall.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 4f);
+			wall.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
+			game.Frames(5);
+			Assert.Equal("Custom/FadeOut", wall.renderer.materials[0].shader.name);
+			wall.transform.position = new Vector3(-50f, 0f, -50f);
+			game.Frames(30);
+			Assert.Equal("Diffuse", wall.renderer.materials[0].shader.name);
+
+			zone.transform.position = new Vector3(50f, 1f, 50f);
+			game.Frames(2);
+			Assert.Same(pivot, Camera.main.GetComponent<CameraFollowScript>().currentCameraZone);
+			Assert.Same(Camera.main, CameraFollowScript.CurrentCamera);
+			game.Frames(30);
+			Assert.Empty(game.Errors);
+		}
+	}
+
+	/// <summary>
+	/// Job 9: in the UP avoid mode a camera mirrored to the hero's other side rises over a roof
+	/// between it and the hero, and comes down again on the same side.
+	/// </summary>
+	[Fact]
+	public void MirroredCameraRisesOverARoof()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			StartWave(game);
+			GameObject view = Camera.main.gameObject;
+			GameObject.Destroy(view.GetComponent<CameraFollowScript>());
+			CameraFollowScript follow = view.AddComponent<CameraFollowScript>();
+			follow.cameraLimits = new CameraContainemntArea[0];
+			follow.doInvertX = true;
+			follow.avoidType = EAvoidType.UP;
+			GameObject roof = new GameObject("Roof");
+			roof.layer = LayerMask.NameToLayer("Scenery");
+			roof.transform.position = PlayerController.Instance.transform.position + new Vector3(0f, 6f, 0f);
+			roof.AddComponent<BoxCollider>().size = new Vector3(60f, 0.5f, 60f);
+			roof.AddComponent<MeshRenderer>();
+			game.Frames(30);
+			Assert.True(follow.heightAndLateralDistance.y > 13f, "the camera stayed at " + follow.heightAndLateralDistance);
+
+			GameObject.Destroy(roof);
+			game.Frames(30);
+			Assert.True(Vector3.Distance(follow.heightAndLateralDistance, follow.initHeightAndLateralDistance) < 0.2f, "the camera came down to " + follow.heightAndLateralDistance);
+			Assert.True(follow.initHeightAndLateralDistance.x > 0f);
+		}
+	}
+
+	/// <summary>
+	/// Job 9: a tunnel zone entered before the hero is there follows the hero once spawned; ahead
+	/// of the hero its camera keeps one segment further on, a waypoint reached as much as between.
+	/// </summary>
+	[Fact]
+	public void TunnelCameraFollowsTheHeroOneSegmentAhead()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			game.Boot();
+			game.Until(() => Scenes.FindScreenPoint("IntroMenu/PlayButton") != null, 600, "the intro menu");
+			game.TapToWaveOne();
+			game.Tap("GameplayBonusScreen/NextBonusButton");
+			game.Until(() => GameObject.FindObjectOfType(typeof(CameraZoneTunnel)) != null, 600, "the level");
+			CameraZoneTunnel tunnel = (CameraZoneTunnel)GameObject.FindObjectOfType(typeof(CameraZoneTunnel));
+			GameObject crate = new GameObject("Crate");
+			crate.transform.position = tunnel.transform.position;
+			crate.AddComponent<BoxCollider>();
+			crate.AddComponent<Rigidbody>().isKinematic = true;
+			game.ContinueWhenLoaded();
+			game.Frames(30);
+			Assert.True(game.Errors.Length == 0, string.Join("\n", game.Errors));
+			Assert.Same(tunnel, Camera.main.GetComponent<CameraFollowScript>().currentCameraZone);
+
+			Transform hero = PlayerController.Instance.transform;
+			Vector3[] waypoints = Array.ConvertAll(tunnel.waypoints, w => new Vector3(w.position.x, hero.position.y, w.position.z));
+			hero.position = waypoints[3];
+			game.Frames(2);
+			hero.position = Vector3.Lerp(waypoints[1], waypoints[2], 0.99f);
+			Vector3 before = tunnel.getCameraTransform().position;
+			hero.position = waypoints[2];
+			Vector3 at = tunnel.getCameraTransform().position;
+			Assert.True(Vector3.Distance(tunnel.waypoints[3].position, at) < 0.01f, "the camera is at " + at);
+			Assert.True(Vector3.Distance(before, at) < 0.1f, "the camera jumped from " + before + " to " + at);
+		}
+	}
+
+	/// <summary>
+	/// Job 10: the enemy lookups answer before any wave loaded them and with no enemy near the
+	/// level asked for; a definition whose prefab has no Enemy script, and one with no power
+	/// levels, still load and spawn.
+	/// </summary>
+	[Fact]
+	public void EnemyLookupsWithoutAMatchOrAnEnemyScript()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			game.Boot();
+			Assert.NotNull(EnemyManager.Instance.getNamedEnemy());
+			Assert.NotNull(EnemyManager.Instance.getEnemyRelativeToLevel(1));
+			Assert.Null(EnemyManager.Instance.getEnemyRelativeToLevel(100));
+
+			GameObject brain = EnginePlayer.CreatePrefab("Brain_Bare");
+			brain.AddComponent<Actor>();
+			EnginePlayer.RegisterPrefab("Enemies/Brain_Bare", brain);
+			EnginePlayer.RegisterPrefab("Enemies/Brain_Bare_Destroyed", EnginePlayer.CreatePrefab("Brain_Bare_Destroyed"));
+			EnemyDefinition definition = new EnemyDefinition();
+			definition.prefabLocation = "Enemies/Brain_Bare";
+			definition.powerLevels = new float[0];
+			Assert.Equal(0f, definition.powerLevel);
+			Assert.NotNull(definition.getInstance());
+		}
+	}
+
+	/// <summary>
+	/// Job 10: a named enemy called while no spawn point is in range of the hero does not come;
+	/// back in range it does.
+	/// </summary>
+	[Fact]
+	public void NamedEnemyComesOnlyWithASpawnPointInRange()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			StartWave(game);
+			Transform hero = PlayerController.Instance.transform;
+			Vector3 start = hero.position;
+			hero.position = start + new Vector3(80f, 0f, 80f);
+			EnemyWaveManager.Instance.SpawnNamedEnemy("Pyrox");
+			Assert.Null(GameObject.Find("Pyrox(Clone)"));
+			hero.position = start;
+			EnemyWaveManager.Instance.SpawnNamedEnemy("Pyrox");
+			Assert.NotNull(GameObject.Find("Pyrox(Clone)"));
+		}
+	}
+
+	/// <summary>
+	/// Job 10: a level run by itself, without the game's facades, starts and its starter goes.
+	/// </summary>
+	[Fact]
+	public void LevelStartsWithoutTheGame()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			game.Setup(GameHarness.ResourcesFolder, game.NewFolder());
+			Application.LoadLevel("Level_City");
+			game.Frames(2);
+			LevelStarter starter = (LevelStarter)GameObject.FindObjectOfType(typeof(LevelStarter));
+			starter.startLevel();
+			game.Frames(1);
+			Assert.True(starter == null, "the starter stayed");
+		}
+	}
+
 	private static string Location
 	{
 		get { return Facades<FlowFacade>.Instance.CurrentLocation; }
