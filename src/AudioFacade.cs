@@ -142,7 +142,7 @@ public class AudioFacade : Neuron
                     {
                         // Clears doFadeInMusic if the new clip is not faded in; nextMusicClip is
                         // cleared afterwards because the call itself does not clear it.
-                        playNewMusicClip(nextMusicClip, doFadeInNext);
+                        playNewMusicClip(nextMusicClip, doFadeInNext, fadeTime);
                         nextMusicClip = null;
                     }
                 }
@@ -254,10 +254,11 @@ public class AudioFacade : Neuron
             return true;
         }
 
-        // The new clip is only queued here; Update starts it once the fade-out reaches zero, using
-        // the fadeTime set earlier, not the value passed in.
+        // The new clip is only queued here; Update starts it once the fade-out reaches zero, and
+        // both fades take the fadeTime passed in.
         if (musicSource.isPlaying == true && doFadeoutCurrent)
         {
+            this.fadeTime = fadeTime;
             doFadeOutMusic = true;
             doFadeInMusic = false;
             doFadeInNext = doFadeIn;
@@ -297,6 +298,7 @@ public class AudioFacade : Neuron
                 Debug.Log("AUDIO FACADE: Playing new track.");
             }
             musicSource.volume = musicVolume;
+            fadeRatio = 1;
         }
 
         musicSource.Play();
@@ -334,7 +336,7 @@ public class AudioFacade : Neuron
             if (musicSource != null)
             {
                 // During a fade the ratio is kept so the fade continues from the new level.
-                musicSource.volume = doFadeOutMusic || doFadeInMusic ? musicVolume * fadeRatio : musicVolume;
+                musicSource.volume = doFadeOutMusic || doFadeInMusic ? this.musicVolume * fadeRatio : this.musicVolume;
             }
         }
     }
@@ -417,6 +419,12 @@ public class AudioFacade : Neuron
     /// </summary>
     public void playSFXFromPool(AudioAndVolume[] possibleSFX, Vector3 pos)
     {
+        // The pool is built with the listener, which may come after initialise.
+        if (!FindMainAudioListener())
+        {
+            return;
+        }
+
         currentPoolPos++;
         if (currentPoolPos >= sfxSourcePool.Length)
         {

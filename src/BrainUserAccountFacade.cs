@@ -491,9 +491,10 @@ public class BrainUserAccountFacade : Neuron{
 
     private void redeemCodeFail()
     {
-        // The stored success callback is neither called nor cleared here.
+        // The stored success callback is not called, and cleared so no later load runs it.
         ScreenManagerQuestionPopUp.setNextPopUpType(QuestionPopUpType.REDEEM_CODE_FAIL);
         ScreenManagerQuestionPopUp.Instance.setText();
         ScreenManagerQuestionPopUp.Instance.setButtons();
+        _screenCallbackSucess = null;
     }
 }

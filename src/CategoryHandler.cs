@@ -46,8 +46,7 @@ public class CategoryHandler
 		
 		int indexTrueValue = 0;
 		int indexFalseValue = 0;
-		// Arrays are sized to the full input, so unused slots stay null and are joined as empty
-		// entries.
+		// Arrays are sized to the full input; only the filled slots are joined.
 		string[] categoriesToAdd = new string[categoryNames.Length];
 		string[] categoriesToDelete = new string[categoryNames.Length];
 		
@@ -61,16 +60,15 @@ public class CategoryHandler
 		
 		if(indexTrueValue > 0) {
 			string CSVPowerIncrease = "<stat rule=\"Increment\" type=\"csv\" name=\"armour\" values=\"";
-			CSVPowerIncrease += string.Join(",",categoriesToAdd);
+			CSVPowerIncrease += string.Join(",",categoriesToAdd,0,indexTrueValue);
 			CSVPowerIncrease += "\"/>";
 
 			StatNeuron CSVPowerIncreaseStat = Neuron.generate(CSVPowerIncrease) as StatNeuron;
 			_categoryRootNeuron.ModifyCSVStat(CSVPowerIncreaseStat,EStatisticsRule.NO_RULE);
 		}
 		if(indexFalseValue > 0) {
-			// Removal filters the constructor's full name list rather than the stored values, so
-			// stored set membership becomes every given name except those deleted.
-			string[] fullCSVList = getCategories(false);
+			// Removal filters the stored values, so the other categories keep their state.
+			string[] fullCSVList = getCategories(true);
 			List<string> trimmedList = new List<string>(fullCSVList.Length);
 			foreach(string a in fullCSVList) {
 				bool foundAMatch = false;

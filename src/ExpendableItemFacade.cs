@@ -25,9 +25,9 @@ public class ExpendableItemFacade : Neuron
 	
 	public void addBounusExpendableItems()
 	{
-		// The Strike property exists only after this has run once, so repeated calls do not add
-		// the same items twice.
-		if(tryGetNeuron ("Strike")!= null) return;
+		// Strike is registered only after this has run once, so repeated calls do not add the same
+		// items twice; a saved Strike count alone does not count.
+		if(items.ContainsKey("Strike")) return;
 		
 		AddItem(new ExpendableItem_Strike());
 		AddItem(new ExpendableItem_RandomTurret());

@@ -178,8 +178,9 @@ public class PlayerDataFacade : Neuron {
 		lastProgress.OverrideStat(getGameProgressDecimal());
 		lifetimePlayTime.OverrideStat(LifetimePlayTime);
 
-		// Marks the seconds since startup as already banked, so LifetimePlayTime does not count
-		// them a second time.
+		// The saved total becomes the base, and the seconds since startup are marked as already
+		// banked, so LifetimePlayTime does not count them a second time.
+		storedLifetimePlayTime = lifetimePlayTime.Value.Int;
 		timeAlreadyBankedModifier = (int)Time.realtimeSinceStartup;
 	}
 

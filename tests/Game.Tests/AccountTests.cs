@@ -160,6 +160,31 @@ public class AccountTests
 	}
 
 	/// <summary>
+	/// A refused code's success is dropped: the account's save loading later, as an automatic
+	/// sign-in brings it, neither asks which progress to keep nor runs it.
+	/// </summary>
+	[Fact]
+	public void RefusedCodeRunsNoSuccessOnALaterLoad()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			ToEnterCode(game);
+			bool succeeded = false;
+			Facades<BrainUserAccountFacade>.Instance.RedeemCode("NOTACODE", () => succeeded = true);
+			game.Frames(2);
+			Assert.Contains("Code [NOTACODE] refused", game.Log);
+
+			Facades<UserAccountFacade>.Instance.LoadState();
+			game.Frames(2);
+			game.Key(KeyCode.Alpha1);
+			game.Key(KeyCode.Alpha1);
+			Assert.Contains("SaveDataIsEmpty: False", game.Log);
+			Assert.DoesNotContain("WhichProgressTitle", game.Log);
+			Assert.False(succeeded);
+		}
+	}
+
+	/// <summary>
 	/// Focusing the field clears its hint, so nothing typed sends an empty code, not the hint;
 	/// it is refused as malformed and the failure pop-up shows.
 	/// </summary>

@@ -256,6 +256,118 @@ public class ProgressTests
 	}
 
 	/// <summary>
+	/// The menu music, set louder while it plays, keeps the master modifier; the bonus screen's
+	/// fade-out then lowers it over half a second instead of cutting it (the level's load ends it).
+	/// </summary>
+	[Fact]
+	public void MenuMusicTakesTheVolumeAndFadesOut()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			game.Boot();
+			game.Until(() => Scenes.FindScreenPoint("IntroMenu/PlayButton") != null, 1000, "the intro menu");
+			AudioListener listener = (AudioListener)Object.FindObjectOfType(typeof(AudioListener));
+			AudioSource music = listener.transform.Find("MusicSource").GetComponent<AudioSource>();
+			Assert.Equal("menuMusic", music.clip.name);
+			Facades<AudioFacade>.Instance.musicVolume = 0.8f;
+			Assert.Equal(0.8f * AudioFacade.MUSIC_MASTER_MODIFIER, music.volume, 4);
+
+			game.TapToWaveOne();
+			game.Tap("GameplayBonusScreen/NextBonusButton");
+			Assert.NotNull(music.clip);
+			Assert.InRange(music.volume, 0.1f, 0.8f * AudioFacade.MUSIC_MASTER_MODIFIER);
+		}
+	}
+
+	/// <summary>
+	/// A pooled sound asked for after the audio facade started without a listener plays once one
+	/// is there.
+	/// </summary>
+	[Fact]
+	public void PooledSoundPlaysOnceAListenerIsThere()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			game.Setup(GameHarness.ResourcesFolder, game.NewFolder());
+			Neuron root = Neuron.generate("<DeepThoughtRoot><AudioFacade/></DeepThoughtRoot>");
+			root.broadcast(Extensions.CreateNode(Neuron.INITIALISE_STRING, null, null, string.Empty), null);
+			new GameObject("Main Camera").AddComponent<AudioListener>();
+			AudioClip hit = Resources.Load("hit", typeof(AudioClip)) as AudioClip;
+
+			Facades<AudioFacade>.Instance.playSFXFromPool(new[] { new AudioAndVolume { soundEffect = hit } }, Vector3.one);
+
+			AudioSource slot = (AudioSource)System.Array.Find(Object.FindObjectsOfType(typeof(AudioSource)), s => ((AudioSource)s).clip == hit);
+			Assert.True(slot.isPlaying);
+			Assert.Equal(Vector3.one, slot.transform.position);
+		}
+	}
+
+	/// <summary>
+	/// Play time counts on through each save, and a player with play time saved is no longer new.
+	/// </summary>
+	[Fact]
+	public void PlayTimeIsKeptThroughEachSave()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			string folder = game.NewFolder();
+			game.Boot(folder);
+			game.Frames(60);
+			PlayerDataFacade player = Facades<PlayerDataFacade>.Instance;
+			int played = player.LifetimePlayTime;
+			Assert.True(played > 0);
+			Facades<BrainUserAccountFacade>.Instance.SaveGame();
+			Assert.Equal(played, player.LifetimePlayTime);
+
+			game.Boot(folder);
+			game.Frames(600);
+			player = Facades<PlayerDataFacade>.Instance;
+			Assert.False(player.IsFirstTimePlayingGame);
+			Facades<BrainUserAccountFacade>.Instance.SaveGame();
+			Assert.Equal(played + (int)Time.realtimeSinceStartup, player.LifetimePlayTime);
+			Assert.False(player.IsFirstTimePlayingGame);
+		}
+	}
+
+	/// <summary>
+	/// Armour set as not owned drops only that armour; the rest stay as they were.
+	/// </summary>
+	[Fact]
+	public void ArmourSetNotOwnedLeavesTheOthers()
+	{
+		using(GameHarness game = new GameHarness())
+		{
+			game.Boot();
+			ArmourFacade armours = Facades<ArmourFacade>.Instance;
+			armours.GetArmour("Armour_01").IsOwned = true;
+
+			armours.GetArmour("Armour_01").IsOwned = false;
+
+			Assert.False(armours.GetArmour("Armour_01").IsOwned);
+			Assert.False(armours.GetArmour("Armour_02").IsOwned);
+			Assert.True(armours.GetArmour("Armour_05").IsOwned);
+		}
+	}
+
+	/// <summary>
+	/// The bonus items join the items once, with the Strike count the facade's data already holds.
+	/// </summary>
+	[Fact]
+	public void BonusItemsJoinWithASavedStrikeCount()
+	{
+		using(new GameHarness())
+		{
+			ExpendableItemFacade items = (ExpendableItemFacade)Neuron.generate("<ExpendableItemFacade><Strike value='1'/></ExpendableItemFacade>");
+
+			items.addBounusExpendableItems();
+			items.addBounusExpendableItems();
+
+			Assert.Equal(7, items.getItems().Count);
+			Assert.Equal(1, items.getItems().Find(item => item.GetName() == "Strike").numberOwned);
+		}
+	}
+
+	/// <summary>
 	/// An account's saved progress, taken in place of the local one, replaces each value: no
 	/// statistic is added to, no later purchase or achievement kept.
 	/// </summary>
