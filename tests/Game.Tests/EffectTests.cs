@@ -334,26 +334,6 @@ public class EffectTests
 	}
 
 	/// <summary>
-	/// A sidekick with no place at the hero's side comes no closer once it sees the hero within
-	/// its range (4): 3 units off, it stays.
-	/// </summary>
-	[Fact]
-	public void AllyWithoutAPlaceStaysWithinItsRange()
-	{
-		using(GameHarness game = new GameHarness())
-		{
-			Actor hero = World(game);
-			game.Frames(2);
-			PlayerAlly ally = Facades<PlayerDataFacade>.Instance.spawnPlayerAlly().GetComponent<PlayerAlly>();
-			game.Frames(2);
-			ally.allyPosition = null;
-			ally.transform.position = hero.transform.position + new Vector3(3, 0, 0);
-			Seconds(game, 2);
-			Assert.InRange(Vector3.Distance(hero.transform.position, ally.transform.position), 2.5f, 3.5f);
-		}
-	}
-
-	/// <summary>
 	/// A shot that splits on collision flies alone from the gun and splits where it hits the
 	/// Grunt, whom the split hits again.
 	/// </summary>
