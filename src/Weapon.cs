@@ -548,8 +548,7 @@ public class Weapon : ProjectileSpawner
 			}
 		}
 		
-		// Random.value can return 1, so in rare cases the index equals Count.
-		return localTargets.Count == 0 ? null : localTargets[Mathf.FloorToInt(Random.value * localTargets.Count)].transform;
+		return localTargets.Count == 0 ? null : localTargets[Random.Range(0, localTargets.Count)].transform;
 	}
 	
 	/// <summary>

@@ -64,7 +64,7 @@ public class WeaponDefinition
 	public GameObject getInstance()
 	{
 		getPrefab();
-		return PrefabSpawner.Spawn(_prefab, new Vector3(), new Quaternion() );
+		return PrefabSpawner.Spawn(_prefab, new Vector3(), Quaternion.identity );
 	}
 	
 	public GameObject getHDInstance()
