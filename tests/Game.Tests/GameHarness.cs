@@ -157,6 +157,20 @@ public sealed class GameHarness : IDisposable
 	}
 
 	/// <summary>
+	/// Boots on a fresh save and taps from the intro menu to City wave 01, the bonus declined, until
+	/// the HUD is up.
+	/// </summary>
+	public void StartWave()
+	{
+		Boot();
+		Until(() => Scenes.FindScreenPoint("IntroMenu/PlayButton") != null, 600, "the intro menu");
+		TapToWaveOne();
+		Tap("GameplayBonusScreen/NextBonusButton");
+		ContinueWhenLoaded();
+		Assert.Equal("HUD", Facades<FlowFacade>.Instance.CurrentLocation);
+	}
+
+	/// <summary>
 	/// Runs frames until done holds, at most the given number, and fails the test if it never does.
 	/// </summary>
 	public void Until(Func<bool> done, int frames = FRAME_LIMIT, string what = "the wait")

@@ -94,7 +94,7 @@ public class GameplayTests
 	{
 		using(GameHarness game = new GameHarness())
 		{
-			StartWave(game);
+			game.StartWave();
 			float begun = Time.time;
 			EnemyWaveManager waves = EnemyWaveManager.Instance;
 			PlayerController hero = PlayerController.Instance;
@@ -158,7 +158,7 @@ public class GameplayTests
 	{
 		using(GameHarness game = new GameHarness())
 		{
-			StartWave(game);
+			game.StartWave();
 			float begun = Time.time;
 			EnginePlayer.SetKey(KeyCode.Space, true);
 			game.Until(() => Location != "HUD", GameHarness.FRAME_LIMIT, "the wave to end");
@@ -181,7 +181,7 @@ public class GameplayTests
 	{
 		using(GameHarness game = new GameHarness())
 		{
-			StartWave(game);
+			game.StartWave();
 			game.Frames(30);
 			int currency = Currency;
 			PlayerController.Instance.takeDamage(PlayerController.Instance.currentHealth);
@@ -211,7 +211,7 @@ public class GameplayTests
 	{
 		using(GameHarness game = new GameHarness())
 		{
-			StartWave(game);
+			game.StartWave();
 			Transform hero = PlayerController.Instance.transform, view = Camera.main.transform;
 			Vector3 start = hero.position, seen = view.position, right = view.right;
 			Hold(game, KeyCode.D, 15);
@@ -231,7 +231,7 @@ public class GameplayTests
 	{
 		using(GameHarness game = new GameHarness())
 		{
-			StartWave(game);
+			game.StartWave();
 			game.Tap("HUD/PauseButton");
 			game.Frames(5);
 			game.Tap("PauseMenu/Background/ContinueButton");
@@ -254,7 +254,7 @@ public class GameplayTests
 	{
 		using(GameHarness game = new GameHarness())
 		{
-			StartWave(game);
+			game.StartWave();
 			PlayerRelativeEntryPoint entry = (PlayerRelativeEntryPoint)GameObject.FindObjectOfType(typeof(PlayerRelativeEntryPoint));
 			Vector3 hero = PlayerController.Instance.transform.position;
 			Dictionary<string, Enemy> first = new Dictionary<string, Enemy>();
@@ -342,7 +342,7 @@ public class GameplayTests
 	{
 		using(GameHarness game = new GameHarness())
 		{
-			StartWave(game);
+			game.StartWave();
 			PlayerController hero = PlayerController.Instance;
 			Transform ally = AllyManager.Instance.getAllyInstance().transform;
 			Hold(game, KeyCode.D, 90);
@@ -360,7 +360,7 @@ public class GameplayTests
 	{
 		using(GameHarness game = new GameHarness())
 		{
-			StartWave(game);
+			game.StartWave();
 			game.Until(() => Worn().Exists(w => w.StartsWith("Grunt")) && Worn().Exists(w => w.StartsWith("Brain_Blue")), 600, "both kinds of enemy");
 			List<string> worn = Worn();
 			Assert.Contains(PlayerController.Instance.name + " character_texture_CITY", worn);
@@ -383,7 +383,7 @@ public class GameplayTests
 	{
 		using(GameHarness game = new GameHarness())
 		{
-			StartWave(game);
+			game.StartWave();
 			string start = game.Shown;
 			Assert.Equal(15, Paths(start, "HUD/Background/", "Chevron").Count);
 			Assert.Equal(15, Paths(start, "HUD/AllyBackground/", "Chevron").Count);
@@ -402,7 +402,7 @@ public class GameplayTests
 	{
 		using(GameHarness game = new GameHarness())
 		{
-			StartWave(game);
+			game.StartWave();
 			game.Until(() => Paths(game.Shown, "HUD/", "IconHenchman").Count + Paths(game.Shown, "HUD/", "IconBrain").Count > 0, 300, "an edge icon");
 		}
 	}
@@ -416,7 +416,7 @@ public class GameplayTests
 	{
 		using(GameHarness game = new GameHarness())
 		{
-			StartWave(game);
+			game.StartWave();
 			game.Frames(1);
 			Assert.Contains("HUD/WaveInfoPanel/NumberLabel \"01\"", game.Shown);
 			game.Frames(90);
@@ -437,7 +437,7 @@ public class GameplayTests
 	{
 		using(GameHarness game = new GameHarness())
 		{
-			StartWave(game);
+			game.StartWave();
 			EnemyWaveManager waves = EnemyWaveManager.Instance;
 			game.Frames(30);
 			game.Tap("HUD/PauseButton");
@@ -512,7 +512,7 @@ public class GameplayTests
 	{
 		using(GameHarness game = new GameHarness())
 		{
-			StartWave(game);
+			game.StartWave();
 			Vector3 hero = PlayerController.Instance.transform.position;
 			CameraZone pivot = (CameraZone)GameObject.FindObjectOfType(typeof(CameraZonePivot));
 			CameraZone zone = GameObject.Find("CameraZone").GetComponent<CameraZone>();
@@ -551,7 +551,7 @@ public class GameplayTests
 	{
 		using(GameHarness game = new GameHarness())
 		{
-			StartWave(game);
+			game.StartWave();
 			GameObject view = Camera.main.gameObject;
 			GameObject.Destroy(view.GetComponent<CameraFollowScript>());
 			CameraFollowScript follow = view.AddComponent<CameraFollowScript>();
@@ -646,7 +646,7 @@ public class GameplayTests
 	{
 		using(GameHarness game = new GameHarness())
 		{
-			StartWave(game);
+			game.StartWave();
 			Transform hero = PlayerController.Instance.transform;
 			Vector3 start = hero.position;
 			hero.position = start + new Vector3(80f, 0f, 80f);
@@ -699,18 +699,6 @@ public class GameplayTests
 			GameFacade facade = Facades<GameFacade>.Instance;
 			return new int[] { facade.lastSurvivalRank, facade.lastTimeRank, facade.lastPickupRank, facade.lastOverallRank };
 		}
-	}
-
-	// Boots on a fresh save and taps from the intro menu to City wave 01, the bonus declined, until
-	// the HUD is up.
-	private static void StartWave(GameHarness game)
-	{
-		game.Boot();
-		game.Until(() => Scenes.FindScreenPoint("IntroMenu/PlayButton") != null, 600, "the intro menu");
-		game.TapToWaveOne();
-		game.Tap("GameplayBonusScreen/NextBonusButton");
-		game.ContinueWhenLoaded();
-		Assert.Equal("HUD", Location);
 	}
 
 	private static void Hold(GameHarness game, KeyCode key, int frames)

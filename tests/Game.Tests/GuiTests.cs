@@ -224,11 +224,7 @@ public class GuiTests
 	{
 		using(GameHarness game = new GameHarness())
 		{
-			game.Boot();
-			game.Until(() => Scenes.FindScreenPoint("IntroMenu/PlayButton") != null, 600, "the intro menu");
-			game.TapToWaveOne();
-			game.Tap("GameplayBonusScreen/NextBonusButton");
-			game.ContinueWhenLoaded();
+			game.StartWave();
 			game.Until(() => PrefabSpawner.FindGameObjectsWithTag("Enemy").Length > 0, 300, "an enemy");
 			for(int i = 0; i < 60; i++)
 			{
