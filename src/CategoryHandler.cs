@@ -59,12 +59,12 @@ public class CategoryHandler
 		}
 		
 		if(indexTrueValue > 0) {
-			string CSVPowerIncrease = "<stat rule=\"Increment\" type=\"csv\" name=\"armour\" values=\"";
-			CSVPowerIncrease += string.Join(",",categoriesToAdd,0,indexTrueValue);
-			CSVPowerIncrease += "\"/>";
+			string addedCategoriesXml = "<stat rule=\"Increment\" type=\"csv\" name=\"armour\" values=\"";
+			addedCategoriesXml += string.Join(",",categoriesToAdd,0,indexTrueValue);
+			addedCategoriesXml += "\"/>";
 
-			StatNeuron CSVPowerIncreaseStat = Neuron.generate(CSVPowerIncrease) as StatNeuron;
-			_categoryRootNeuron.ModifyCSVStat(CSVPowerIncreaseStat,EStatisticsRule.NO_RULE);
+			StatNeuron addedCategoriesStat = Neuron.generate(addedCategoriesXml) as StatNeuron;
+			_categoryRootNeuron.ModifyCSVStat(addedCategoriesStat,EStatisticsRule.NO_RULE);
 		}
 		if(indexFalseValue > 0) {
 			// Removal filters the stored values, so the other categories keep their state.
