@@ -380,7 +380,7 @@ public class GameFacade : Neuron {
         lastSurvivalRank = 0;
         if (didDie == false)
 		{
-		    float pcnt = Mathf.Clamp01( ((float)playerScript.currentHealth) / ((float)playerScript.startingHealth) );
+		    float pcnt = Mathf.Clamp01( ((float)playerScript.currentHealth) / playerScript.startingHealth );
 		    for (int i = 0; i < healthRankThresholds.Length; ++i)
 		    {
 		        if (healthRankThresholds[i] <= pcnt)
@@ -430,7 +430,7 @@ public class GameFacade : Neuron {
         
         // For example, ranks of 3, 2 and 0 give floor(5/3) = 1. Ranks of -1, -1 and 0 give
         // floor(-2/3) = -1.
-        lastOverallRank = Mathf.FloorToInt( ((float)lastTimeRank + (float)lastSurvivalRank + (float)lastPickupRank) / 3f);
+        lastOverallRank = Mathf.FloorToInt( (lastTimeRank + lastSurvivalRank + lastPickupRank) / 3f);
         
         if (Debug.isDebugBuild) { Debug.Log("GameFacade: Overall rank acheieved [" + lastOverallRank + "]"); }
         
@@ -459,7 +459,7 @@ public class GameFacade : Neuron {
 
             // For example, wave index 4 out of 10 waves gives 0.5, which adds floor(3) = 3 coins
             // on top of the base 8 and the overall rank.
-            float percWavesCompleted = ((float)EnemyWaveManager.Instance.currentWaveIdx + 1) / (float)EnemyWaveManager.Instance.waves.Length;
+            float percWavesCompleted = ((float)EnemyWaveManager.Instance.currentWaveIdx + 1) / EnemyWaveManager.Instance.waves.Length;
 
 			int currency = 8;
 			currency += lastOverallRank;
