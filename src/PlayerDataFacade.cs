@@ -680,7 +680,6 @@ public class PlayerDataFacade : Neuron {
 				ammountToChange = Mathf.RoundToInt(ammountToChange*currencyMultiplier);
 			}
 
-			int oldCurrency = currency.GetSafeInt();
 			currency.ModifyStat(ammountToChange,EStatisticsRule.NO_RULE);
             return true;
         } else {
