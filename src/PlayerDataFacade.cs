@@ -471,18 +471,15 @@ public class PlayerDataFacade : Neuron {
 		float progressAgregate = 0.0f;
 		
 		List<string> levelNames = Facades<LevelSettingsFacade>.Instance.getLevelNames();
-		string levelName;
 		string waveName;
-		Neuron levelStats;
 		Neuron changeLog;
 		Neuron waveInChangeLog;
 
-		foreach(string levelSetting in levelNames) {
-			LevelSetting level = Facades<LevelSettingsFacade>.Instance.getLevelSettings(levelSetting);
+		foreach(string levelName in levelNames) {
+			LevelSetting level = Facades<LevelSettingsFacade>.Instance.getLevelSettings(levelName);
 			
 			for (int j = 0; j < level.numberOfWaves; j++) {
 
-                levelName = levelSetting;
                 waveName = string.Format("wave{0:D2}",(j+1));
                 waveInChangeLog = null;
 				
