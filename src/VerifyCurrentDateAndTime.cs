@@ -11,13 +11,13 @@ public class VerifyCurrentDateAndTime
 
 	}
 
-	public static void verifyDateAndTime(OnCompleteFunction setTimeStringFucntion)
+	public static void verifyDateAndTime(OnCompleteFunction onCompleteFunction)
 	{
 		// This hidden object only exists to run the coroutine and is destroyed after the callback.
 		GameObject verifyDateAndTimeMonoHox = new GameObject();
 		verifyDateAndTimeMonoHox.hideFlags = HideFlags.HideInHierarchy;
 		DontDestroyOnLoad hoxScript = verifyDateAndTimeMonoHox.AddComponent<DontDestroyOnLoad>();
-		hoxScript.StartCoroutine(verifyDateAndTimeCoroutine(verifyDateAndTimeMonoHox, setTimeStringFucntion));
+		hoxScript.StartCoroutine(verifyDateAndTimeCoroutine(verifyDateAndTimeMonoHox, onCompleteFunction));
 	}
 
 	private static IEnumerator verifyDateAndTimeCoroutine(GameObject coroutineObject, OnCompleteFunction onCompleteFucntion)
