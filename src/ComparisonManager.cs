@@ -26,8 +26,6 @@ public class ComparisonManager
         mainLabelTextObj = mainLabel;
 		diffLabelTextObj = diffLabel;
 
-        object o = diffLabel._object;
-
 		this.isLowerBetter = isLowerBetter;
 	}
 	
