@@ -177,8 +177,6 @@ public class ScreenManagerNotificationPopUp : ScreenManagerBase
 		// during pause.
 		moveTime += AudioFacade.REAL_DELTA_TIME;
 		
-		float _updateAmount = 0.0f;
-		
 		switch( displayState )
 		{
 		case NotificationDisplayState.MOVING_IN:
@@ -212,8 +210,6 @@ public class ScreenManagerNotificationPopUp : ScreenManagerBase
 				displayState = NotificationDisplayState.MOVING_OUT;
 				
 				moveTime = 0.0f;
-				
-				Rect _guiRect = backgroundObject.screenBounds;
 				
 				// Moving back to an offset of zero returns the panel to its starting position
 				// above the screen.
