@@ -137,7 +137,6 @@ public class ScreenManagerQuestionPopUp : ScreenManagerBase
 	{
 		// Text and buttons are rebuilt on every show because popUpType may have changed while
 		// hidden, and initialise and onHide clear the text.
-		bool waitingPopUp = popUpType == QuestionPopUpType.WAITING;
 		setText();
 		setButtons();
 		if(GUISounds.Instance != null)
