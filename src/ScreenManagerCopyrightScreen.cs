@@ -116,7 +116,7 @@ public class ScreenManagerCopyrightScreen : ScreenManagerBase
 		// The fade-in starts from alpha 0, so the first frame shows the logo uncovered until the
 		// pause gate is passed.
 		currentAlpha = 0f;
-		currentStageTime = 0.75f;
+		currentStageTime = FADE_TIME;
 		currentStage = CopyrightDisplayStage.LEGO_FADE_IN;
 		DeepThoughtBehaviour.DO_PAUSE_ASSET_LOADING = true;
 		skipFrames = 2;
@@ -160,13 +160,13 @@ public class ScreenManagerCopyrightScreen : ScreenManagerBase
 				return;
 			}
 			currentStageTime -= Time.deltaTime;
-			currentAlpha = Mathf.Clamp01(currentStageTime / 0.75f);
+			currentAlpha = Mathf.Clamp01(currentStageTime / FADE_TIME);
 			// Clamp01 makes the exact comparison reachable once the timer goes to zero or below,
 			// so this float equality always ends the stage.
 			if (currentAlpha == 0f)
 			{
 				currentStage = CopyrightDisplayStage.LEGO_SHOWING;
-				currentStageTime = 3.5f;
+				currentStageTime = LEGO_SHOW_TIME;
 				// Loading resumes only while a logo is fully shown, and is paused again before
 				// every fade.
 				DeepThoughtBehaviour.DO_PAUSE_ASSET_LOADING = false;
@@ -174,11 +174,11 @@ public class ScreenManagerCopyrightScreen : ScreenManagerBase
 			break;
 		case CopyrightDisplayStage.LEGO_SHOWING:
 			currentStageTime -= Time.deltaTime;
-			ratio = 1f - Mathf.Clamp01(currentStageTime / 3.5f);
+			ratio = 1f - Mathf.Clamp01(currentStageTime / LEGO_SHOW_TIME);
 			if (ratio >= 1f)
 			{
 				currentStage = CopyrightDisplayStage.LEGO_FADE_OUT;
-				currentStageTime = 0.75f;
+				currentStageTime = FADE_TIME;
 				DeepThoughtBehaviour.DO_PAUSE_ASSET_LOADING = true;
 			}
 			break;
@@ -188,11 +188,11 @@ public class ScreenManagerCopyrightScreen : ScreenManagerBase
 				return;
 			}
 			currentStageTime -= Time.deltaTime;
-			currentAlpha = 1f - Mathf.Clamp01(currentStageTime / 0.75f);
+			currentAlpha = 1f - Mathf.Clamp01(currentStageTime / FADE_TIME);
 			if (currentAlpha == 1f)
 			{
 				currentStage = CopyrightDisplayStage.MIREVEX_FADE_IN;
-				currentStageTime = 0.75f;
+				currentStageTime = FADE_TIME;
 				DeepThoughtBehaviour.DO_PAUSE_ASSET_LOADING = true;
 				legoIdLogo.isActive = false;
 				mirevexLogo.isActive = true;
@@ -204,11 +204,11 @@ public class ScreenManagerCopyrightScreen : ScreenManagerBase
 			currentStageTime -= Time.deltaTime;
 			// With a zero delay the division gives infinity or NaN; Clamp01 turns these into 1 or
 			// 0, so this stage relies on that clamping to advance.
-			ratio = 1f - Mathf.Clamp01(currentStageTime / 0f);
+			ratio = 1f - Mathf.Clamp01(currentStageTime / PRE_LEGOID_DELAY);
 			if (ratio >= 1f)
 			{
 				currentStage = CopyrightDisplayStage.LEGOID_FADE_IN;
-				currentStageTime = 0.75f;
+				currentStageTime = FADE_TIME;
 				DeepThoughtBehaviour.DO_PAUSE_ASSET_LOADING = true;
 				legoIdLogo.isActive = true;
 				mirevexLogo.isActive = false;
@@ -222,21 +222,21 @@ public class ScreenManagerCopyrightScreen : ScreenManagerBase
 				return;
 			}
 			currentStageTime -= Time.deltaTime;
-			currentAlpha = Mathf.Clamp01(currentStageTime / 0.75f);
+			currentAlpha = Mathf.Clamp01(currentStageTime / FADE_TIME);
 			if (currentAlpha == 0f)
 			{
 				currentStage = CopyrightDisplayStage.LEGOID_SHOWING;
-				currentStageTime = 3.5f;
+				currentStageTime = LEGOID_SHOW_TIME;
 				DeepThoughtBehaviour.DO_PAUSE_ASSET_LOADING = false;
 			}
 			break;
 		case CopyrightDisplayStage.LEGOID_SHOWING:
 			currentStageTime -= Time.deltaTime;
-			ratio = 1f - Mathf.Clamp01(currentStageTime / 3.5f);
+			ratio = 1f - Mathf.Clamp01(currentStageTime / LEGOID_SHOW_TIME);
 			if (ratio >= 1f)
 			{
 				currentStage = CopyrightDisplayStage.LEGOID_FADE_OUT;
-				currentStageTime = 0.75f;
+				currentStageTime = FADE_TIME;
 				DeepThoughtBehaviour.DO_PAUSE_ASSET_LOADING = true;
 			}
 			break;
@@ -246,11 +246,11 @@ public class ScreenManagerCopyrightScreen : ScreenManagerBase
 				return;
 			}
 			currentStageTime -= Time.deltaTime;
-			currentAlpha = 1f - Mathf.Clamp01(currentStageTime / 0.75f);
+			currentAlpha = 1f - Mathf.Clamp01(currentStageTime / FADE_TIME);
 			if (currentAlpha == 1f)
 			{
 				currentStage = CopyrightDisplayStage.MIREVEX_FADE_IN;
-				currentStageTime = 0.75f;
+				currentStageTime = FADE_TIME;
 				DeepThoughtBehaviour.DO_PAUSE_ASSET_LOADING = true;
 				legoIdLogo.isActive = false;
 				mirevexLogo.isActive = false;
@@ -263,11 +263,11 @@ public class ScreenManagerCopyrightScreen : ScreenManagerBase
 			break;
 		case CopyrightDisplayStage.PRE_MIREVEX_DELAY:
 			currentStageTime -= Time.deltaTime;
-			ratio = 1f - Mathf.Clamp01(currentStageTime / 0f);
+			ratio = 1f - Mathf.Clamp01(currentStageTime / PRE_MIREVEX_DELAY);
 			if (ratio >= 1f)
 			{
 				currentStage = CopyrightDisplayStage.MIREVEX_FADE_IN;
-				currentStageTime = 0.75f;
+				currentStageTime = FADE_TIME;
 				DeepThoughtBehaviour.DO_PAUSE_ASSET_LOADING = true;
 				legoIdLogo.isActive = false;
 				mirevexLogo.isActive = true;
@@ -281,21 +281,21 @@ public class ScreenManagerCopyrightScreen : ScreenManagerBase
 				return;
 			}
 			currentStageTime -= Time.deltaTime;
-			currentAlpha = Mathf.Clamp01(currentStageTime / 0.75f);
+			currentAlpha = Mathf.Clamp01(currentStageTime / FADE_TIME);
 			if (currentAlpha == 0f)
 			{
 				currentStage = CopyrightDisplayStage.MIREVEX_SHOWING;
-				currentStageTime = 3f;
+				currentStageTime = MIREVEX_SHOW_TIME;
 				DeepThoughtBehaviour.DO_PAUSE_ASSET_LOADING = false;
 			}
 			break;
 		case CopyrightDisplayStage.MIREVEX_SHOWING:
 			currentStageTime -= Time.deltaTime;
-			ratio = 1f - Mathf.Clamp01(currentStageTime / 3f);
+			ratio = 1f - Mathf.Clamp01(currentStageTime / MIREVEX_SHOW_TIME);
 			if (ratio >= 1f)
 			{
 				currentStage = CopyrightDisplayStage.MIREVEX_FADE_OUT;
-				currentStageTime = 0.75f;
+				currentStageTime = FADE_TIME;
 				DeepThoughtBehaviour.DO_PAUSE_ASSET_LOADING = true;
 			}
 			break;
@@ -305,7 +305,7 @@ public class ScreenManagerCopyrightScreen : ScreenManagerBase
 				return;
 			}
 			currentStageTime -= Time.deltaTime;
-			currentAlpha = 1f - Mathf.Clamp01(currentStageTime / 0.75f);
+			currentAlpha = 1f - Mathf.Clamp01(currentStageTime / FADE_TIME);
 			// Stays in this stage until the overlay is fully opaque, hiding the swap to the next
 			// logo.
 			if (!(currentAlpha == 1f))
@@ -320,7 +320,7 @@ public class ScreenManagerCopyrightScreen : ScreenManagerBase
 			if (!GameFacade.IS_DEMO_MODE)
 			{
 				currentStage = CopyrightDisplayStage.LEGOID_FADE_IN;
-				currentStageTime = 0.75f;
+				currentStageTime = FADE_TIME;
 				DeepThoughtBehaviour.DO_PAUSE_ASSET_LOADING = true;
 				legoIdLogo.isActive = true;
 				mirevexLogo.isActive = false;
