@@ -102,10 +102,10 @@ public class ScreenManagerCopyrightScreen : ScreenManagerBase
 		{
 			return;
 		}
-		GameObject gameObject = GameObject.Find("BlackBackground");
-		if (gameObject != null)
+		GameObject blackBackground = GameObject.Find("BlackBackground");
+		if (blackBackground != null)
 		{
-			Object.Destroy(gameObject);
+			Object.Destroy(blackBackground);
 		}
 		loadingBar = Object.FindObjectOfType(typeof(LoadingBarGUITexture)) as LoadingBarGUITexture;
 		if (loadingBar != null)
