@@ -183,7 +183,7 @@ public class ScreenMangerGameplayBonusScreen : ScreenManagerBase
 		Facades<TrackingFacade>.Instance.setMetricData("incentive", Facades<PlayerIncentiveFacade>.Instance.NextIncentiveName);
 		Facades<TrackingFacade>.Instance.LogCustomMetric("IncentiveWait");
 		
-		if(Facades<PlayerIncentiveFacade>.Instance.getSecondsUntilNextUpgrade() == 14400f)
+		if(Facades<PlayerIncentiveFacade>.Instance.getSecondsUntilNextUpgrade() == PlayerIncentiveFacade.SECONDS_BETWEEN_UPGRADES)
 		{
 			Facades<PlayerIncentiveFacade>.Instance.startTimer();
 		}
