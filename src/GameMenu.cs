@@ -24,10 +24,10 @@ public class GameMenu : MonoBehaviour
     {
         _instance = this;
         // Lights under the menu are turned off once it starts.
-        Light[] componentsInChildren = gameObject.GetComponentsInChildren<Light>();
-        foreach (Light componentsInChild in componentsInChildren)
+        Light[] lights = gameObject.GetComponentsInChildren<Light>();
+        foreach (Light light in lights)
         {
-            componentsInChild.enabled = false;
+            light.enabled = false;
         }
     }
     
