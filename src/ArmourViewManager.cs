@@ -226,9 +226,9 @@ public class ArmourViewManager : MonoBehaviour {
         }
 
         GameObject armourObject = dataDef.getHDInstance( armourPositions[position].position, armourPositions[position].rotation );
-        ObjectPositionOffset ooff = armourObject.GetComponent<ObjectPositionOffset>();
-        if (ooff != null) {
-            armourObject.transform.position += ooff.offset; 
+        ObjectPositionOffset positionOffset = armourObject.GetComponent<ObjectPositionOffset>();
+        if (positionOffset != null) {
+            armourObject.transform.position += positionOffset.offset; 
         }
 
         // Removes any shadow the model brought with it before a fresh one is found or spawned.
@@ -346,39 +346,39 @@ public class ArmourViewManager : MonoBehaviour {
         int rowDiff = Mathf.Clamp( rowToDisplay, 0, 3 ) - currentDisplayRow;
         currentDisplayRow = Mathf.Clamp( rowToDisplay, 0, 3 );
 
-        foreach (ObjectPositionManager ooo in armours) {
-            Vector3 pos = ooo.position.localPosition;
+        foreach (ObjectPositionManager slot in armours) {
+            Vector3 pos = slot.position.localPosition;
             pos.y += ROW_HEIGHT_GAP * rowDiff;
-            ooo.position.localPosition = pos;
+            slot.position.localPosition = pos;
 
-            if (ooo.gameObjectHandled != null) {
-                pos = ooo.gameObjectHandled.transform.position;
-                pos.y = ooo.position.position.y;
-                ooo.gameObjectHandled.transform.position = pos;
+            if (slot.gameObjectHandled != null) {
+                pos = slot.gameObjectHandled.transform.position;
+                pos.y = slot.position.position.y;
+                slot.gameObjectHandled.transform.position = pos;
             }
         }
 
-        foreach (ObjectPositionManager ooo in weaponOnes) {
-            Vector3 pos = ooo.position.localPosition;
+        foreach (ObjectPositionManager slot in weaponOnes) {
+            Vector3 pos = slot.position.localPosition;
             pos.y += ROW_HEIGHT_GAP * rowDiff;
-            ooo.position.localPosition = pos;
+            slot.position.localPosition = pos;
 
-            if (ooo.gameObjectHandled != null) {
-                pos = ooo.gameObjectHandled.transform.position;
-                pos.y = ooo.position.position.y;
-                ooo.gameObjectHandled.transform.position = pos;
+            if (slot.gameObjectHandled != null) {
+                pos = slot.gameObjectHandled.transform.position;
+                pos.y = slot.position.position.y;
+                slot.gameObjectHandled.transform.position = pos;
             }
         }
 
-        foreach (ObjectPositionManager ooo in weaponTwos) {
-            Vector3 pos = ooo.position.localPosition;
+        foreach (ObjectPositionManager slot in weaponTwos) {
+            Vector3 pos = slot.position.localPosition;
             pos.y += ROW_HEIGHT_GAP * rowDiff;
-            ooo.position.localPosition = pos;
+            slot.position.localPosition = pos;
 
-            if (ooo.gameObjectHandled != null) {
-                pos = ooo.gameObjectHandled.transform.position;
-                pos.y = ooo.position.position.y;
-                ooo.gameObjectHandled.transform.position = pos;
+            if (slot.gameObjectHandled != null) {
+                pos = slot.gameObjectHandled.transform.position;
+                pos.y = slot.position.position.y;
+                slot.gameObjectHandled.transform.position = pos;
             }
         }
     }
