@@ -285,11 +285,11 @@ public class ArmourViewManager : MonoBehaviour {
         WeaponBoundingCube cube = weaponObject.GetComponent<WeaponBoundingCube>();
         if (cube != null) {
             Bounds box = cube.relativeBoundingCube;
-            float posOne = -box.center.z;
-            float posTwo = -box.center.x;
+            float localY = -box.center.z;
+            float localX = -box.center.x;
             // Centres the model on the holder from its bounds; after the -90 degree tilt, bounds z
             // maps to local y.
-            weaponObject.transform.localPosition = new Vector3(posTwo, posOne, 0);
+            weaponObject.transform.localPosition = new Vector3(localX, localY, 0);
         } else {
             weaponObject.transform.localPosition = new Vector3(-0.2f, 1f, 0);
         }
@@ -326,9 +326,9 @@ public class ArmourViewManager : MonoBehaviour {
         WeaponBoundingCube cube = weaponObject.GetComponent<WeaponBoundingCube>();
         if (cube != null) {
             Bounds box = cube.relativeBoundingCube;
-            float posOne = -box.center.z;
-            float posTwo = -box.center.x;
-            weaponObject.transform.localPosition = new Vector3(posTwo, posOne, 0);
+            float localY = -box.center.z;
+            float localX = -box.center.x;
+            weaponObject.transform.localPosition = new Vector3(localX, localY, 0);
         } else {
             // The fallback offset differs from weapon one's, which uses -0.2 on x.
             weaponObject.transform.localPosition = new Vector3(0f, 1f, 0);
