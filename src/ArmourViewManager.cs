@@ -237,7 +237,7 @@ public class ArmourViewManager : MonoBehaviour {
         Transform shadowTransform = armourObject.transform.Find("Shadow");
         GameObject shadowToUse = null;
         if (shadowTransform == null) {
-            shadowToUse = (GameObject)PrefabSpawner.Spawn(shadowPrefab, armourObject.transform.position, armourObject.transform.rotation);
+            shadowToUse = PrefabSpawner.Spawn(shadowPrefab, armourObject.transform.position, armourObject.transform.rotation);
             shadowToUse.name = "Shadow";
         } else {
             shadowToUse = shadowTransform.gameObject;
