@@ -72,8 +72,8 @@ public class ScreenManagerHUD : ScreenManagerBase
     private List<GUIObjectMover> movableObjects = null;
 
     private GUIObjectMover playerHud = null;
-    private GUIObjectMover rightStick = null;
-    private GUIObjectMover leftStick = null;
+    private GUIObjectMover leftPadMover = null;
+    private GUIObjectMover rightPadMover = null;
     private GUIObjectMover bottomBar = null;
     private GUIObjectMover mainAllyHud = null;
     private GUIObjectMover waveInfo = null;
@@ -172,12 +172,10 @@ public class ScreenManagerHUD : ScreenManagerBase
         movableObjects = new List<GUIObjectMover>();
         playerHud = new GUIObjectMover(_screen.GetGUIObject(PATH_TO_VISIBILITY_NEURON));
         movableObjects.Add(playerHud);
-        // The mover named rightStick wraps the left pad and leftStick wraps the right pad; every
-        // mover is updated the same way, so only the names differ.
-        rightStick = new GUIObjectMover(_screen.GetGUIObject(PATH_TO_LEFT_PAD));
-        movableObjects.Add(rightStick);
-        leftStick = new GUIObjectMover(_screen.GetGUIObject(PATH_TO_RIGHT_PAD));
-        movableObjects.Add(leftStick);
+        leftPadMover = new GUIObjectMover(_screen.GetGUIObject(PATH_TO_LEFT_PAD));
+        movableObjects.Add(leftPadMover);
+        rightPadMover = new GUIObjectMover(_screen.GetGUIObject(PATH_TO_RIGHT_PAD));
+        movableObjects.Add(rightPadMover);
         bottomBar = new GUIObjectMover(_screen.GetGUIObject("BottomMenuBar"));
         movableObjects.Add(bottomBar);
         mainAllyHud = new GUIObjectMover(_screen.GetGUIObject("AllyBackground"));
