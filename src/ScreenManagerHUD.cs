@@ -82,8 +82,8 @@ public class ScreenManagerHUD : ScreenManagerBase
     private GUIEd_Object rightPadObj = null;
     private GUIEd_Object itemButtonDisabledVisibilityObj = null;
     private GUIEd_Object waveInfoVisibilityObj = null;
+    private GUIEd_Object waveNumberVisibilityObj = null;
     private GUIEd_Object waveLabelVisibilityObj = null;
-    private GUIEd_Object waveEnemyVisibilityObj = null;
 
     private PlayerController playerScript = null;
     private Camera cameraToUseForTracking = null;
@@ -138,11 +138,8 @@ public class ScreenManagerHUD : ScreenManagerBase
         rightPadObj = _screen.GetGUIObject(PATH_TO_RIGHT_PAD);
         crossHairsObj = _screen.GetGUIObject("fireIcon");
         waveInfoVisibilityObj = _screen.GetGUIObject("WaveInfoPanel");
-        // The wave number label is used as the "label" visibility object and the wave label as the
-        // "enemy" one; both are switched together with the panel, so the crossing has no effect on
-        // what shows.
-        waveLabelVisibilityObj = _screen.GetGUIObject(PATH_TO_WAVE_NUMBER_NUMBER_LABEL);
-        waveEnemyVisibilityObj = _screen.GetGUIObject(PATH_TO_WAVE_NUMBER_LABEL);
+        waveNumberVisibilityObj = _screen.GetGUIObject(PATH_TO_WAVE_NUMBER_NUMBER_LABEL);
+        waveLabelVisibilityObj = _screen.GetGUIObject(PATH_TO_WAVE_NUMBER_LABEL);
 
         itemButton = new ButtonManager(_screen.GetGUIObject("BottomMenuBar/ItemMenuButton"));
         itemIcon = new ItemIcon(_screen.GetGUIObject("BottomMenuBar/ItemIcon"));
@@ -341,8 +338,8 @@ public class ScreenManagerHUD : ScreenManagerBase
         {
             Debug.Log("Wave Number Hidden.");
             waveInfoVisibilityObj.isVisible = false;
+            waveNumberVisibilityObj.isVisible = false;
             waveLabelVisibilityObj.isVisible = false;
-            waveEnemyVisibilityObj.isVisible = false;
         }
 
         // Every edge icon goes back to its pool and is hidden, so no tracking carries over from a
@@ -359,8 +356,8 @@ public class ScreenManagerHUD : ScreenManagerBase
     {
         waveInfoTime = WAVE_INFO_TIME;
         waveInfoVisibilityObj.isVisible = true;
+        waveNumberVisibilityObj.isVisible = true;
         waveLabelVisibilityObj.isVisible = true;
-        waveEnemyVisibilityObj.isVisible = true;
         waveNumberTextObj.textid = Facades<LocalisationFacade>.Instance.GetString("Game/Wave");
         waveNumberTextObj.PollTextProperties();
         waveNumberNumberTextObj.textid = Facades<GameFacade>.Instance.currentWaveNumber.ToString("D2");
@@ -388,8 +385,8 @@ public class ScreenManagerHUD : ScreenManagerBase
     {
         waveInfoTime = WAVE_INFO_TIME;
         waveInfoVisibilityObj.isVisible = true;
+        waveNumberVisibilityObj.isVisible = true;
         waveLabelVisibilityObj.isVisible = true;
-        waveEnemyVisibilityObj.isVisible = true;
         waveNumberTextObj.textid = Facades<LocalisationFacade>.Instance.GetString("Game/Wave");
         waveNumberTextObj.PollTextProperties();
         waveNumberNumberTextObj.textid = Facades<LocalisationFacade>.Instance.GetString("Game/WaveFailed");
@@ -404,8 +401,8 @@ public class ScreenManagerHUD : ScreenManagerBase
     {
         waveInfoTime = WAVE_INFO_TIME;
         waveInfoVisibilityObj.isVisible = true;
+        waveNumberVisibilityObj.isVisible = true;
         waveLabelVisibilityObj.isVisible = true;
-        waveEnemyVisibilityObj.isVisible = true;
         waveNumberTextObj.textid = Facades<LocalisationFacade>.Instance.GetString("Game/Wave");
         waveNumberTextObj.PollTextProperties();
         waveNumberNumberTextObj.textid = Facades<LocalisationFacade>.Instance.GetString("Game/WaveComplete");
@@ -442,8 +439,8 @@ public class ScreenManagerHUD : ScreenManagerBase
             if (waveInfoTime <= 0f)
             {
                 waveInfoVisibilityObj.isVisible = false;
+                waveNumberVisibilityObj.isVisible = false;
                 waveLabelVisibilityObj.isVisible = false;
-                waveEnemyVisibilityObj.isVisible = false;
             }
         }
         GameObject ally = AllyManager.Instance.getAllyInstance();
