@@ -14,10 +14,10 @@ public class LevelSelectArea {
         
         // Lowercases only the first letter; "city" gets "Streets" added to form the texture key
         // prefix.
-        string levelNameCapital =   levelName.ToLower()[0] + levelName.Substring(1);
-        if(levelNameCapital == "city")
+        string texturePrefix =   levelName.ToLower()[0] + levelName.Substring(1);
+        if(texturePrefix == "city")
         {
-            levelNameCapital += "Streets";
+            texturePrefix += "Streets";
         }
             
         GUIEd_Object buttonObject   =   background.GetGUIObject(levelName + "Button");
@@ -26,10 +26,10 @@ public class LevelSelectArea {
 
         textureNameAndGUIObject     =   new Dictionary<string, GUIEd_Object>();
         // Keys are texture pack entry names, and the values are the objects that display them.
-        textureNameAndGUIObject[ string.Format(LOCKED_TEXTURE_NAME, levelNameCapital) ]     =   background.GetGUIObject( levelName + "Button_LOCKED" );
-        textureNameAndGUIObject[ string.Format(FLASH_TEXTURE_NAME, levelNameCapital) ]      =   background.GetGUIObject( levelName + "Button_FLASH" );
-        textureNameAndGUIObject[ string.Format(NORMAL_TEXTURE_NAME, levelNameCapital) ]     =   background.GetGUIObject( levelName + "Button/location_UP" );
-        textureNameAndGUIObject[ string.Format(OVER_TEXTURE_NAME, levelNameCapital) ]       =   background.GetGUIObject( levelName + "Button/location_OVER" );
+        textureNameAndGUIObject[ string.Format(LOCKED_TEXTURE_NAME, texturePrefix) ]     =   background.GetGUIObject( levelName + "Button_LOCKED" );
+        textureNameAndGUIObject[ string.Format(FLASH_TEXTURE_NAME, texturePrefix) ]      =   background.GetGUIObject( levelName + "Button_FLASH" );
+        textureNameAndGUIObject[ string.Format(NORMAL_TEXTURE_NAME, texturePrefix) ]     =   background.GetGUIObject( levelName + "Button/location_UP" );
+        textureNameAndGUIObject[ string.Format(OVER_TEXTURE_NAME, texturePrefix) ]       =   background.GetGUIObject( levelName + "Button/location_OVER" );
 
         unlockedButton              =   new ButtonManager(buttonObject);
         lockedButton                =   new ButtonManager(background.GetGUIObject(levelName + "Button_LOCKED"));
