@@ -58,7 +58,7 @@ public class LevelSelectArea {
             
             // Percent of waves reached, clamped to 100 and floored. Example: wave 7 of 10 gives
             // "70%".
-            float percent           =   Mathf.Clamp01( (float)waveCount / (float)levelSetting.numberOfWaves ) * 100.0f;
+            float percent           =   Mathf.Clamp01( waveCount / (float)levelSetting.numberOfWaves ) * 100.0f;
             
             progressLabelTextObj.textid =   Mathf.FloorToInt(percent) + "%";
             progressLabelTextObj.PollTextProperties();
