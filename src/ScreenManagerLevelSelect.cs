@@ -241,12 +241,12 @@ public class ScreenManagerLevelSelect : ScreenManagerBase {
 		// Skips the texture release when the screen was never initialised or shown, because
 		// texturePackObject is only set in onShow.
 		if (!isInitialised || !isVisible) return;
-		Texture2D mapTexture = Resources.Load(BLACK_TEXTURE_RESOURCES_LOCATION) as Texture2D;
-		ScreenManagerBase.changeGUIObjectTexture(map, mapTexture);
+		Texture2D blackTexture = Resources.Load(BLACK_TEXTURE_RESOURCES_LOCATION) as Texture2D;
+		ScreenManagerBase.changeGUIObjectTexture(map, blackTexture);
 		
 		// Areas are pointed at the black texture so they hold no reference to the released atlas
 		// image.
-		foreach (LevelSelectArea area in levelAreas) area.clearTextureReferneces(mapTexture);
+		foreach (LevelSelectArea area in levelAreas) area.clearTextureReferneces(blackTexture);
 		
 		TexturePack texturePack = texturePackObject.GetComponent<TexturePack>();
 		texturePack.texture = null;
