@@ -149,9 +149,9 @@ public class ScreenManagerIntroMenu : ScreenManagerBase
     {
         // The logo textures are replaced with a black texture while hidden. onShow reloads them
         // each time the screen appears.
-        Texture2D mat = Resources.Load(BLACK_TEXTURE_RESOURCES_LOCATION) as Texture2D;
-        ScreenManagerBase.changeGUIObjectTexture(this.brainImageObject, mat);
-        ScreenManagerBase.changeGUIObjectTexture(this.legoBanerObject, mat);
+        Texture2D blackTexture = Resources.Load(BLACK_TEXTURE_RESOURCES_LOCATION) as Texture2D;
+        ScreenManagerBase.changeGUIObjectTexture(this.brainImageObject, blackTexture);
+        ScreenManagerBase.changeGUIObjectTexture(this.legoBanerObject, blackTexture);
         base.onHide();
     }
 
