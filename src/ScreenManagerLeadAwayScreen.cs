@@ -434,12 +434,12 @@ public class ScreenManagerLeadAwayScreen : ScreenManagerBase
         Vector3 hidingPos = new Vector3(1000, 1000, 1000);
         Vector3 offset = Vector3.zero;
         Transform bone;
-        Vector3 camOffset = Vector3.zero;
+        Vector3 camRotation = Vector3.zero;
         switch (Facades<GameFacade>.Instance.getCurrentLevelName())
         { 
             case "City":
                 {
-                    camOffset = new Vector3(0, 176.9176f, 0);
+                    camRotation = new Vector3(0, 176.9176f, 0);
                     break;
                 }
             case "Spaceport":
@@ -458,7 +458,7 @@ public class ScreenManagerLeadAwayScreen : ScreenManagerBase
 
         // The camera rig and the actor use the same rotation. Only the City level sets a non-zero
         // rotation; the other levels listed keep zero.
-        camAndPosition = PrefabSpawner.Spawn(ResourceLoader.Instance.camAndPosition, hidingPos, Quaternion.Euler(camOffset));
+        camAndPosition = PrefabSpawner.Spawn(ResourceLoader.Instance.camAndPosition, hidingPos, Quaternion.Euler(camRotation));
 
         Camera camComponent = camAndPosition.GetComponentInChildren<Camera>();
         Rect r = staticBackgroundImageObjWOBorder._object.screenBounds;
@@ -483,7 +483,7 @@ public class ScreenManagerLeadAwayScreen : ScreenManagerBase
                 camComponent.transform.localEulerAngles = new Vector3(351f, 180f, 0);
                 ScreenManagerBase.changeGUIObjectTexture(staticBackgroundImageObj._object, ResourceLoader.Instance.zibLeadAwayBG);
                 
-                hdActor = PrefabSpawner.Spawn(ResourceLoader.Instance.zibPrefab, hidingPos, Quaternion.Euler(camOffset));
+                hdActor = PrefabSpawner.Spawn(ResourceLoader.Instance.zibPrefab, hidingPos, Quaternion.Euler(camRotation));
 
                 bone = hdActor.transform.Find("root/middleSpine/head/headTip");
                 // This extra downward shift applies only to the Zib model. It is added to the head
@@ -502,7 +502,7 @@ public class ScreenManagerLeadAwayScreen : ScreenManagerBase
                 ScreenManagerBase.changeGUIObjectTexture(staticBackgroundImageObj._object, ResourceLoader.Instance.enemyLeadAwayBG);
                 
                 NamedEnemyDefinition namedEnemy = EnemyManager.Instance.getNamedEnemy();
-                hdActor = namedEnemy.getNamedEnemyHD(hidingPos, Quaternion.Euler(camOffset));
+                hdActor = namedEnemy.getNamedEnemyHD(hidingPos, Quaternion.Euler(camRotation));
 
                 // The bone path differs from Zib's because these rigs have a waist bone.
                 bone = hdActor.transform.Find("root/waist/middleSpine/head/headTip");
@@ -525,7 +525,7 @@ public class ScreenManagerLeadAwayScreen : ScreenManagerBase
                 ScreenManagerBase.changeGUIObjectTexture(staticBackgroundImageObj._object, ResourceLoader.Instance.heroLeadAwayBG);
 
                 AllyDefinition namedHero = AllyManager.Instance.GetRandomHero();
-                hdActor = namedHero.InstantiateHDPrefab(hidingPos, Quaternion.Euler(camOffset), false);
+                hdActor = namedHero.InstantiateHDPrefab(hidingPos, Quaternion.Euler(camRotation), false);
 
                 // These idle clips are removed from the hero so they cannot play in the portrait.
                 // Any name that is not present is skipped.
