@@ -176,12 +176,12 @@ public class ScreenManagerBuildingScreen : ScreenManagerBase
                     break;
                 case 5:
                     display = Facades<LocalisationFacade>.Instance.GetString("Loading/Hint5");
-                    int firstWeaponReplace = Facades<WeaponFacade>.Instance.getNumWeaponsInCategory(Weapon.WEAPON_CATEGORY_STRINGS[2]);
+                    int weaponCount = Facades<WeaponFacade>.Instance.getNumWeaponsInCategory(Weapon.WEAPON_CATEGORY_STRINGS[2]);
                     // Only the first "[X]" gets the weapon count; the next Replace fills every
                     // remaining "[X]" with 300 (10 × 30). The string must contain "[X]" or
                     // Substring throws.
-                    int secondWeaponReplace = display.IndexOf("[X]");
-                    display = display.Substring(0, secondWeaponReplace) + firstWeaponReplace.ToString() + display.Substring(secondWeaponReplace + 3, display.Length - (secondWeaponReplace + 3));
+                    int placeholderIndex = display.IndexOf("[X]");
+                    display = display.Substring(0, placeholderIndex) + weaponCount.ToString() + display.Substring(placeholderIndex + 3, display.Length - (placeholderIndex + 3));
                     display = display.Replace("[X]", (10 * 30).ToString());
                     break;
                 case 6: display = Facades<LocalisationFacade>.Instance.GetString("Loading/Hint6");
