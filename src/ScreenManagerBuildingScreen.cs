@@ -346,7 +346,7 @@ public class ScreenManagerBuildingScreen : ScreenManagerBase
 				sceneLoader.loadingSpinner._object.active = true;
 			}
 			// Spinner texture
-			int newFrame = (int)(sceneLoader.loadingSpinner.texturePackIndex + 1) % (int)numFrames;
+			int newFrame = (sceneLoader.loadingSpinner.texturePackIndex + 1) % numFrames;
 			sceneLoader.loadingSpinner.texturePackIndex = newFrame;
 			sceneLoader.loadingSpinner.PollImageProperties();
 			sceneLoader.loadingSpinner._object.Refresh(true);
