@@ -96,10 +96,10 @@ public class ScreenManagerNotificationPopUp : ScreenManagerBase
 		// screen has been initialised; re-initialising drops any queued notifications.
 		notificationBacklog = new Queue<Notification>();
 		
-		GUIEd_Object _tempObj = _screen.GetGUIObject( "Background" );
-		backgroundObject = _tempObj._object;
+		GUIEd_Object _backgroundObj = _screen.GetGUIObject( "Background" );
+		backgroundObject = _backgroundObj._object;
 		
-		notificationMover = new GUIObjectMover( _tempObj );
+		notificationMover = new GUIObjectMover( _backgroundObj );
 		titleTextObj = _screen.GetGUIObject( "Background/NotificationTitleLabel" );
 		subTitleTextObj = _screen.GetGUIObject( "Background/NotificationSubTitleLabel" );
 	}
