@@ -226,9 +226,9 @@ public class ArmourViewManager : MonoBehaviour {
         }
 
         GameObject armourObject = dataDef.getHDInstance( armourPositions[position].position, armourPositions[position].rotation );
-        ObjectPositionOffset ooff = armourObject.GetComponent<ObjectPositionOffset>();
-        if (ooff != null) {
-            armourObject.transform.position += ooff.offset; 
+        ObjectPositionOffset positionOffset = armourObject.GetComponent<ObjectPositionOffset>();
+        if (positionOffset != null) {
+            armourObject.transform.position += positionOffset.offset; 
         }
 
         // Removes any shadow the model brought with it before a fresh one is found or spawned.
@@ -237,7 +237,7 @@ public class ArmourViewManager : MonoBehaviour {
         Transform shadowTransform = armourObject.transform.Find("Shadow");
         GameObject shadowToUse = null;
         if (shadowTransform == null) {
-            shadowToUse = (GameObject)PrefabSpawner.Spawn(shadowPrefab, armourObject.transform.position, armourObject.transform.rotation);
+            shadowToUse = PrefabSpawner.Spawn(shadowPrefab, armourObject.transform.position, armourObject.transform.rotation);
             shadowToUse.name = "Shadow";
         } else {
             shadowToUse = shadowTransform.gameObject;
@@ -285,11 +285,11 @@ public class ArmourViewManager : MonoBehaviour {
         WeaponBoundingCube cube = weaponObject.GetComponent<WeaponBoundingCube>();
         if (cube != null) {
             Bounds box = cube.relativeBoundingCube;
-            float posOne = -box.center.z;
-            float posTwo = -box.center.x;
+            float localY = -box.center.z;
+            float localX = -box.center.x;
             // Centres the model on the holder from its bounds; after the -90 degree tilt, bounds z
             // maps to local y.
-            weaponObject.transform.localPosition = new Vector3(posTwo, posOne, 0);
+            weaponObject.transform.localPosition = new Vector3(localX, localY, 0);
         } else {
             weaponObject.transform.localPosition = new Vector3(-0.2f, 1f, 0);
         }
@@ -326,9 +326,9 @@ public class ArmourViewManager : MonoBehaviour {
         WeaponBoundingCube cube = weaponObject.GetComponent<WeaponBoundingCube>();
         if (cube != null) {
             Bounds box = cube.relativeBoundingCube;
-            float posOne = -box.center.z;
-            float posTwo = -box.center.x;
-            weaponObject.transform.localPosition = new Vector3(posTwo, posOne, 0);
+            float localY = -box.center.z;
+            float localX = -box.center.x;
+            weaponObject.transform.localPosition = new Vector3(localX, localY, 0);
         } else {
             // The fallback offset differs from weapon one's, which uses -0.2 on x.
             weaponObject.transform.localPosition = new Vector3(0f, 1f, 0);
@@ -346,39 +346,39 @@ public class ArmourViewManager : MonoBehaviour {
         int rowDiff = Mathf.Clamp( rowToDisplay, 0, 3 ) - currentDisplayRow;
         currentDisplayRow = Mathf.Clamp( rowToDisplay, 0, 3 );
 
-        foreach (ObjectPositionManager ooo in armours) {
-            Vector3 pos = ooo.position.localPosition;
+        foreach (ObjectPositionManager slot in armours) {
+            Vector3 pos = slot.position.localPosition;
             pos.y += ROW_HEIGHT_GAP * rowDiff;
-            ooo.position.localPosition = pos;
+            slot.position.localPosition = pos;
 
-            if (ooo.gameObjectHandled != null) {
-                pos = ooo.gameObjectHandled.transform.position;
-                pos.y = ooo.position.position.y;
-                ooo.gameObjectHandled.transform.position = pos;
+            if (slot.gameObjectHandled != null) {
+                pos = slot.gameObjectHandled.transform.position;
+                pos.y = slot.position.position.y;
+                slot.gameObjectHandled.transform.position = pos;
             }
         }
 
-        foreach (ObjectPositionManager ooo in weaponOnes) {
-            Vector3 pos = ooo.position.localPosition;
+        foreach (ObjectPositionManager slot in weaponOnes) {
+            Vector3 pos = slot.position.localPosition;
             pos.y += ROW_HEIGHT_GAP * rowDiff;
-            ooo.position.localPosition = pos;
+            slot.position.localPosition = pos;
 
-            if (ooo.gameObjectHandled != null) {
-                pos = ooo.gameObjectHandled.transform.position;
-                pos.y = ooo.position.position.y;
-                ooo.gameObjectHandled.transform.position = pos;
+            if (slot.gameObjectHandled != null) {
+                pos = slot.gameObjectHandled.transform.position;
+                pos.y = slot.position.position.y;
+                slot.gameObjectHandled.transform.position = pos;
             }
         }
 
-        foreach (ObjectPositionManager ooo in weaponTwos) {
-            Vector3 pos = ooo.position.localPosition;
+        foreach (ObjectPositionManager slot in weaponTwos) {
+            Vector3 pos = slot.position.localPosition;
             pos.y += ROW_HEIGHT_GAP * rowDiff;
-            ooo.position.localPosition = pos;
+            slot.position.localPosition = pos;
 
-            if (ooo.gameObjectHandled != null) {
-                pos = ooo.gameObjectHandled.transform.position;
-                pos.y = ooo.position.position.y;
-                ooo.gameObjectHandled.transform.position = pos;
+            if (slot.gameObjectHandled != null) {
+                pos = slot.gameObjectHandled.transform.position;
+                pos.y = slot.position.position.y;
+                slot.gameObjectHandled.transform.position = pos;
             }
         }
     }

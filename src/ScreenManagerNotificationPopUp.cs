@@ -96,10 +96,10 @@ public class ScreenManagerNotificationPopUp : ScreenManagerBase
 		// screen has been initialised; re-initialising drops any queued notifications.
 		notificationBacklog = new Queue<Notification>();
 		
-		GUIEd_Object _tempObj = _screen.GetGUIObject( "Background" );
-		backgroundObject = _tempObj._object;
+		GUIEd_Object _backgroundObj = _screen.GetGUIObject( "Background" );
+		backgroundObject = _backgroundObj._object;
 		
-		notificationMover = new GUIObjectMover( _tempObj );
+		notificationMover = new GUIObjectMover( _backgroundObj );
 		titleTextObj = _screen.GetGUIObject( "Background/NotificationTitleLabel" );
 		subTitleTextObj = _screen.GetGUIObject( "Background/NotificationSubTitleLabel" );
 	}
@@ -177,8 +177,6 @@ public class ScreenManagerNotificationPopUp : ScreenManagerBase
 		// during pause.
 		moveTime += AudioFacade.REAL_DELTA_TIME;
 		
-		float _updateAmount = 0.0f;
-		
 		switch( displayState )
 		{
 		case NotificationDisplayState.MOVING_IN:
@@ -212,8 +210,6 @@ public class ScreenManagerNotificationPopUp : ScreenManagerBase
 				displayState = NotificationDisplayState.MOVING_OUT;
 				
 				moveTime = 0.0f;
-				
-				Rect _guiRect = backgroundObject.screenBounds;
 				
 				// Moving back to an offset of zero returns the panel to its starting position
 				// above the screen.
