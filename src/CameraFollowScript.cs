@@ -86,7 +86,7 @@ public class CameraFollowScript : MonoBehaviour {
 	/// Focus point a short distance ahead of the player along its intended facing. Without a player
 	/// it falls back to a point in front of the camera.
 	/// </summary>
-	private Vector3 target2 {
+	private Vector3 targetFocusPoint {
 		get {
 			if (PlayerController.Instance == null || target == null) {
 				return transform.position + transform.forward * distanceInFrontOfPlayerToFocus;
@@ -119,8 +119,8 @@ public class CameraFollowScript : MonoBehaviour {
 		float time = Mathf.Clamp01(Time.deltaTime / 0.25f);
 		switch (currentStyle) {
 			case EFollowStyle.STATIC:
-				desiredCameraTransform.position = target2 + heightAndLateralDistance;
-				desiredCameraTransform.LookAt(target2);
+				desiredCameraTransform.position = targetFocusPoint + heightAndLateralDistance;
+				desiredCameraTransform.LookAt(targetFocusPoint);
 				break;
 			case EFollowStyle.ZONE_CONTROLLED:
 				// The zone's moveTime replaces the 0.25 s easing. currentCameraZone is set
@@ -133,7 +133,7 @@ public class CameraFollowScript : MonoBehaviour {
 				break;
 			case EFollowStyle.SMOOTH_BEHIND:
 			case EFollowStyle.SMOOTH_BEHIND_MOTION_THROTTLED:
-				Vector3 playerPosition = target2;
+				Vector3 playerPosition = targetFocusPoint;
 				// Player speed divided by 4 and clamped to 0..1. At 2 units/s it is 0.5, and at 4
 				// units/s or more it is 1. In the throttled style this slows rotation catch-up
 				// while the player stands still.
@@ -156,7 +156,7 @@ public class CameraFollowScript : MonoBehaviour {
 				break;
 			case EFollowStyle.CENTER_MAP_PIVOT:
 			case EFollowStyle.INVERTED_CENTER_MAP_PIVOT:
-				Vector3 playerPosition2 = target2;
+				Vector3 playerPosition2 = targetFocusPoint;
 
 				// The normal pivot sits at the map centre at player height and looks at the
 				// player. The inverted one sits at the player at map-centre height and looks at
@@ -188,7 +188,7 @@ public class CameraFollowScript : MonoBehaviour {
 				// With no living enemies this behaves like the throttled smooth-behind style.
 				if (!(enemies != null && enemies.Count > 0)) {
 					// follow smoothbehind on enemies not found
-					focusPoint = target2;
+					focusPoint = targetFocusPoint;
 					float motionMagnitude2 = Mathf.Clamp01(Vector3.Distance(targetLastPosition, focusPoint) / (4f * Time.deltaTime));
 					Quaternion rot2 = Quaternion.Lerp(lastRotation, target.rotation, time * motionMagnitude2 * .25f);
 					gyroscope.rotation = rot2;
@@ -304,8 +304,8 @@ public class CameraFollowScript : MonoBehaviour {
 	public void clampToPosition() {
 		switch (currentStyle) {
 			case EFollowStyle.STATIC:
-				desiredCameraTransform.position = target2 + heightAndLateralDistance;
-				desiredCameraTransform.LookAt(target2);
+				desiredCameraTransform.position = targetFocusPoint + heightAndLateralDistance;
+				desiredCameraTransform.LookAt(targetFocusPoint);
 				transform.position = desiredCameraTransform.position;
 				transform.rotation = desiredCameraTransform.rotation;
 				break;
