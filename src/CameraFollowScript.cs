@@ -454,16 +454,16 @@ public class CameraFollowScript : MonoBehaviour {
 	/// </summary>
 	public RaycastHit[] getObstructionRaycastHits(Transform from) {
 		// SORT HITS AND REMOVE HITS WITHOUT RENDER COMPONENTS
-		List<RaycastHit> timmyTurners = new List<RaycastHit>();
+		List<RaycastHit> obstructingHits = new List<RaycastHit>();
 		foreach (RaycastHit hit in Physics.RaycastAll (from.position, 
 														target.collider.bounds.center - from.position,
 														Vector3.Distance (from.position, target.position),
 														1 << LayerMask.NameToLayer ("Scenery"))) {
 			if (hit.collider.renderer) {
-				timmyTurners.Add(hit);
+				obstructingHits.Add(hit);
 			}
 		}
-		return timmyTurners.ToArray();
+		return obstructingHits.ToArray();
 	}
 
 	void OnDrawGizmosSelected() {
