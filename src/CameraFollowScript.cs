@@ -23,7 +23,7 @@ public class CameraFollowScript : MonoBehaviour {
 	
 	// CACHE VARS
 	private Quaternion lastRotation;
-	private Quaternion initialRotaion;
+	private Quaternion initialRotation;
 	private Vector3 targetLastPosition;
 	private Transform desiredCameraTransform;
 	private Transform gyroscope;
@@ -56,7 +56,7 @@ public class CameraFollowScript : MonoBehaviour {
 
 		CurrentCamera = Camera.main;
 		// STATIC mode restores this rotation when cycleFollowStyle reaches it again.
-		initialRotaion = transform.rotation;
+		initialRotation = transform.rotation;
 		lastRotation = transform.rotation;
 
 		// CACHE INIT
@@ -443,7 +443,7 @@ public class CameraFollowScript : MonoBehaviour {
 			case EFollowStyle.TAG_CONTEXTUAL_AVERAGE:
 				currentStyle = EFollowStyle.STATIC;
 				defaultStyle = EFollowStyle.STATIC;
-				transform.rotation = initialRotaion;
+				transform.rotation = initialRotation;
 				break;
 		}
 	}
