@@ -323,14 +323,14 @@ public class CameraFollowScript : MonoBehaviour {
 			}
 		}
 
-		List<Vector2> allCornerPointsOfAllArea = new List<Vector2>();
+		List<Vector2> clampedPositions = new List<Vector2>();
 		foreach(CameraContainemntArea area in cameraLimits) {
 			Vector2 clampedPosition = new Vector2();
 			if (area.isCircle) {
-				Vector2 properSlope = proposedNewPosition - area.circleCenter;
+				Vector2 offsetFromCenter = proposedNewPosition - area.circleCenter;
 				// Projects the point onto the circle just inside the rim, so the next frame's test
 				// counts it as inside.
-				clampedPosition = area.circleCenter + properSlope.normalized * area.circleRadius * .9999f; // results of normalized vectors can be .99... so there might be artifacts happening here
+				clampedPosition = area.circleCenter + offsetFromCenter.normalized * area.circleRadius * .9999f; // results of normalized vectors can be .99... so there might be artifacts happening here
 			} else {
 				// top vals can be -.00000x so there might be edge cases here
 				clampedPosition.x = Mathf.Clamp(proposedNewPosition.x, area.squareArea.x, area.squareArea.x + area.squareArea.width * .9999f); 
@@ -339,17 +339,17 @@ public class CameraFollowScript : MonoBehaviour {
 			
 			// Keeps one candidate per area. The candidate closest to the proposed position is
 			// returned.
-			allCornerPointsOfAllArea.Add(clampedPosition);
+			clampedPositions.Add(clampedPosition);
 		}
 
-		Vector2 theWinner = Vector2.zero;
-		for (int i = 0; i < allCornerPointsOfAllArea.Count; i++) {
-			if (theWinner == Vector2.zero || Vector2.Distance(proposedNewPosition, theWinner) > Vector2.Distance(proposedNewPosition, allCornerPointsOfAllArea[i])) {
-				theWinner = allCornerPointsOfAllArea[i];
+		Vector2 closestPosition = Vector2.zero;
+		for (int i = 0; i < clampedPositions.Count; i++) {
+			if (closestPosition == Vector2.zero || Vector2.Distance(proposedNewPosition, closestPosition) > Vector2.Distance(proposedNewPosition, clampedPositions[i])) {
+				closestPosition = clampedPositions[i];
 			}
 		}
 
-		return theWinner;
+		return closestPosition;
 	}
 	
 	void updateCameraLimitAreaDetection() {
