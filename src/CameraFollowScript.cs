@@ -483,14 +483,14 @@ public class CameraFollowScript : MonoBehaviour {
 				Actor.drawArc(graphTransform, graphTransform.position + graphTransform.forward, area.circleRadius, graphTransform, 180, 36, Gizmos.color);
 			} else {
 				// draws a square
-				float lowX = area.squareArea.x + area.squareArea.width;
-				float lowZ = area.squareArea.y + area.squareArea.height;
-				float highX = area.squareArea.x;
-				float highZ = area.squareArea.y;
-				Gizmos.DrawLine(new Vector3(lowX, transform.position.y + 15, lowZ), new Vector3(highX, transform.position.y + 15, lowZ));
-				Gizmos.DrawLine(new Vector3(highX, transform.position.y + 15, lowZ), new Vector3(highX, transform.position.y + 15, highZ));
-				Gizmos.DrawLine(new Vector3(highX, transform.position.y + 15, highZ), new Vector3(lowX, transform.position.y + 15, highZ));
-				Gizmos.DrawLine(new Vector3(lowX, transform.position.y + 15, highZ), new Vector3(lowX, transform.position.y + 15, lowZ));
+				float maxX = area.squareArea.x + area.squareArea.width;
+				float maxZ = area.squareArea.y + area.squareArea.height;
+				float minX = area.squareArea.x;
+				float minZ = area.squareArea.y;
+				Gizmos.DrawLine(new Vector3(maxX, transform.position.y + 15, maxZ), new Vector3(minX, transform.position.y + 15, maxZ));
+				Gizmos.DrawLine(new Vector3(minX, transform.position.y + 15, maxZ), new Vector3(minX, transform.position.y + 15, minZ));
+				Gizmos.DrawLine(new Vector3(minX, transform.position.y + 15, minZ), new Vector3(maxX, transform.position.y + 15, minZ));
+				Gizmos.DrawLine(new Vector3(maxX, transform.position.y + 15, minZ), new Vector3(maxX, transform.position.y + 15, maxZ));
 			}
 		}
 		DestroyImmediate(graphTransform.gameObject);
