@@ -46,11 +46,11 @@ public class CameraZoneMagnet : CameraZone {
 		
 		// Equals 0 at the radius edge and 1 at magnetPoint. Halfway out it gives 1 - cos 45° ≈
 		// 0.29, so the pull grows quickly near the centre.
-		float square = 1f - Mathf.Cos((1-Mathf.Clamp01(Vector3.Distance(playerTransform.position, magnetPoint.position) / distanceFromCenter)) * 90f * Mathf.Deg2Rad); // inverted parabola
+		float pull = 1f - Mathf.Cos((1-Mathf.Clamp01(Vector3.Distance(playerTransform.position, magnetPoint.position) / distanceFromCenter)) * 90f * Mathf.Deg2Rad); // inverted parabola
 		// lerp script vars based on distance from the magnetPoint
-		Vector2 lerpedHeightAndLateralDistance = Vector2.Lerp(mainCameraScript.heightAndLateralDistance, heightAndLateralDistancePoint, square);
+		Vector2 lerpedHeightAndLateralDistance = Vector2.Lerp(mainCameraScript.heightAndLateralDistance, heightAndLateralDistancePoint, pull);
 		// pull back toward player based on distance to player from the magnetPoint
-		Vector3 behindPosition = playerTransform.position + playerTransform.forward * (mainCameraScript.distanceInFrontOfPlayerToFocus * (1f - square));
+		Vector3 behindPosition = playerTransform.position + playerTransform.forward * (mainCameraScript.distanceInFrontOfPlayerToFocus * (1f - pull));
 		
 		// In general the script should behave as center map pivot, but when the interior of the magnet zone is reached it should behave
 		// like a standard follow camera.
