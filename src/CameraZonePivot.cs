@@ -13,8 +13,8 @@ public class CameraZonePivot : CameraZone {
 	public override Transform getCameraTransform() {
 		if (!findPlayer()) return cameraTransform;
 		
-		Vector3 distanceInFrontOfPlayerToFocus = playerTransform.position + playerTransform.forward * mainCameraScript.distanceInFrontOfPlayerToFocus;
-		cameraTransform.LookAt(distanceInFrontOfPlayerToFocus);
+		Vector3 focusPoint = playerTransform.position + playerTransform.forward * mainCameraScript.distanceInFrontOfPlayerToFocus;
+		cameraTransform.LookAt(focusPoint);
 		
 		return cameraTransform;
 	}
