@@ -131,14 +131,14 @@ public class CameraZoneTunnel : CameraZone {
 	    // the infinite line.
 	    Vector3 proj = v - l * (Vector3.Dot(v, l) / l.sqrMagnitude);  //Projection of v onto l
 		
-		return SpecialClamp(point - proj, lineStart, lineEnd); //fix for end points of the line
+		return ClampToSegmentBounds(point - proj, lineStart, lineEnd); //fix for end points of the line
 	}
 	
 	/// <summary>
 	/// Clamps each axis to the segment's bounding box. A point on the line beyond an end therefore
 	/// snaps exactly to that end, which keeps the fraction inside 0..1.
 	/// </summary>
-	private static Vector3 SpecialClamp(Vector3 value, Vector3 a, Vector3 b) {
+	private static Vector3 ClampToSegmentBounds(Vector3 value, Vector3 a, Vector3 b) {
 		value.x = Mathf.Clamp(value.x, Mathf.Min(a.x, b.x), Mathf.Max(a.x, b.x));
 		value.y = Mathf.Clamp(value.y, Mathf.Min(a.y, b.y), Mathf.Max(a.y, b.y));
 		value.z = Mathf.Clamp(value.z, Mathf.Min(a.z, b.z), Mathf.Max(a.z, b.z));
