@@ -119,15 +119,11 @@ public class CameraZoneTunnel : CameraZone {
 		return Mathf.Clamp01( distTraveled / distTotal );
 	}
 	
-	private static Vector3 ClosestPointOnLine(Vector3 pointToTest, Vector3 lineStart, Vector3 lineEnd) {
-	    Vector3 startPoint = lineStart;
-	    Vector3 endPoint = lineEnd;
-	    Vector3 point = pointToTest;
+	private static Vector3 ClosestPointOnLine(Vector3 point, Vector3 lineStart, Vector3 lineEnd) {
+	    Vector3 l = lineEnd - lineStart;   //Line
+	    Vector3 v = point - lineStart;      //Vector from start of line to point
 	
-	    Vector3 l = endPoint - startPoint;   //Line
-	    Vector3 v = point - startPoint;      //Vector from start of line to point
-	
-	    // Subtracting this from point gives startPoint + l * t, the foot of the perpendicular on
+	    // Subtracting this from point gives lineStart + l * t, the foot of the perpendicular on
 	    // the infinite line.
 	    Vector3 proj = v - l * (Vector3.Dot(v, l) / l.sqrMagnitude);  //Projection of v onto l
 		
