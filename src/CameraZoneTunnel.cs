@@ -163,10 +163,10 @@ public class CameraZoneTunnel : CameraZone {
 			int upperIndex = Mathf.Clamp(isBehindThePlayerInTermsOfProgress ? lowerIndex-1 : lowerIndex+1, 0, waypoints.Length-1);
 		
 			float blendValue = isBehindThePlayerInTermsOfProgress ? lastProgress-Mathf.Floor(lastProgress) : Mathf.Ceil(lastProgress)-lastProgress;
-			Vector3 pterp = Vector3.Lerp(waypoints[upperIndex].position, waypoints[lowerIndex].position, blendValue);
+			Vector3 markerPosition = Vector3.Lerp(waypoints[upperIndex].position, waypoints[lowerIndex].position, blendValue);
 						
 			Gizmos.color = Color.red;
-			Gizmos.DrawSphere(pterp, 0.3f);
+			Gizmos.DrawSphere(markerPosition, 0.3f);
 		}
 	}
 }
