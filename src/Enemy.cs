@@ -93,16 +93,16 @@ public class Enemy : CombatAI {
     	armourEffects.health					-= (int)((0) * startingHealth);
     	armourEffects.speedDecimal				-= 0.55f;
 
-    	// This is the current stage number. For stage 1 the factor (fullLength - 1) is zero, so
+    	// This is the current stage number. For stage 1 the factor (levelNumber - 1) is zero, so
     	// every bonus below is zero.
-    	float fullLength = Facades<GameFacade>.Instance.getCurrentLevelNumber();
-    	float currLevelMultiplier = LEVEL_INCREASE * (fullLength - 1);
+    	float levelNumber = Facades<GameFacade>.Instance.getCurrentLevelNumber();
+    	float currLevelMultiplier = LEVEL_INCREASE * (levelNumber - 1);
 
     	attackEffects.rangedAttackDamage += currLevelMultiplier;
     	// The cast truncates. With startingHealth 100 at stage 2, 0.333 * 100 = 33.3 adds 33
     	// health.
     	armourEffects.health += (int)(currLevelMultiplier * startingHealth);
-    	armourEffects.speed		+= LEVEL_SPEED_INCREASE * (fullLength - 1);
+    	armourEffects.speed		+= LEVEL_SPEED_INCREASE * (levelNumber - 1);
 
     	resetSpeed();			// reset speed after alteration of {armourEffects}
     	resetHealth();
