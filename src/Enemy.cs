@@ -219,7 +219,7 @@ public class Enemy : CombatAI {
     /// </summary>
     public float powerLevelForLevel (int level){
     	float powerLevel = 0f;
-		float levelMultiplier = 1 + (LEVEL_INCREASE * ((float)level -1));
+		float levelMultiplier = 1 + (LEVEL_INCREASE * (level -1));
 
     	//common defenses
     	float healthFactor = Mathf.Max(startingHealth, baseHealth) / 150f;
@@ -229,7 +229,7 @@ public class Enemy : CombatAI {
     			powerLevel += healthFactor * 60f * eff.decimalChance;
     		}
     	}
-    	powerLevel += baseSpeed + (LEVEL_SPEED_INCREASE * ((float)level -1));
+    	powerLevel += baseSpeed + (LEVEL_SPEED_INCREASE * (level -1));
 
     	//weapons
     	if (weaponScripts != null && weaponScripts.Length > 0){
