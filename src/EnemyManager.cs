@@ -63,7 +63,7 @@ public class EnemyManager{
 
     private List<EnemyDefinition> enemyDefinitions;
     private List<NamedEnemyDefinition> namedEnemyDefinitions;
-    private bool hasRetreivedAllEnemies = false;
+    private bool hasRetrievedAllEnemies = false;
 
 
     private MonoBehaviour monoToUseForCoroutine;
@@ -74,7 +74,7 @@ public class EnemyManager{
     /// nothing.
     /// </summary>
     public void getAllEnemies(){
-    	if (hasRetreivedAllEnemies) return;
+    	if (hasRetrievedAllEnemies) return;
 
         enemyDefinitions.AddRange(ResourceLoader.Instance.brainDefinitions);
         enemyDefinitions.AddRange(ResourceLoader.Instance.henchmenDefinitions);
@@ -84,11 +84,11 @@ public class EnemyManager{
             namedEnemyDefinitions.Add(new NamedEnemyDefinition(namedEnemyPrefab));
         }
 
-        hasRetreivedAllEnemies = true;
+        hasRetrievedAllEnemies = true;
     }
 
     public List<EnemyDefinition> getEnemiesRelativeToLevel(int level){
-    	if (!hasRetreivedAllEnemies){
+    	if (!hasRetrievedAllEnemies){
     		getAllEnemies();
     	}
 
@@ -111,7 +111,7 @@ public class EnemyManager{
     }
 
     public NamedEnemyDefinition getNamedEnemy(){
-        if (!hasRetreivedAllEnemies) {
+        if (!hasRetrievedAllEnemies) {
             getAllEnemies();
         }
 
@@ -123,7 +123,7 @@ public class EnemyManager{
     /// null when nothing matches.
     /// </summary>
     public NamedEnemyDefinition getNamedEnemy(string namedEnemyName){
-        if (!hasRetreivedAllEnemies) {
+        if (!hasRetrievedAllEnemies) {
             getAllEnemies();
         }
 
