@@ -76,7 +76,7 @@ public class EnemyWaveManager : WaveManager
 		waves[waveIdx] = new Wave();
 		
 		//Assign the correct number of groups to this wave
-		List<WaveGroup> completeSetOfWaves = new List<WaveGroup>();
+		List<WaveGroup> waveGroups = new List<WaveGroup>();
 		
 		float numHealthForWave = waveDef.waveHealthValue;
 		int numSubWaves = waveDef.waveSubWaves;
@@ -116,11 +116,11 @@ public class EnemyWaveManager : WaveManager
 				newGroup.potentialEntryPoints = potentialEntryPoints.Clone() as WaveEntryPoint[];
 				newGroup.waveEntry = EEntryType.ALL_IN_ONE_RANDOM;
 				
-				completeSetOfWaves.Add(newGroup);
+				waveGroups.Add(newGroup);
 			}
 		}
 		
-		waves[waveIdx].waveGroups = completeSetOfWaves.ToArray();
+		waves[waveIdx].waveGroups = waveGroups.ToArray();
 	}
 	
 	private int currentWaveDifficulty = -1;
