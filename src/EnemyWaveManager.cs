@@ -283,8 +283,8 @@ public class EnemyWaveManager : WaveManager
 			consecutiveWaves = 0;
 		}
 		
-		// The wave starts only after its prefabs are cached, via startNextWaveTwo.
-		StartCoroutine(prePopulateCache(startNextWaveTwo));
+		// The wave starts only after its prefabs are cached, via startCachedWave.
+		StartCoroutine(prePopulateCache(startCachedWave));
 	}
 	
 	public IEnumerator prePopulateCache(DeepThoughtBehaviour.ReturnFunction onComplete) {
@@ -330,7 +330,7 @@ public class EnemyWaveManager : WaveManager
 		}
 	}
 	
-	public void startNextWaveTwo() {
+	public void startCachedWave() {
 		currentWave = waves[currentWaveIdx];
 		reset();
 		// The wave's time starts again here, not in reset, so endLevel still reads the time of the
@@ -398,7 +398,7 @@ public class EnemyWaveManager : WaveManager
 			}
 		}
 		
-		// Leaves the manager idle until startNextWaveTwo sets isActive again.
+		// Leaves the manager idle until startCachedWave sets isActive again.
 		isActive = false;
 	}	
 }
