@@ -144,7 +144,7 @@ public class EnemyWaveManager : WaveManager
 		{
 			_repeatWaveTime += currentWaveTime;
 			currentWaveTime = 0;
-			currentWaveClearTime = 2.0f; //Delay before looping through again this number of seconds.
+			currentWaveClearTime = WAVE_CLEAR_TIME; //Delay before looping through again this number of seconds.
 
 			//Reset this wave
 			waves[currentWaveIdx] = null;
@@ -369,7 +369,7 @@ public class EnemyWaveManager : WaveManager
 	
 	public void reset() {
 		additionalSpawnsDead = 0;
-		currentWaveClearTime = 2.0f; //Delay before looping through again this number of seconds.
+		currentWaveClearTime = WAVE_CLEAR_TIME; //Delay before looping through again this number of seconds.
 		
 		List<WaveEntryPoint> wps = GetAllEntryPointsUsedSoFarThisWave();
 		foreach(WaveEntryPoint wp in wps) {
