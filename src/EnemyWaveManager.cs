@@ -318,8 +318,8 @@ public class EnemyWaveManager : WaveManager
 			
 			foreach(PrepopulateCache prePop in objectsToCache) {
 				// Cache size is capped at 13 per prefab whatever the wave needs.
-				yield return StartCoroutine(PrefabSpawner.PrePopulateCache(this, prePop.objectToPrepopulate, Mathf.Min(prePop.numToPrepopulate, 13)));
-				Debug.Log("IEnumerator: Prepopulated [" + Mathf.Min(prePop.numToPrepopulate, 13) + "] enemies of type [" + prePop.objectToPrepopulate.name + "]");
+				yield return StartCoroutine(PrefabSpawner.PrePopulateCache(this, prePop.objectToPrepopulate, Mathf.Min(prePop.numToPrepopulate, MAX_ENEMY_CAP)));
+				Debug.Log("IEnumerator: Prepopulated [" + Mathf.Min(prePop.numToPrepopulate, MAX_ENEMY_CAP) + "] enemies of type [" + prePop.objectToPrepopulate.name + "]");
 				yield return new WaitForEndOfFrame();
 				// Needs every enemy definition to have a primaryRangedAttack.
 				yield return StartCoroutine(RangedAttack.prepopulateProjectiles(this, prePop.enemyDefinition.primaryRangedAttack, 1, prePop.enemyDefinition.primaryRangedAttack.rateOfFire));
