@@ -110,7 +110,7 @@ public class EnemyWaveManager : WaveManager
 				
 				// Enough enemies to cover this group's share of health, e.g. 34 health over 2
 				// groups with 20 health enemies gives ceil(0.85) = 1.
-				newGroup.numToSpawn = Mathf.CeilToInt(((float)healthEachSubWave / (float)numGroups / (float)enemyDef.health));
+				newGroup.numToSpawn = Mathf.CeilToInt(((float)healthEachSubWave / numGroups / enemyDef.health));
 				// Each group gets its own copy of the array, so changing one group's entry points
 				// leaves the others alone.
 				newGroup.potentialEntryPoints = potentialEntryPoints.Clone() as WaveEntryPoint[];
@@ -198,7 +198,7 @@ public class EnemyWaveManager : WaveManager
 			break;
 		}
 		
-		float playerHealthRatio = (float)PlayerController.Instance.currentHealth / (float)PlayerController.Instance.startingHealth;
+		float playerHealthRatio = (float)PlayerController.Instance.currentHealth / PlayerController.Instance.startingHealth;
 		debugPlayerHealthRatio = playerHealthRatio;
 		debugExpectedPlayerHealthRatio = expectedHealthRatio;
 		
