@@ -210,8 +210,7 @@ public class EnemyWaveManager : WaveManager
 		// The timer is reset by SpawnNamedEnemy only on the last wave; elsewhere the wave
 		// countdown set there stops further spawns this wave.
 		if(namedEnemyTimer <= 0) {//Spawn "Brain 2"
-			NamedEnemyDefinition ned = EnemyManager.Instance.getNamedEnemy();
-			SpawnNamedEnemy(ned);
+			SpawnNamedEnemy(EnemyManager.Instance.getNamedEnemy());
 		}
 	}
 		
@@ -371,8 +370,7 @@ public class EnemyWaveManager : WaveManager
 		additionalSpawnsDead = 0;
 		currentWaveClearTime = WAVE_CLEAR_TIME; //Delay before looping through again this number of seconds.
 		
-		List<WaveEntryPoint> wps = GetAllEntryPointsUsedSoFarThisWave();
-		foreach(WaveEntryPoint wp in wps) {
+		foreach(WaveEntryPoint wp in GetAllEntryPointsUsedSoFarThisWave()) {
 			wp.spawnQueue.Clear();
 			wp.destroyAllSpawnedObjects();
 		}
