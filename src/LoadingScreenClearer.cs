@@ -13,9 +13,9 @@ public class LoadingScreenClearer : MonoBehaviour {
         	SceneLoader.currentSpinner._object.Refresh(true);
         }
         
-        LoadingBarGUITexture spinner = GameObject.FindObjectOfType( typeof( LoadingBarGUITexture ) ) as LoadingBarGUITexture;
-        if ( spinner != null ) {
-        	spinner.visible = false;
+        LoadingBarGUITexture loadingBar = GameObject.FindObjectOfType( typeof( LoadingBarGUITexture ) ) as LoadingBarGUITexture;
+        if ( loadingBar != null ) {
+        	loadingBar.visible = false;
         }
     }
 }
