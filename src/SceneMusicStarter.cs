@@ -12,16 +12,16 @@ public class SceneMusicStarter : MonoBehaviour
     {
 		if(replaceSource != null && replaceSource != string.Empty)
 		{
-        	GameObject gameObject = GameObject.Find(replaceSource);
+        	GameObject sourceObject = GameObject.Find(replaceSource);
 			
-			if (gameObject != null)
+			if (sourceObject != null)
 			{ 
-				AudioListener audio = gameObject.GetComponent<AudioListener>();
-				if (audio != null)
+				AudioListener listener = sourceObject.GetComponent<AudioListener>();
+				if (listener != null)
 				{ 
 					Debug.Log( "Old splash listener destroyed!");
         			// Removed in Awake so only one listener is found when the facade looks one up.
-        			DestroyImmediate(audio);
+        			DestroyImmediate(listener);
 				}
 			}
 		}
@@ -52,12 +52,12 @@ public class SceneMusicStarter : MonoBehaviour
         {
 	 		if(replaceSource != null && replaceSource != string.Empty)
 			{
-	        	GameObject gameObject = GameObject.Find(replaceSource);
-				if (gameObject != null)
+	        	GameObject sourceObject = GameObject.Find(replaceSource);
+				if (sourceObject != null)
 				{ 
 						Debug.Log( "Old splash music destroyed!");
 		       			// Destroyed now so the splash music stops before the scene track starts.
-		       			DestroyImmediate(gameObject);
+		       			DestroyImmediate(sourceObject);
 				}
 			}
 			
