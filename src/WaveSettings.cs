@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// with defaults, and builds its enemy wave definition.
 /// </summary>
 public class WaveSettings {
-	private const string DIFFUCULTY_NEURON_NAME 	= "difficulty";
+	private const string DIFFICULTY_NEURON_NAME 	= "difficulty";
 	private const string SUM_HEALTH_NEURON_NAME 	= "enemySumHealth";
 	private const string UNLOCKED_AT_NEURON_NAME	= "unlockedAtProgress";
 	private const string COMPLETION_VALUE			= "completionValue";
@@ -22,7 +22,7 @@ public class WaveSettings {
 	
 	public WaveSettings( Neuron waveSettingsNeuron ) {
 		this.waveSettingsNeuron = waveSettingsNeuron;
-		difficultyNeuron = waveSettingsNeuron.VerifyProperty( DIFFUCULTY_NEURON_NAME, "1" );
+		difficultyNeuron = waveSettingsNeuron.VerifyProperty( DIFFICULTY_NEURON_NAME, "1" );
 		sumHealthNeuron = waveSettingsNeuron.VerifyProperty( SUM_HEALTH_NEURON_NAME, "2000" );
 		unlockedAtProgressNeuron = waveSettingsNeuron.VerifyProperty( UNLOCKED_AT_NEURON_NAME, "0.0" );
 		completionValueNeuron = waveSettingsNeuron.VerifyProperty( COMPLETION_VALUE, "1" );
