@@ -10,7 +10,7 @@ public class PickupManager {
 	public static string[] PICKUP_NAMES = {"HealthPickup", "PowerPickup", "ItemPickup",  "SpeedPickup"};
 	public static string[] SPECIAL_PICKUPS = {"InvincibilityPickup" };
 	public static PickupManager Instance = new PickupManager();
-	public const int NUMBER_OF_SIMULTANIOUS_PICKUPS = 1;
+	public const int NUMBER_OF_SIMULTANEOUS_PICKUPS = 1;
 	public const string NO_ITEM_STORED = "noItem";
 	private bool hasAllpickupPrefabs;
 	List<GameObject> pickupPrefabs = new List<GameObject>();
