@@ -64,9 +64,9 @@ public class PickupManager {
 			return;
 		}
 		
-		Transform tmpTransform = spawnPoints[ UnityEngine.Random.Range(0, spawnPoints.Count) ].spawnTransform;
+		Transform spawnTransform = spawnPoints[ UnityEngine.Random.Range(0, spawnPoints.Count) ].spawnTransform;
 		// Prefab choice is uniform over everything loaded, including any special pickups added.
-		pickupInstances.Add ( PrefabSpawner.Spawn( pickupPrefabs[ UnityEngine.Random.Range( 0, pickupPrefabs.Count ) ], tmpTransform.position, Quaternion.identity ) );
+		pickupInstances.Add ( PrefabSpawner.Spawn( pickupPrefabs[ UnityEngine.Random.Range( 0, pickupPrefabs.Count ) ], spawnTransform.position, Quaternion.identity ) );
 		
 	}
 	
