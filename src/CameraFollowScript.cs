@@ -23,7 +23,7 @@ public class CameraFollowScript : MonoBehaviour {
 	
 	// CACHE VARS
 	private Quaternion lastRotation;
-	private Quaternion initialRotaion;
+	private Quaternion initialRotation;
 	private Vector3 targetLastPosition;
 	private Transform desiredCameraTransform;
 	private Transform gyroscope;
@@ -56,7 +56,7 @@ public class CameraFollowScript : MonoBehaviour {
 
 		CurrentCamera = Camera.main;
 		// STATIC mode restores this rotation when cycleFollowStyle reaches it again.
-		initialRotaion = transform.rotation;
+		initialRotation = transform.rotation;
 		lastRotation = transform.rotation;
 
 		// CACHE INIT
@@ -86,7 +86,7 @@ public class CameraFollowScript : MonoBehaviour {
 	/// Focus point a short distance ahead of the player along its intended facing. Without a player
 	/// it falls back to a point in front of the camera.
 	/// </summary>
-	private Vector3 target2 {
+	private Vector3 targetFocusPoint {
 		get {
 			if (PlayerController.Instance == null || target == null) {
 				return transform.position + transform.forward * distanceInFrontOfPlayerToFocus;
@@ -119,8 +119,8 @@ public class CameraFollowScript : MonoBehaviour {
 		float time = Mathf.Clamp01(Time.deltaTime / 0.25f);
 		switch (currentStyle) {
 			case EFollowStyle.STATIC:
-				desiredCameraTransform.position = target2 + heightAndLateralDistance;
-				desiredCameraTransform.LookAt(target2);
+				desiredCameraTransform.position = targetFocusPoint + heightAndLateralDistance;
+				desiredCameraTransform.LookAt(targetFocusPoint);
 				break;
 			case EFollowStyle.ZONE_CONTROLLED:
 				// The zone's moveTime replaces the 0.25 s easing. currentCameraZone is set
@@ -133,7 +133,7 @@ public class CameraFollowScript : MonoBehaviour {
 				break;
 			case EFollowStyle.SMOOTH_BEHIND:
 			case EFollowStyle.SMOOTH_BEHIND_MOTION_THROTTLED:
-				Vector3 playerPosition = target2;
+				Vector3 playerPosition = targetFocusPoint;
 				// Player speed divided by 4 and clamped to 0..1. At 2 units/s it is 0.5, and at 4
 				// units/s or more it is 1. In the throttled style this slows rotation catch-up
 				// while the player stands still.
@@ -156,7 +156,7 @@ public class CameraFollowScript : MonoBehaviour {
 				break;
 			case EFollowStyle.CENTER_MAP_PIVOT:
 			case EFollowStyle.INVERTED_CENTER_MAP_PIVOT:
-				Vector3 playerPosition2 = target2;
+				Vector3 playerPosition2 = targetFocusPoint;
 
 				// The normal pivot sits at the map centre at player height and looks at the
 				// player. The inverted one sits at the player at map-centre height and looks at
@@ -188,7 +188,7 @@ public class CameraFollowScript : MonoBehaviour {
 				// With no living enemies this behaves like the throttled smooth-behind style.
 				if (!(enemies != null && enemies.Count > 0)) {
 					// follow smoothbehind on enemies not found
-					focusPoint = target2;
+					focusPoint = targetFocusPoint;
 					float motionMagnitude2 = Mathf.Clamp01(Vector3.Distance(targetLastPosition, focusPoint) / (4f * Time.deltaTime));
 					Quaternion rot2 = Quaternion.Lerp(lastRotation, target.rotation, time * motionMagnitude2 * .25f);
 					gyroscope.rotation = rot2;
@@ -304,8 +304,8 @@ public class CameraFollowScript : MonoBehaviour {
 	public void clampToPosition() {
 		switch (currentStyle) {
 			case EFollowStyle.STATIC:
-				desiredCameraTransform.position = target2 + heightAndLateralDistance;
-				desiredCameraTransform.LookAt(target2);
+				desiredCameraTransform.position = targetFocusPoint + heightAndLateralDistance;
+				desiredCameraTransform.LookAt(targetFocusPoint);
 				transform.position = desiredCameraTransform.position;
 				transform.rotation = desiredCameraTransform.rotation;
 				break;
@@ -323,14 +323,14 @@ public class CameraFollowScript : MonoBehaviour {
 			}
 		}
 
-		List<Vector2> allCornerPointsOfAllArea = new List<Vector2>();
+		List<Vector2> clampedPositions = new List<Vector2>();
 		foreach(CameraContainemntArea area in cameraLimits) {
 			Vector2 clampedPosition = new Vector2();
 			if (area.isCircle) {
-				Vector2 properSlope = proposedNewPosition - area.circleCenter;
+				Vector2 offsetFromCenter = proposedNewPosition - area.circleCenter;
 				// Projects the point onto the circle just inside the rim, so the next frame's test
 				// counts it as inside.
-				clampedPosition = area.circleCenter + properSlope.normalized * area.circleRadius * .9999f; // results of normalized vectors can be .99... so there might be artifacts happening here
+				clampedPosition = area.circleCenter + offsetFromCenter.normalized * area.circleRadius * .9999f; // results of normalized vectors can be .99... so there might be artifacts happening here
 			} else {
 				// top vals can be -.00000x so there might be edge cases here
 				clampedPosition.x = Mathf.Clamp(proposedNewPosition.x, area.squareArea.x, area.squareArea.x + area.squareArea.width * .9999f); 
@@ -339,17 +339,17 @@ public class CameraFollowScript : MonoBehaviour {
 			
 			// Keeps one candidate per area. The candidate closest to the proposed position is
 			// returned.
-			allCornerPointsOfAllArea.Add(clampedPosition);
+			clampedPositions.Add(clampedPosition);
 		}
 
-		Vector2 theWinner = Vector2.zero;
-		for (int i = 0; i < allCornerPointsOfAllArea.Count; i++) {
-			if (theWinner == Vector2.zero || Vector2.Distance(proposedNewPosition, theWinner) > Vector2.Distance(proposedNewPosition, allCornerPointsOfAllArea[i])) {
-				theWinner = allCornerPointsOfAllArea[i];
+		Vector2 closestPosition = Vector2.zero;
+		for (int i = 0; i < clampedPositions.Count; i++) {
+			if (closestPosition == Vector2.zero || Vector2.Distance(proposedNewPosition, closestPosition) > Vector2.Distance(proposedNewPosition, clampedPositions[i])) {
+				closestPosition = clampedPositions[i];
 			}
 		}
 
-		return theWinner;
+		return closestPosition;
 	}
 	
 	void updateCameraLimitAreaDetection() {
@@ -443,7 +443,7 @@ public class CameraFollowScript : MonoBehaviour {
 			case EFollowStyle.TAG_CONTEXTUAL_AVERAGE:
 				currentStyle = EFollowStyle.STATIC;
 				defaultStyle = EFollowStyle.STATIC;
-				transform.rotation = initialRotaion;
+				transform.rotation = initialRotation;
 				break;
 		}
 	}
@@ -454,16 +454,16 @@ public class CameraFollowScript : MonoBehaviour {
 	/// </summary>
 	public RaycastHit[] getObstructionRaycastHits(Transform from) {
 		// SORT HITS AND REMOVE HITS WITHOUT RENDER COMPONENTS
-		List<RaycastHit> timmyTurners = new List<RaycastHit>();
+		List<RaycastHit> obstructingHits = new List<RaycastHit>();
 		foreach (RaycastHit hit in Physics.RaycastAll (from.position, 
 														target.collider.bounds.center - from.position,
 														Vector3.Distance (from.position, target.position),
 														1 << LayerMask.NameToLayer ("Scenery"))) {
 			if (hit.collider.renderer) {
-				timmyTurners.Add(hit);
+				obstructingHits.Add(hit);
 			}
 		}
-		return timmyTurners.ToArray();
+		return obstructingHits.ToArray();
 	}
 
 	void OnDrawGizmosSelected() {
@@ -483,14 +483,14 @@ public class CameraFollowScript : MonoBehaviour {
 				Actor.drawArc(graphTransform, graphTransform.position + graphTransform.forward, area.circleRadius, graphTransform, 180, 36, Gizmos.color);
 			} else {
 				// draws a square
-				float lowX = area.squareArea.x + area.squareArea.width;
-				float lowZ = area.squareArea.y + area.squareArea.height;
-				float highX = area.squareArea.x;
-				float highZ = area.squareArea.y;
-				Gizmos.DrawLine(new Vector3(lowX, transform.position.y + 15, lowZ), new Vector3(highX, transform.position.y + 15, lowZ));
-				Gizmos.DrawLine(new Vector3(highX, transform.position.y + 15, lowZ), new Vector3(highX, transform.position.y + 15, highZ));
-				Gizmos.DrawLine(new Vector3(highX, transform.position.y + 15, highZ), new Vector3(lowX, transform.position.y + 15, highZ));
-				Gizmos.DrawLine(new Vector3(lowX, transform.position.y + 15, highZ), new Vector3(lowX, transform.position.y + 15, lowZ));
+				float maxX = area.squareArea.x + area.squareArea.width;
+				float maxZ = area.squareArea.y + area.squareArea.height;
+				float minX = area.squareArea.x;
+				float minZ = area.squareArea.y;
+				Gizmos.DrawLine(new Vector3(maxX, transform.position.y + 15, maxZ), new Vector3(minX, transform.position.y + 15, maxZ));
+				Gizmos.DrawLine(new Vector3(minX, transform.position.y + 15, maxZ), new Vector3(minX, transform.position.y + 15, minZ));
+				Gizmos.DrawLine(new Vector3(minX, transform.position.y + 15, minZ), new Vector3(maxX, transform.position.y + 15, minZ));
+				Gizmos.DrawLine(new Vector3(maxX, transform.position.y + 15, minZ), new Vector3(maxX, transform.position.y + 15, maxZ));
 			}
 		}
 		DestroyImmediate(graphTransform.gameObject);

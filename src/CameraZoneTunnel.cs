@@ -119,26 +119,22 @@ public class CameraZoneTunnel : CameraZone {
 		return Mathf.Clamp01( distTraveled / distTotal );
 	}
 	
-	private static Vector3 ClosestPointOnLine(Vector3 pointToTest, Vector3 lineStart, Vector3 lineEnd) {
-	    Vector3 startPoint = lineStart;
-	    Vector3 endPoint = lineEnd;
-	    Vector3 point = pointToTest;
+	private static Vector3 ClosestPointOnLine(Vector3 point, Vector3 lineStart, Vector3 lineEnd) {
+	    Vector3 l = lineEnd - lineStart;   //Line
+	    Vector3 v = point - lineStart;      //Vector from start of line to point
 	
-	    Vector3 l = endPoint - startPoint;   //Line
-	    Vector3 v = point - startPoint;      //Vector from start of line to point
-	
-	    // Subtracting this from point gives startPoint + l * t, the foot of the perpendicular on
+	    // Subtracting this from point gives lineStart + l * t, the foot of the perpendicular on
 	    // the infinite line.
 	    Vector3 proj = v - l * (Vector3.Dot(v, l) / l.sqrMagnitude);  //Projection of v onto l
 		
-		return SpecialClamp(point - proj, lineStart, lineEnd); //fix for end points of the line
+		return ClampToSegmentBounds(point - proj, lineStart, lineEnd); //fix for end points of the line
 	}
 	
 	/// <summary>
 	/// Clamps each axis to the segment's bounding box. A point on the line beyond an end therefore
 	/// snaps exactly to that end, which keeps the fraction inside 0..1.
 	/// </summary>
-	private static Vector3 SpecialClamp(Vector3 value, Vector3 a, Vector3 b) {
+	private static Vector3 ClampToSegmentBounds(Vector3 value, Vector3 a, Vector3 b) {
 		value.x = Mathf.Clamp(value.x, Mathf.Min(a.x, b.x), Mathf.Max(a.x, b.x));
 		value.y = Mathf.Clamp(value.y, Mathf.Min(a.y, b.y), Mathf.Max(a.y, b.y));
 		value.z = Mathf.Clamp(value.z, Mathf.Min(a.z, b.z), Mathf.Max(a.z, b.z));
@@ -167,10 +163,10 @@ public class CameraZoneTunnel : CameraZone {
 			int upperIndex = Mathf.Clamp(isBehindThePlayerInTermsOfProgress ? lowerIndex-1 : lowerIndex+1, 0, waypoints.Length-1);
 		
 			float blendValue = isBehindThePlayerInTermsOfProgress ? lastProgress-Mathf.Floor(lastProgress) : Mathf.Ceil(lastProgress)-lastProgress;
-			Vector3 pterp = Vector3.Lerp(waypoints[upperIndex].position, waypoints[lowerIndex].position, blendValue);
+			Vector3 markerPosition = Vector3.Lerp(waypoints[upperIndex].position, waypoints[lowerIndex].position, blendValue);
 						
 			Gizmos.color = Color.red;
-			Gizmos.DrawSphere(pterp, 0.3f);
+			Gizmos.DrawSphere(markerPosition, 0.3f);
 		}
 	}
 }

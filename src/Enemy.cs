@@ -93,16 +93,16 @@ public class Enemy : CombatAI {
     	armourEffects.health					-= (int)((0) * startingHealth);
     	armourEffects.speedDecimal				-= 0.55f;
 
-    	// This is the current stage number. For stage 1 the factor (fullLength - 1) is zero, so
+    	// This is the current stage number. For stage 1 the factor (levelNumber - 1) is zero, so
     	// every bonus below is zero.
-    	float fullLength = Facades<GameFacade>.Instance.getCurrentLevelNumber();
-    	float currLevelMultiplier = LEVEL_INCREASE * (fullLength - 1);
+    	float levelNumber = Facades<GameFacade>.Instance.getCurrentLevelNumber();
+    	float currLevelMultiplier = LEVEL_INCREASE * (levelNumber - 1);
 
     	attackEffects.rangedAttackDamage += currLevelMultiplier;
     	// The cast truncates. With startingHealth 100 at stage 2, 0.333 * 100 = 33.3 adds 33
     	// health.
     	armourEffects.health += (int)(currLevelMultiplier * startingHealth);
-    	armourEffects.speed		+= LEVEL_SPEED_INCREASE * (fullLength - 1);
+    	armourEffects.speed		+= LEVEL_SPEED_INCREASE * (levelNumber - 1);
 
     	resetSpeed();			// reset speed after alteration of {armourEffects}
     	resetHealth();
@@ -219,7 +219,7 @@ public class Enemy : CombatAI {
     /// </summary>
     public float powerLevelForLevel (int level){
     	float powerLevel = 0f;
-		float levelMultiplier = 1 + (LEVEL_INCREASE * ((float)level -1));
+		float levelMultiplier = 1 + (LEVEL_INCREASE * (level -1));
 
     	//common defenses
     	float healthFactor = Mathf.Max(startingHealth, baseHealth) / 150f;
@@ -229,7 +229,7 @@ public class Enemy : CombatAI {
     			powerLevel += healthFactor * 60f * eff.decimalChance;
     		}
     	}
-    	powerLevel += baseSpeed + (LEVEL_SPEED_INCREASE * ((float)level -1));
+    	powerLevel += baseSpeed + (LEVEL_SPEED_INCREASE * (level -1));
 
     	//weapons
     	if (weaponScripts != null && weaponScripts.Length > 0){

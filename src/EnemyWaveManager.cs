@@ -76,7 +76,7 @@ public class EnemyWaveManager : WaveManager
 		waves[waveIdx] = new Wave();
 		
 		//Assign the correct number of groups to this wave
-		List<WaveGroup> completeSetOfWaves = new List<WaveGroup>();
+		List<WaveGroup> waveGroups = new List<WaveGroup>();
 		
 		float numHealthForWave = waveDef.waveHealthValue;
 		int numSubWaves = waveDef.waveSubWaves;
@@ -110,17 +110,17 @@ public class EnemyWaveManager : WaveManager
 				
 				// Enough enemies to cover this group's share of health, e.g. 34 health over 2
 				// groups with 20 health enemies gives ceil(0.85) = 1.
-				newGroup.numToSpawn = Mathf.CeilToInt(((float)healthEachSubWave / (float)numGroups / (float)enemyDef.health));
+				newGroup.numToSpawn = Mathf.CeilToInt(((float)healthEachSubWave / numGroups / enemyDef.health));
 				// Each group gets its own copy of the array, so changing one group's entry points
 				// leaves the others alone.
 				newGroup.potentialEntryPoints = potentialEntryPoints.Clone() as WaveEntryPoint[];
 				newGroup.waveEntry = EEntryType.ALL_IN_ONE_RANDOM;
 				
-				completeSetOfWaves.Add(newGroup);
+				waveGroups.Add(newGroup);
 			}
 		}
 		
-		waves[waveIdx].waveGroups = completeSetOfWaves.ToArray();
+		waves[waveIdx].waveGroups = waveGroups.ToArray();
 	}
 	
 	private int currentWaveDifficulty = -1;
@@ -144,7 +144,7 @@ public class EnemyWaveManager : WaveManager
 		{
 			_repeatWaveTime += currentWaveTime;
 			currentWaveTime = 0;
-			currentWaveClearTime = 2.0f; //Delay before looping through again this number of seconds.
+			currentWaveClearTime = WAVE_CLEAR_TIME; //Delay before looping through again this number of seconds.
 
 			//Reset this wave
 			waves[currentWaveIdx] = null;
@@ -198,7 +198,7 @@ public class EnemyWaveManager : WaveManager
 			break;
 		}
 		
-		float playerHealthRatio = (float)PlayerController.Instance.currentHealth / (float)PlayerController.Instance.startingHealth;
+		float playerHealthRatio = (float)PlayerController.Instance.currentHealth / PlayerController.Instance.startingHealth;
 		debugPlayerHealthRatio = playerHealthRatio;
 		debugExpectedPlayerHealthRatio = expectedHealthRatio;
 		
@@ -210,8 +210,7 @@ public class EnemyWaveManager : WaveManager
 		// The timer is reset by SpawnNamedEnemy only on the last wave; elsewhere the wave
 		// countdown set there stops further spawns this wave.
 		if(namedEnemyTimer <= 0) {//Spawn "Brain 2"
-			NamedEnemyDefinition ned = EnemyManager.Instance.getNamedEnemy();
-			SpawnNamedEnemy(ned);
+			SpawnNamedEnemy(EnemyManager.Instance.getNamedEnemy());
 		}
 	}
 		
@@ -283,8 +282,8 @@ public class EnemyWaveManager : WaveManager
 			consecutiveWaves = 0;
 		}
 		
-		// The wave starts only after its prefabs are cached, via startNextWaveTwo.
-		StartCoroutine(prePopulateCache(startNextWaveTwo));
+		// The wave starts only after its prefabs are cached, via startCachedWave.
+		StartCoroutine(prePopulateCache(startCachedWave));
 	}
 	
 	public IEnumerator prePopulateCache(DeepThoughtBehaviour.ReturnFunction onComplete) {
@@ -318,8 +317,8 @@ public class EnemyWaveManager : WaveManager
 			
 			foreach(PrepopulateCache prePop in objectsToCache) {
 				// Cache size is capped at 13 per prefab whatever the wave needs.
-				yield return StartCoroutine(PrefabSpawner.PrePopulateCache(this, prePop.objectToPrepopulate, Mathf.Min(prePop.numToPrepopulate, 13)));
-				Debug.Log("IEnumerator: Prepopulated [" + Mathf.Min(prePop.numToPrepopulate, 13) + "] enemies of type [" + prePop.objectToPrepopulate.name + "]");
+				yield return StartCoroutine(PrefabSpawner.PrePopulateCache(this, prePop.objectToPrepopulate, Mathf.Min(prePop.numToPrepopulate, MAX_ENEMY_CAP)));
+				Debug.Log("IEnumerator: Prepopulated [" + Mathf.Min(prePop.numToPrepopulate, MAX_ENEMY_CAP) + "] enemies of type [" + prePop.objectToPrepopulate.name + "]");
 				yield return new WaitForEndOfFrame();
 				// Needs every enemy definition to have a primaryRangedAttack.
 				yield return StartCoroutine(RangedAttack.prepopulateProjectiles(this, prePop.enemyDefinition.primaryRangedAttack, 1, prePop.enemyDefinition.primaryRangedAttack.rateOfFire));
@@ -330,7 +329,7 @@ public class EnemyWaveManager : WaveManager
 		}
 	}
 	
-	public void startNextWaveTwo() {
+	public void startCachedWave() {
 		currentWave = waves[currentWaveIdx];
 		reset();
 		// The wave's time starts again here, not in reset, so endLevel still reads the time of the
@@ -369,10 +368,9 @@ public class EnemyWaveManager : WaveManager
 	
 	public void reset() {
 		additionalSpawnsDead = 0;
-		currentWaveClearTime = 2.0f; //Delay before looping through again this number of seconds.
+		currentWaveClearTime = WAVE_CLEAR_TIME; //Delay before looping through again this number of seconds.
 		
-		List<WaveEntryPoint> wps = GetAllEntryPointsUsedSoFarThisWave();
-		foreach(WaveEntryPoint wp in wps) {
+		foreach(WaveEntryPoint wp in GetAllEntryPointsUsedSoFarThisWave()) {
 			wp.spawnQueue.Clear();
 			wp.destroyAllSpawnedObjects();
 		}
@@ -398,7 +396,7 @@ public class EnemyWaveManager : WaveManager
 			}
 		}
 		
-		// Leaves the manager idle until startNextWaveTwo sets isActive again.
+		// Leaves the manager idle until startCachedWave sets isActive again.
 		isActive = false;
 	}	
 }

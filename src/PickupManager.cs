@@ -10,7 +10,7 @@ public class PickupManager {
 	public static string[] PICKUP_NAMES = {"HealthPickup", "PowerPickup", "ItemPickup",  "SpeedPickup"};
 	public static string[] SPECIAL_PICKUPS = {"InvincibilityPickup" };
 	public static PickupManager Instance = new PickupManager();
-	public const int NUMBER_OF_SIMULTANIOUS_PICKUPS = 1;
+	public const int NUMBER_OF_SIMULTANEOUS_PICKUPS = 1;
 	public const string NO_ITEM_STORED = "noItem";
 	private bool hasAllpickupPrefabs;
 	List<GameObject> pickupPrefabs = new List<GameObject>();
@@ -64,9 +64,9 @@ public class PickupManager {
 			return;
 		}
 		
-		Transform tmpTransform = spawnPoints[ UnityEngine.Random.Range(0, spawnPoints.Count) ].spawnTransform;
+		Transform spawnTransform = spawnPoints[ UnityEngine.Random.Range(0, spawnPoints.Count) ].spawnTransform;
 		// Prefab choice is uniform over everything loaded, including any special pickups added.
-		pickupInstances.Add ( PrefabSpawner.Spawn( pickupPrefabs[ UnityEngine.Random.Range( 0, pickupPrefabs.Count ) ], tmpTransform.position, Quaternion.identity ) );
+		pickupInstances.Add ( PrefabSpawner.Spawn( pickupPrefabs[ UnityEngine.Random.Range( 0, pickupPrefabs.Count ) ], spawnTransform.position, Quaternion.identity ) );
 		
 	}
 	
