@@ -2,14 +2,14 @@ using UnityEngine;
 
 public class Invincibility : Effect {
 
-	private const float AUTO_FIRE_DURATION = 15;
+	private const float INVINCIBILITY_DURATION = 15;
 
 	/// <summary>
 	/// Only counts down; the invincible flag itself is set in startEffect and cleared in endEffect.
 	/// </summary>
 	public override bool update (GameObject affectedObject, float currentEffectTime, int weaponDamage)
 	{
-		return currentEffectTime + Time.deltaTime > AUTO_FIRE_DURATION;
+		return currentEffectTime + Time.deltaTime > INVINCIBILITY_DURATION;
 	}
 
 	/// <summary>
