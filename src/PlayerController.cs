@@ -556,13 +556,13 @@ public class PlayerController : Actor {
             return;
         }
 
-        // Despite its name, the flag is true for web and Windows players; manual mouse aiming only
-        // happens there while fire is held.
-        bool isEditor = Application.isWebPlayer || Application.platform == RuntimePlatform.WindowsPlayer;
-        if (CameraFollowScript.CurrentCamera == null || !isEditor || !Facades<UserInputFacade>.Instance.fire) {
+        // The flag is true for web and Windows players; manual mouse aiming only happens there
+        // while fire is held.
+        bool isMousePlatform = Application.isWebPlayer || Application.platform == RuntimePlatform.WindowsPlayer;
+        if (CameraFollowScript.CurrentCamera == null || !isMousePlatform || !Facades<UserInputFacade>.Instance.fire) {
             autoUpdateAttackTarget();
         }
-        else if (isEditor && Facades<UserInputFacade>.Instance.fire) {
+        else if (isMousePlatform && Facades<UserInputFacade>.Instance.fire) {
             fireFromMouseRaycast();
         }
     }
