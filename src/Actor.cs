@@ -379,9 +379,9 @@ public class Actor : MonoBehaviour {
         if(anim != null && floorProbe != null) {
             // The character is moved by the same amount as the probe. Because the probe is
             // parented to the floor it last hit, the character rides moving platforms.
-            Vector3 force = floorProbe.position - prevFloorProbePos;
-            transform.position = transform.position + force;
-            transform.GetComponent<AnimationControls>().positionLastFrame += force;
+            Vector3 floorMotion = floorProbe.position - prevFloorProbePos;
+            transform.position = transform.position + floorMotion;
+            transform.GetComponent<AnimationControls>().positionLastFrame += floorMotion;
             prevFloorProbePos = floorProbe.position;
 
             raycastTimer += Time.deltaTime;
@@ -610,10 +610,10 @@ public class Actor : MonoBehaviour {
     #region place extra code here
     private void UpdateFloorProbe() {
         RaycastHit hitInfo;
-        int noCollisionMask = (1 << LayerMask.NameToLayer("Scenery") | 1 << LayerMask.NameToLayer("Default"));
+        int floorMask = (1 << LayerMask.NameToLayer("Scenery") | 1 << LayerMask.NameToLayer("Default"));
         // The ray starts 1 unit above the feet and reaches 1.1 units down, so it catches floor
         // only within 0.1 below the pivot.
-        if(Physics.Raycast(transform.position + Vector3.up, -Vector3.up, out hitInfo, 1.1f, noCollisionMask)) {
+        if(Physics.Raycast(transform.position + Vector3.up, -Vector3.up, out hitInfo, 1.1f, floorMask)) {
             floorProbe.parent = hitInfo.collider.transform;
             isGrounded = true;
         }
