@@ -360,7 +360,7 @@ public class Weapon : ProjectileSpawner
 			Vector3 spawnOffset = collisionNormal;
 			// The upper half of indices goes one way and the lower half the other. Example with 4:
 			// i=0,1 get -1,-2 steps and i=2,3 get +1,+2.
-			bool firstHalf = i >= rangedAttack.numberOfSubProjectiles / 2;
+			bool isUpperHalf = i >= rangedAttack.numberOfSubProjectiles / 2;
 			// Offset step in the range 1..n/2; a single child uses 1. Example with 5: n/2 is 2, so
 			// steps run 1,2,1,2,1.
 			float variationMult = rangedAttack.numberOfSubProjectiles == 1 ? 1 : (float)(i % (rangedAttack.numberOfSubProjectiles / 2)) + 1.0f;
@@ -385,7 +385,7 @@ public class Weapon : ProjectileSpawner
 			switch(rangedAttack.subProjectileType)
 			{
 			case ESubProjectileType.SPREAD:				
-				localRotationalMod.y = variationMult * rangedAttack.degreesOrDistanceVariation * (firstHalf ? 1 : -1);			
+				localRotationalMod.y = variationMult * rangedAttack.degreesOrDistanceVariation * (isUpperHalf ? 1 : -1);			
 				
 				if ( spawnAttack.locomotion != ERangedAttackLocomotion.HOMING )
 				{					
@@ -398,7 +398,7 @@ public class Weapon : ProjectileSpawner
 				break;	
 				
 			case ESubProjectileType.PARALLEL:				
-				spawnOffset = weaponScript.projectileSpawnpoint.transform.right * variationMult * rangedAttack.degreesOrDistanceVariation * (firstHalf ? 1 : -1);				
+				spawnOffset = weaponScript.projectileSpawnpoint.transform.right * variationMult * rangedAttack.degreesOrDistanceVariation * (isUpperHalf ? 1 : -1);				
 				break;	
 				
 			case ESubProjectileType.CLUSTER:				
