@@ -75,12 +75,12 @@ public class AttackAlteration {
                 }
 
                 if (!hasUpdated && typeEffectBoost.decimalChance > 0) {
-                    SpecialEffect[] newEffects = nativeSpecials;
-                    nativeSpecials = new SpecialEffect[ newEffects.Length + 1 ];
+                    SpecialEffect[] previousEffects = nativeSpecials;
+                    nativeSpecials = new SpecialEffect[ previousEffects.Length + 1 ];
                     nativeSpecials[0] = typeEffectBoost.clone();
 
                     for (int j = 1; j < nativeSpecials.Length; j++) {
-                        nativeSpecials[j] = newEffects[ j - 1 ];
+                        nativeSpecials[j] = previousEffects[ j - 1 ];
                     }
                 }
             }
