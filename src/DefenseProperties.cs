@@ -13,17 +13,17 @@ public class DefenseProperties {
     public float getDefenseScore() {
         float score = health / 10f;
 
-        float multiplier = score;
+        float totalScore = score;
 
         if (specialResistances != null) {
             foreach (SpecialEffect specialResistance in specialResistances) {
-                multiplier += score * 0.2f * specialResistance.decimalChance;
+                totalScore += score * 0.2f * specialResistance.decimalChance;
             }
         }
 
-        multiplier += speed;
+        totalScore += speed;
 
-        return multiplier;
+        return totalScore;
     }
 
 }
