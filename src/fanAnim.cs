@@ -7,7 +7,7 @@ public class fanAnim : MonoBehaviour {
 	public bool zAxis;
 	private string rotateAxis = "yAxis";
 	public float fanSpeed = 1f;
-	private Vector3 verticalaxis;
+	private Vector3 spinAxis;
 	
 	void Start () {
 		if (xAxis == true) {
@@ -23,18 +23,18 @@ public class fanAnim : MonoBehaviour {
 		// The axis is captured once in world space and does not follow later re-orientation.
 		switch (rotateAxis) {
 			case "xAxis":
-        	verticalaxis = transform.TransformDirection(Vector3.left);
+        	spinAxis = transform.TransformDirection(Vector3.left);
 			break;
 			case "yAxis":
-	        verticalaxis = transform.TransformDirection(Vector3.up);
+	        spinAxis = transform.TransformDirection(Vector3.up);
 			break;
 			case "zAxis":
-	        verticalaxis = transform.TransformDirection(Vector3.forward);
+	        spinAxis = transform.TransformDirection(Vector3.forward);
 			break;
 		}
 	}
 	
 	void Update () {
-    	transform.RotateAround(transform.position, verticalaxis, fanSpeed * Time.deltaTime);
+    	transform.RotateAround(transform.position, spinAxis, fanSpeed * Time.deltaTime);
 	}
 }
