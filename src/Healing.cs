@@ -17,7 +17,7 @@ public class Healing : Effect {
 		if (value + Time.deltaTime > HEAL_FREQUENCY) {
 			Actor actor = affectedObject.GetComponent<Actor>();
 			if (actor != null) {
-				actor.takeDamage(- ((int)(actor.startingHealth * 0.03f)));
+				actor.takeDamage(- ((int)(actor.startingHealth * HEAL_DECIMAL)));
 
 			}
 		}
