@@ -71,9 +71,9 @@ public class PlayerAlly : CombatAI {
 
     	// A random start spreads allies around the player. Starting at 3, the scan checks 3, 4, 0,
     	// 1, 2, so it expects at least five positions.
-    	int startIndex = UnityEngine.Random.Range(0, 5);
-    	for (int i = 0; i < 5; ++i){
-    		int idx = (i + startIndex) % 5;
+    	int startIndex = UnityEngine.Random.Range(0, PlayerController.NUM_ALLY_POSITIONS);
+    	for (int i = 0; i < PlayerController.NUM_ALLY_POSITIONS; ++i){
+    		int idx = (i + startIndex) % PlayerController.NUM_ALLY_POSITIONS;
     		if (!PlayerController.Instance.allyPositions[idx].isOccupied){
     			allyPosition = PlayerController.Instance.allyPositions[idx];
     			allyPosition.isOccupied = true;
