@@ -249,8 +249,8 @@ public class AllyDefinition
 		shadow.transformToFollow = _spawnedObject.transform;
 		playerAlly.followerShadow = shadow;
 		
-		// Layer 10 is set on every descendant, not just the root.
-		setLayerRecursively( _spawnedObject.transform, 10 );
+		// The squadmate layer is set on every descendant, not just the root.
+		setLayerRecursively( _spawnedObject.transform, Weapon.SQUADMATE_LAYER );
 		
 		PrefabSpawner.changeTagOnObject(_spawnedObject, "PlayerAlly");
 		
