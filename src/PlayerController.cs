@@ -427,7 +427,7 @@ public class PlayerController : Actor {
         }
 
         // Convert direction to an angle, 
-        transform.eulerAngles = Vector3.up * Mathf.SmoothDampAngle(transform.eulerAngles.y, Mathf.Atan2(desiredFacingDirection.z, -desiredFacingDirection.x) * 180f / 3.1415927f - 90.0f, ref angVel, 0.1f, 999f, Time.deltaTime);
+        transform.eulerAngles = Vector3.up * Mathf.SmoothDampAngle(transform.eulerAngles.y, Mathf.Atan2(desiredFacingDirection.z, -desiredFacingDirection.x) * 180f / Mathf.PI - 90.0f, ref angVel, 0.1f, 999f, Time.deltaTime);
 
         proxyAimTransform.position = transform.position + transform.forward * 4f + new Vector3(0f, 1f, 0f);
 
@@ -437,7 +437,7 @@ public class PlayerController : Actor {
             hit = new RaycastHit();
             // A raycast that hits nothing leaves hit.point at zero, and that zero is what the
             // check below uses to tell a miss.
-            Physics.Raycast(coreTransform.position, new Vector3(0, -1, -0), out hit, 5.0f, Weapon.GetLayerMaskForDefaultOnly());
+            Physics.Raycast(coreTransform.position, Vector3.down, out hit, 5.0f, Weapon.GetLayerMaskForDefaultOnly());
 
             if (hit.point != Vector3.zero)
             {
