@@ -194,7 +194,7 @@ public class AllyDefinition
 				playerAlly.baseHealth = Facades<PlayerDataFacade>.Instance.getArmourAtLevel(allyLevel) * 10;
 				playerAlly.baseSpeed = Facades<PlayerDataFacade>.Instance.getSpeedAtLevel(allyLevel);
 				// Named hero power is core level / 10, e.g. core level 25 gives 2.5.
-				playerAlly.attackEffects.rangedAttackDamage = ((float)coreLevel)/10f; // core level / 10f is ally power;
+				playerAlly.attackEffects.rangedAttackDamage = coreLevel/10f; // core level / 10f is ally power;
 				
 				playerAlly.resetHealth();
 				playerAlly.resetSpeed();
@@ -235,7 +235,7 @@ public class AllyDefinition
 				float damagePercent = Facades<PlayerDataFacade>.Instance.getDamageMultiplier();
 				// Same formula as power(): power level p and multiplier d give p*0.01*d + (d-1),
 				// e.g. p=50, d=1.2 gives 0.6 + 0.2 = 0.8.
-				playerAlly.attackEffects.rangedAttackDamage = ((float)Facades<PlayerDataFacade>.Instance.getPowerAtLevel(allyLevel))*.01f * damagePercent + (damagePercent - 1f);
+				playerAlly.attackEffects.rangedAttackDamage = Facades<PlayerDataFacade>.Instance.getPowerAtLevel(allyLevel)*.01f * damagePercent + (damagePercent - 1f);
 				
 				playerAlly.resetHealth();
 				playerAlly.resetSpeed();
@@ -394,7 +394,7 @@ public class AllyDefinition
 	public int power() {
 		float damagePercent = Facades<PlayerDataFacade>.Instance.getDamageMultiplier();
 		
-		float power = ((float)Facades<PlayerDataFacade>.Instance.getPowerAtLevel(allyLevel))*.01f * damagePercent + (damagePercent - 1f);
+		float power = Facades<PlayerDataFacade>.Instance.getPowerAtLevel(allyLevel)*.01f * damagePercent + (damagePercent - 1f);
 		
 		// Each bonus is floored separately. E.g. baseWeaponPower 20, scaled power 0.8 and armour
 		// bonus 0.25 give 20 + 16 + 5 = 41.

@@ -31,8 +31,8 @@ public class ChangeVertexColor : MonoBehaviour {
 		}
 		inited = true;
 		
-		MeshFilter mf = (MeshFilter)GetComponent<MeshFilter>();
-		if ((bool)mf)
+		MeshFilter mf = GetComponent<MeshFilter>();
+		if (mf)
 		{
 			// mf.mesh is this filter's own mesh instance, so the shared asset is left unchanged.
 			Color[] colors = mf.mesh.colors;
@@ -48,8 +48,8 @@ public class ChangeVertexColor : MonoBehaviour {
 			mf.mesh.colors = colors;
 			return;
 		}
-		SkinnedMeshRenderer smr = (SkinnedMeshRenderer)GetComponent<SkinnedMeshRenderer>();
-		if ((bool)smr)
+		SkinnedMeshRenderer smr = GetComponent<SkinnedMeshRenderer>();
+		if (smr)
 		{
 			// A copy is built so other renderers using the shared mesh keep their colours.
 			Mesh		cloned = new Mesh();

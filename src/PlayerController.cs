@@ -211,7 +211,7 @@ public class PlayerController : Actor {
 
         // Armour maps to health at ten points per unit, so a coreArmour of 12 gives 120 base
         // health.
-        baseHealth = (int)Facades<PlayerDataFacade>.Instance.coreArmour * 10;
+        baseHealth = Facades<PlayerDataFacade>.Instance.coreArmour * 10;
         baseSpeed = Facades<PlayerDataFacade>.Instance.coreSpeed;
 
 
@@ -254,7 +254,7 @@ public class PlayerController : Actor {
         float fireDamageMultiplier = Facades<PlayerDataFacade>.Instance.getDamageMultiplier();
         // With corePower 50 and a multiplier of 1.2 the damage comes to 0.5 * 1.2 + 0.2 = 0.8; a
         // multiplier of 1 leaves just the power as a fraction.
-        attackEffects.rangedAttackDamage = (((float)Facades<PlayerDataFacade>.Instance.corePower) * 0.01f) * fireDamageMultiplier + (fireDamageMultiplier - 1f);
+        attackEffects.rangedAttackDamage = (Facades<PlayerDataFacade>.Instance.corePower * 0.01f) * fireDamageMultiplier + (fireDamageMultiplier - 1f);
 		attackEffects.rangedAttackRange -= 0.55f;
 
 	    resetSpeed();

@@ -164,7 +164,7 @@ public class RangedAttack {
 			if (rangedAttack.numberOfSubProjectiles != 0 && rangedAttack.subProjectiles.Length != 0) {
 				// The number of subprojectiles is spread evenly across sub types as the multiplier
 				// for the next level.
-				float nextMultiplier = (float)rangedAttack.numberOfSubProjectiles / (float)rangedAttack.subProjectiles.Length;
+				float nextMultiplier = (float)rangedAttack.numberOfSubProjectiles / rangedAttack.subProjectiles.Length;
 				foreach (RangedAttack subProjectile in rangedAttack.subProjectiles) {
 					yield return new WaitForEndOfFrame();
 					// Yielding the nested enumerator relies on Unity running it as a nested

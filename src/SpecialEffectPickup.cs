@@ -33,7 +33,7 @@ public class SpecialEffectPickup : MonoBehaviour
 	public void useItem( GameObject user ) {
 		
 		
-		Actor actor = (Actor)user.GetComponent<Actor>();
+		Actor actor = user.GetComponent<Actor>();
 		if ( null == actor ) {
 			return;
 		}

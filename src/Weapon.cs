@@ -363,7 +363,7 @@ public class Weapon : ProjectileSpawner
 			bool isUpperHalf = i >= rangedAttack.numberOfSubProjectiles / 2;
 			// Offset step in the range 1..n/2; a single child uses 1. Example with 5: n/2 is 2, so
 			// steps run 1,2,1,2,1.
-			float variationMult = rangedAttack.numberOfSubProjectiles == 1 ? 1 : (float)(i % (rangedAttack.numberOfSubProjectiles / 2)) + 1.0f;
+			float variationMult = rangedAttack.numberOfSubProjectiles == 1 ? 1 : i % (rangedAttack.numberOfSubProjectiles / 2) + 1.0f;
 			
 			RangedAttack spawnAttack = null;
 			switch(rangedAttack.subprojectileOrder)
@@ -372,11 +372,11 @@ public class Weapon : ProjectileSpawner
 				spawnAttack = rangedAttack.subProjectiles[i % rangedAttack.subProjectiles.Length];
 				break;
 			case ESubProjectileOrder.RANDOM:
-				spawnAttack = rangedAttack.subProjectiles[Mathf.FloorToInt(Random.Range(0f,(float)rangedAttack.subProjectiles.Length))];
+				spawnAttack = rangedAttack.subProjectiles[Mathf.FloorToInt(Random.Range(0f,rangedAttack.subProjectiles.Length))];
 				break;
 			case ESubProjectileOrder.PING_PONG:
 				// Even passes run the indices forward, odd passes backwards.
-				bool directionFlag = Mathf.Floor((float)i / (float)rangedAttack.subProjectiles.Length) % 2 == 0;
+				bool directionFlag = Mathf.Floor((float)i / rangedAttack.subProjectiles.Length) % 2 == 0;
 				int index = i % rangedAttack.subProjectiles.Length;
 				spawnAttack = rangedAttack.subProjectiles[directionFlag ? index : rangedAttack.subProjectiles.Length - 1 - index];
 				break;
