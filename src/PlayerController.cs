@@ -211,7 +211,7 @@ public class PlayerController : Actor {
 
         // Armour maps to health at ten points per unit, so a coreArmour of 12 gives 120 base
         // health.
-        baseHealth = (int)Facades<PlayerDataFacade>.Instance.coreArmour * 10;
+        baseHealth = Facades<PlayerDataFacade>.Instance.coreArmour * 10;
         baseSpeed = Facades<PlayerDataFacade>.Instance.coreSpeed;
 
 
@@ -254,7 +254,7 @@ public class PlayerController : Actor {
         float fireDamageMultiplier = Facades<PlayerDataFacade>.Instance.getDamageMultiplier();
         // With corePower 50 and a multiplier of 1.2 the damage comes to 0.5 * 1.2 + 0.2 = 0.8; a
         // multiplier of 1 leaves just the power as a fraction.
-        attackEffects.rangedAttackDamage = (((float)Facades<PlayerDataFacade>.Instance.corePower) * 0.01f) * fireDamageMultiplier + (fireDamageMultiplier - 1f);
+        attackEffects.rangedAttackDamage = (Facades<PlayerDataFacade>.Instance.corePower * 0.01f) * fireDamageMultiplier + (fireDamageMultiplier - 1f);
 		attackEffects.rangedAttackRange -= 0.55f;
 
 	    resetSpeed();
@@ -427,7 +427,7 @@ public class PlayerController : Actor {
         }
 
         // Convert direction to an angle, 
-        transform.eulerAngles = Vector3.up * Mathf.SmoothDampAngle(transform.eulerAngles.y, Mathf.Atan2(desiredFacingDirection.z, -desiredFacingDirection.x) * 180f / 3.1415927f - 90.0f, ref angVel, 0.1f, 999f, Time.deltaTime);
+        transform.eulerAngles = Vector3.up * Mathf.SmoothDampAngle(transform.eulerAngles.y, Mathf.Atan2(desiredFacingDirection.z, -desiredFacingDirection.x) * 180f / Mathf.PI - 90.0f, ref angVel, 0.1f, 999f, Time.deltaTime);
 
         proxyAimTransform.position = transform.position + transform.forward * 4f + new Vector3(0f, 1f, 0f);
 
@@ -437,7 +437,7 @@ public class PlayerController : Actor {
             hit = new RaycastHit();
             // A raycast that hits nothing leaves hit.point at zero, and that zero is what the
             // check below uses to tell a miss.
-            Physics.Raycast(coreTransform.position, new Vector3(0, -1, -0), out hit, 5.0f, Weapon.GetLayerMaskForDefaultOnly());
+            Physics.Raycast(coreTransform.position, Vector3.down, out hit, 5.0f, Weapon.GetLayerMaskForDefaultOnly());
 
             if (hit.point != Vector3.zero)
             {
@@ -556,13 +556,13 @@ public class PlayerController : Actor {
             return;
         }
 
-        // Despite its name, the flag is true for web and Windows players; manual mouse aiming only
-        // happens there while fire is held.
-        bool isEditor = Application.isWebPlayer || Application.platform == RuntimePlatform.WindowsPlayer;
-        if (CameraFollowScript.CurrentCamera == null || !isEditor || !Facades<UserInputFacade>.Instance.fire) {
+        // The flag is true for web and Windows players; manual mouse aiming only happens there
+        // while fire is held.
+        bool isMousePlatform = Application.isWebPlayer || Application.platform == RuntimePlatform.WindowsPlayer;
+        if (CameraFollowScript.CurrentCamera == null || !isMousePlatform || !Facades<UserInputFacade>.Instance.fire) {
             autoUpdateAttackTarget();
         }
-        else if (isEditor && Facades<UserInputFacade>.Instance.fire) {
+        else if (isMousePlatform && Facades<UserInputFacade>.Instance.fire) {
             fireFromMouseRaycast();
         }
     }
