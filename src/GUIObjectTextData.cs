@@ -314,76 +314,76 @@ public class GUIObjectTextData
 			this._spriteData = new BetterList<GUIFontSpriteData>();
 		}
 		string localisedText = this.GetLocalisedText();
-		float num = this._parentGuiObject.monoObject.textscale;
+		float textScale = this._parentGuiObject.monoObject.textscale;
 		// With textscaleAsPercentage, textscale is a fraction of the screen height. For example,
 		// 0.05 on a 720-high screen gives a scale of 36.
 		if (this._parentGuiObject.monoObject.textscaleAsPercentage)
 		{
-			num *= this._parentGuiObject.screenBounds.height;
+			textScale *= this._parentGuiObject.screenBounds.height;
 		}
 		// The list is reused across rebuilds and must be emptied before CreateSpriteList appends
 		// to it.
 		this._spriteData.Clear();
-		this._font.CreateSpriteList(localisedText, num, ref this._spriteData);
-		this._font.SeparateSpriteListIntoLines(ref this._spriteData, worldSpaceRect.width, num, this._parentGuiObject.monoObject.lineheight, this._parentGuiObject.monoObject.wordwrap);
-		this._font.FormatSpriteBlock(this._spriteData, worldSpaceRect, this._parentGuiObject.monoObject.textalign, this._parentGuiObject.monoObject.textanchor, num, this._parentGuiObject.monoObject.lineheight);
+		this._font.CreateSpriteList(localisedText, textScale, ref this._spriteData);
+		this._font.SeparateSpriteListIntoLines(ref this._spriteData, worldSpaceRect.width, textScale, this._parentGuiObject.monoObject.lineheight, this._parentGuiObject.monoObject.wordwrap);
+		this._font.FormatSpriteBlock(this._spriteData, worldSpaceRect, this._parentGuiObject.monoObject.textalign, this._parentGuiObject.monoObject.textanchor, textScale, this._parentGuiObject.monoObject.lineheight);
 		// Offsets the text object's origin to the alignment and anchor point. Y grows upward here,
 		// so CENTRE and BOTTOM anchors move it down by half or all of the rect height.
-		Vector3 zero = Vector3.zero;
+		Vector3 anchorOffset = Vector3.zero;
 		switch (this._parentGuiObject.monoObject.textalign)
 		{
 			case GUIObjectTextData.Alignment.LEFT:
-				zero.x = 0f;
+				anchorOffset.x = 0f;
 				break;
 			case GUIObjectTextData.Alignment.CENTRE:
-				zero.x = worldSpaceRect.width / 2f;
+				anchorOffset.x = worldSpaceRect.width / 2f;
 				break;
 			case GUIObjectTextData.Alignment.RIGHT:
-				zero.x = worldSpaceRect.width;
+				anchorOffset.x = worldSpaceRect.width;
 				break;
 		}
 		switch (this._parentGuiObject.monoObject.textanchor)
 		{
 			case GUIObjectTextData.Anchor.TOP:
-				zero.y = 0f;
+				anchorOffset.y = 0f;
 				break;
 			case GUIObjectTextData.Anchor.CENTRE:
-				zero.y = -worldSpaceRect.height / 2f;
+				anchorOffset.y = -worldSpaceRect.height / 2f;
 				break;
 			case GUIObjectTextData.Anchor.BOTTOM:
-				zero.y = -worldSpaceRect.height;
+				anchorOffset.y = -worldSpaceRect.height;
 				break;
 		}
-		this._textGameObject.transform.position = new Vector3(worldSpaceRect.x, worldSpaceRect.y, this._parentGuiObject.inverseDepth) + zero;
+		this._textGameObject.transform.position = new Vector3(worldSpaceRect.x, worldSpaceRect.y, this._parentGuiObject.inverseDepth) + anchorOffset;
 		GUITextStyle textStyleRef = this._parentGuiObject.GetTextStyleRef();
-		float num3 = 3.40282347E+38f;
-		float num4 = -3.40282347E+38f;
-		float num5 = 3.40282347E+38f;
-		float num6 = -3.40282347E+38f;
-		float num7 = Facades<GUILayoutFacade>.Instance.ScreenWidth * 0.5f;
-		float num8 = Facades<GUILayoutFacade>.Instance.ScreenHeight * 0.5f;
+		float minX = 3.40282347E+38f;
+		float maxX = -3.40282347E+38f;
+		float minY = 3.40282347E+38f;
+		float maxY = -3.40282347E+38f;
+		float halfScreenWidth = Facades<GUILayoutFacade>.Instance.ScreenWidth * 0.5f;
+		float halfScreenHeight = Facades<GUILayoutFacade>.Instance.ScreenHeight * 0.5f;
 		// The half-pixel style offset is applied only at a scale of exactly ±1. At any other scale
 		// the quads are left unshifted.
-		float num9 = (Mathf.Abs(num) != 1f) ? 0f : GUIObject._ppos;
+		float pixelOffset = (Mathf.Abs(textScale) != 1f) ? 0f : GUIObject._ppos;
 		Rect screenBounds = this._parentGuiObject.screenBounds;
 		this._textMaterial = null;
 		this._materialIsUnique = false;
-		bool flag = this._parentGuiObject.getName().StartsWith("[BAKED]");
+		bool baked = this._parentGuiObject.getName().StartsWith("[BAKED]");
 		// Each glyph takes 4 vertices and 6 indices (two triangles). Ten glyphs therefore need 40
 		// vertices and 60 indices.
-		int num10 = this._spriteData.Count * 4;
-		Vector3[] array = new Vector3[num10];
-		Vector2[] array2 = new Vector2[num10];
-		Vector2[] array3 = new Vector2[num10];
-		int num11 = 0;
-		int num12 = this._spriteData.Count * 6;
-		int[] array4 = new int[num12];
-		int num13 = 0;
-		int num14 = 0;
-		Color[] array5 = null;
+		int vertexCount = this._spriteData.Count * 4;
+		Vector3[] vertices = new Vector3[vertexCount];
+		Vector2[] uvs = new Vector2[vertexCount];
+		Vector2[] uv2s = new Vector2[vertexCount];
+		int vertexIndex = 0;
+		int indexCount = this._spriteData.Count * 6;
+		int[] triangles = new int[indexCount];
+		int triangleIndex = 0;
+		int firstVertex = 0;
+		Color[] colours = null;
 		if (this._parentGuiObject.HasVertexColours())
 		{
-			array5 = new Color[num10];
+			colours = new Color[vertexCount];
 		}
 		// Empty text builds no mesh and returns false. Any mesh left on the filter from an earlier
 		// build stays in place.
@@ -391,128 +391,128 @@ public class GUIObjectTextData
 		{
 			return false;
 		}
-		byte b = this._spriteData[0]._pageNumber;
-		foreach (GUIFontSpriteData current in this._spriteData)
+		byte pageNumber = this._spriteData[0]._pageNumber;
+		foreach (GUIFontSpriteData glyph in this._spriteData)
 		{
 			// All glyphs must share the first glyph's texture page, because only one material is
 			// bound per mesh.
-			if (b != current._pageNumber)
+			if (pageNumber != glyph._pageNumber)
 			{
 				UnityEngine.Debug.LogError("Font system no longer supports multi-texture fonts (>1 page of glyphs)");
 				return false;
 			}
-			Vector3 vector = new Vector3(current._worldCoOrds.x, current._worldCoOrds.y, this._parentGuiObject.inverseDepth);
+			Vector3 glyphPosition = new Vector3(glyph._worldCoOrds.x, glyph._worldCoOrds.y, this._parentGuiObject.inverseDepth);
 			// Vertices are stored relative to the text object so that scaling and rotating its
 			// transform act around the alignment and anchor point.
-			Vector3 vector2 = vector - this._textGameObject.transform.position;
-			array[num11++] = vector2 + new Vector3(current._quadCoOrds.x - num9, current._quadCoOrds.y + num9, num9);
-			array[num11++] = vector2 + new Vector3(current._quadCoOrds.x + current._quadCoOrds.width - num9, current._quadCoOrds.y + num9, num9);
-			array[num11++] = vector2 + new Vector3(current._quadCoOrds.x - num9, current._quadCoOrds.y - current._quadCoOrds.height + num9, num9);
-			array[num11++] = vector2 + new Vector3(current._quadCoOrds.x + current._quadCoOrds.width - num9, current._quadCoOrds.y - current._quadCoOrds.height + num9, num9);
+			Vector3 glyphOffset = glyphPosition - this._textGameObject.transform.position;
+			vertices[vertexIndex++] = glyphOffset + new Vector3(glyph._quadCoOrds.x - pixelOffset, glyph._quadCoOrds.y + pixelOffset, pixelOffset);
+			vertices[vertexIndex++] = glyphOffset + new Vector3(glyph._quadCoOrds.x + glyph._quadCoOrds.width - pixelOffset, glyph._quadCoOrds.y + pixelOffset, pixelOffset);
+			vertices[vertexIndex++] = glyphOffset + new Vector3(glyph._quadCoOrds.x - pixelOffset, glyph._quadCoOrds.y - glyph._quadCoOrds.height + pixelOffset, pixelOffset);
+			vertices[vertexIndex++] = glyphOffset + new Vector3(glyph._quadCoOrds.x + glyph._quadCoOrds.width - pixelOffset, glyph._quadCoOrds.y - glyph._quadCoOrds.height + pixelOffset, pixelOffset);
 			// The two triangles are (0,1,2) and (1,3,2), using the corner order top-left,
 			// top-right, bottom-left, bottom-right.
-			array4[num13++] = num14;
-			array4[num13++] = num14 + 1;
-			array4[num13++] = num14 + 2;
-			array4[num13++] = num14 + 1;
-			array4[num13++] = num14 + 3;
-			array4[num13++] = num14 + 2;
-			num14 += 4;
+			triangles[triangleIndex++] = firstVertex;
+			triangles[triangleIndex++] = firstVertex + 1;
+			triangles[triangleIndex++] = firstVertex + 2;
+			triangles[triangleIndex++] = firstVertex + 1;
+			triangles[triangleIndex++] = firstVertex + 3;
+			triangles[triangleIndex++] = firstVertex + 2;
+			firstVertex += 4;
 			// Rewinds the write index so the UV, uv2 and colour arrays fill the same four slots as
 			// the vertices.
-			num11 -= 4;
-			array2[num11++] = new Vector2(current._uvCoOrds.x, current._uvCoOrds.y);
-			array2[num11++] = new Vector2(current._uvCoOrds.x + current._uvCoOrds.width, current._uvCoOrds.y);
-			array2[num11++] = new Vector2(current._uvCoOrds.x, current._uvCoOrds.y - current._uvCoOrds.height);
-			array2[num11++] = new Vector2(current._uvCoOrds.x + current._uvCoOrds.width, current._uvCoOrds.y - current._uvCoOrds.height);
+			vertexIndex -= 4;
+			uvs[vertexIndex++] = new Vector2(glyph._uvCoOrds.x, glyph._uvCoOrds.y);
+			uvs[vertexIndex++] = new Vector2(glyph._uvCoOrds.x + glyph._uvCoOrds.width, glyph._uvCoOrds.y);
+			uvs[vertexIndex++] = new Vector2(glyph._uvCoOrds.x, glyph._uvCoOrds.y - glyph._uvCoOrds.height);
+			uvs[vertexIndex++] = new Vector2(glyph._uvCoOrds.x + glyph._uvCoOrds.width, glyph._uvCoOrds.y - glyph._uvCoOrds.height);
 			// If several channel bits are set, the later test wins. Bit 1 overrides bit 4, which
 			// overrides bit 2, so channel mask 3 encodes as 3.
-			bool flag2 = (current._channelNumber & 1) == 1;
-			bool flag3 = (current._channelNumber & 2) == 2;
-			bool flag4 = (current._channelNumber & 4) == 4;
-			float num15 = 0f;
-			if (flag3)
+			bool hasChannelBit1 = (glyph._channelNumber & 1) == 1;
+			bool hasChannelBit2 = (glyph._channelNumber & 2) == 2;
+			bool hasChannelBit4 = (glyph._channelNumber & 4) == 4;
+			float channelIndex = 0f;
+			if (hasChannelBit2)
 			{
-				num15 = 1f;
+				channelIndex = 1f;
 			}
-			if (flag4)
+			if (hasChannelBit4)
 			{
-				num15 = 2f;
+				channelIndex = 2f;
 			}
-			if (flag2)
+			if (hasChannelBit1)
 			{
-				num15 = 3f;
+				channelIndex = 3f;
 			}
 			// uv2.x packs the channel index as index*256+1. Channel 2 gives 513. uv2.y is the
 			// vertex's depth below the origin measured in line heights.
-			float x = num15 * 256f + 1f;
-			float num16 = this._font._pFontLineHeight * num * this._parentGuiObject.monoObject.lineheight;
-			num11 -= 4;
-			array3[num11] = new Vector2(x, -array[num11].y / num16);
-			num11++;
-			array3[num11] = new Vector2(x, -array[num11].y / num16);
-			num11++;
-			array3[num11] = new Vector2(x, -array[num11].y / num16);
-			num11++;
-			array3[num11] = new Vector2(x, -array[num11].y / num16);
-			num11++;
-			if (array5 != null)
+			float packedChannel = channelIndex * 256f + 1f;
+			float lineHeight = this._font._pFontLineHeight * textScale * this._parentGuiObject.monoObject.lineheight;
+			vertexIndex -= 4;
+			uv2s[vertexIndex] = new Vector2(packedChannel, -vertices[vertexIndex].y / lineHeight);
+			vertexIndex++;
+			uv2s[vertexIndex] = new Vector2(packedChannel, -vertices[vertexIndex].y / lineHeight);
+			vertexIndex++;
+			uv2s[vertexIndex] = new Vector2(packedChannel, -vertices[vertexIndex].y / lineHeight);
+			vertexIndex++;
+			uv2s[vertexIndex] = new Vector2(packedChannel, -vertices[vertexIndex].y / lineHeight);
+			vertexIndex++;
+			if (colours != null)
 			{
-				num11 -= 4;
+				vertexIndex -= 4;
 				// The colour is sampled one line height above each vertex, and the line height is
 				// passed along with it.
-				array5[num11] = this._parentGuiObject.FindVertexColourForPosition(new Vector2(array[num11].x, array[num11].y + num16), new float?(num16));
-				num11++;
-				array5[num11] = this._parentGuiObject.FindVertexColourForPosition(new Vector2(array[num11].x, array[num11].y + num16), new float?(num16));
-				num11++;
-				array5[num11] = this._parentGuiObject.FindVertexColourForPosition(new Vector2(array[num11].x, array[num11].y + num16), new float?(num16));
-				num11++;
-				array5[num11] = this._parentGuiObject.FindVertexColourForPosition(new Vector2(array[num11].x, array[num11].y + num16), new float?(num16));
-				num11++;
+				colours[vertexIndex] = this._parentGuiObject.FindVertexColourForPosition(new Vector2(vertices[vertexIndex].x, vertices[vertexIndex].y + lineHeight), new float?(lineHeight));
+				vertexIndex++;
+				colours[vertexIndex] = this._parentGuiObject.FindVertexColourForPosition(new Vector2(vertices[vertexIndex].x, vertices[vertexIndex].y + lineHeight), new float?(lineHeight));
+				vertexIndex++;
+				colours[vertexIndex] = this._parentGuiObject.FindVertexColourForPosition(new Vector2(vertices[vertexIndex].x, vertices[vertexIndex].y + lineHeight), new float?(lineHeight));
+				vertexIndex++;
+				colours[vertexIndex] = this._parentGuiObject.FindVertexColourForPosition(new Vector2(vertices[vertexIndex].x, vertices[vertexIndex].y + lineHeight), new float?(lineHeight));
+				vertexIndex++;
 			}
 			// Only the top-left and bottom-right corners feed the bounds, and both are in world
 			// space. The glyph rect is then flipped into a top-left screen space by offsetting
 			// with half the screen size.
-			Vector2 vector3 = new Vector2(array[num11 - 4].x + this._textGameObject.transform.position.x, array[num11 - 4].y + this._textGameObject.transform.position.y);
-			num3 = Mathf.Min(vector3.x, num3);
-			num5 = Mathf.Min(vector3.y, num5);
-			num4 = Mathf.Max(vector3.x, num4);
-			num6 = Mathf.Max(vector3.y, num6);
-			Vector2 vector4 = new Vector2(array[num11 - 4 + 3].x + this._textGameObject.transform.position.x, array[num11 - 4 + 3].y + this._textGameObject.transform.position.y);
-			num3 = Mathf.Min(vector4.x, num3);
-			num5 = Mathf.Min(vector4.y, num5);
-			num4 = Mathf.Max(vector4.x, num4);
-			num6 = Mathf.Max(vector4.y, num6);
-			current._glyphRectScreen = Rect.MinMaxRect(vector3.x, vector3.y, vector4.x, vector4.y);
-			current._glyphRectScreen.x = num7 + current._glyphRectScreen.x;
-			current._glyphRectScreen.y = num8 - (current._glyphRectScreen.y + current._glyphRectScreen.height);
-			current._glyphRectWorld = current._glyphRectScreen;
-			current._glyphRectWorld.x = current._glyphRectWorld.x - screenBounds.x;
-			current._glyphRectWorld.y = current._glyphRectWorld.y - screenBounds.y;
+			Vector2 topLeft = new Vector2(vertices[vertexIndex - 4].x + this._textGameObject.transform.position.x, vertices[vertexIndex - 4].y + this._textGameObject.transform.position.y);
+			minX = Mathf.Min(topLeft.x, minX);
+			minY = Mathf.Min(topLeft.y, minY);
+			maxX = Mathf.Max(topLeft.x, maxX);
+			maxY = Mathf.Max(topLeft.y, maxY);
+			Vector2 bottomRight = new Vector2(vertices[vertexIndex - 4 + 3].x + this._textGameObject.transform.position.x, vertices[vertexIndex - 4 + 3].y + this._textGameObject.transform.position.y);
+			minX = Mathf.Min(bottomRight.x, minX);
+			minY = Mathf.Min(bottomRight.y, minY);
+			maxX = Mathf.Max(bottomRight.x, maxX);
+			maxY = Mathf.Max(bottomRight.y, maxY);
+			glyph._glyphRectScreen = Rect.MinMaxRect(topLeft.x, topLeft.y, bottomRight.x, bottomRight.y);
+			glyph._glyphRectScreen.x = halfScreenWidth + glyph._glyphRectScreen.x;
+			glyph._glyphRectScreen.y = halfScreenHeight - (glyph._glyphRectScreen.y + glyph._glyphRectScreen.height);
+			glyph._glyphRectWorld = glyph._glyphRectScreen;
+			glyph._glyphRectWorld.x = glyph._glyphRectWorld.x - screenBounds.x;
+			glyph._glyphRectWorld.y = glyph._glyphRectWorld.y - screenBounds.y;
 		}
 		meshRenderer.castShadows = false;
 		meshRenderer.receiveShadows = false;
 		Mesh mesh = new Mesh();
 		mesh.name = this._textGameObject.name;
-		mesh.vertices = array;
-		mesh.triangles = array4;
-		mesh.uv = array2;
-		mesh.uv2 = array3;
-		mesh.colors = array5;
+		mesh.vertices = vertices;
+		mesh.triangles = triangles;
+		mesh.uv = uvs;
+		mesh.uv2 = uv2s;
+		mesh.colors = colours;
 		UnityEngine.Object.DestroyImmediate(meshFilter.sharedMesh);
 		meshFilter.mesh = mesh;
-		Texture texture = this._font.GetPageFromId(b);
+		Texture texture = this._font.GetPageFromId(pageNumber);
 		if (texture == null)
 		{
-			UnityEngine.Debug.LogError("no font page texture found: " + this._font.getName() + ", page " + b);
+			UnityEngine.Debug.LogError("no font page texture found: " + this._font.getName() + ", page " + pageNumber);
 			return false;
 		}
 		// A channel mask of 15 means all four channels, so the single-channel shaders are used.
 		// Only the first glyph's mask decides this.
-		bool flag5 = this._spriteData[0]._channelNumber != 15;
+		bool useMultiChannelShader = this._spriteData[0]._channelNumber != 15;
 		if (this._font._pFontDistance)
 		{
-			if (flag5)
+			if (useMultiChannelShader)
 			{
 				this._shaderName = "Custom/DistanceFieldMultiChannel";
 			}
@@ -521,7 +521,7 @@ public class GUIObjectTextData
 				this._shaderName = "Custom/DistanceField";
 			}
 		}
-		else if (flag5)
+		else if (useMultiChannelShader)
 		{
 			this._shaderName = "Custom/TextMultiChannel";
 		}
@@ -529,24 +529,24 @@ public class GUIObjectTextData
 		{
 			this._shaderName = "Custom/VertexColorUnlit";
 		}
-		this._worldTextBounds = Rect.MinMaxRect(num3, num5, num4, num6);
+		this._worldTextBounds = Rect.MinMaxRect(minX, minY, maxX, maxY);
 		// Moves y from the bottom edge to the top edge, to match the top-origin quads used
 		// elsewhere.
 		this._worldTextBounds.y = this._worldTextBounds.y + this._worldTextBounds.height;
-		if (flag)
+		if (baked)
 		{
 			// Holds the shader that draws the baked texture. _shaderName is switched to this
 			// shader after baking.
-			string text;
+			string bakedShaderName;
 			if (this._font._pFontDistance)
 			{
-				text = "Custom/DistanceField";
+				bakedShaderName = "Custom/DistanceField";
 			}
 			else
 			{
-				text = "Custom/VertexColorUnlit";
+				bakedShaderName = "Custom/VertexColorUnlit";
 			}
-			if (flag5)
+			if (useMultiChannelShader)
 			{
 				this._shaderName = "Custom/BakeTextMultiChannel";
 			}
@@ -554,18 +554,18 @@ public class GUIObjectTextData
 			{
 				this._shaderName = "Custom/VertexColorUnlitAdd";
 			}
-			string text2 = string.Format("{0}-{1}-{2}-{3}", new object[]
+			string bakeMaterialName = string.Format("{0}-{1}-{2}-{3}", new object[]
 			{
 				this._font._pFontName,
-				b,
+				pageNumber,
 				this._shaderName.Replace("/", "-"),
 				texture.name
 			});
 			if (textStyleRef != null)
 			{
-				text2 = text2 + "-" + textStyleRef.getName();
+				bakeMaterialName = bakeMaterialName + "-" + textStyleRef.getName();
 			}
-			meshRenderer.sharedMaterial = Facades<GUIRenderFacade>.Instance.GetSharedGuiMaterial(text2, texture, this._shaderName, string.Empty, this._font._pFontDistance);
+			meshRenderer.sharedMaterial = Facades<GUIRenderFacade>.Instance.GetSharedGuiMaterial(bakeMaterialName, texture, this._shaderName, string.Empty, this._font._pFontDistance);
 			if (!Facades<GUIRenderFacade>.Instance.HasCamera("textBakeCamera"))
 			{
 				Facades<GUIRenderFacade>.Instance.AddCamera("textBakeCamera");
@@ -607,9 +607,9 @@ public class GUIObjectTextData
 			texture = this._bakedText;
 			// Replaces the glyph mesh with one quad covering the padded bake area, which shows the
 			// baked texture.
-			array = new Vector3[4];
-			array2 = new Vector2[4];
-			array4 = new int[]
+			vertices = new Vector3[4];
+			uvs = new Vector2[4];
+			triangles = new int[]
 			{
 				0,
 				1,
@@ -618,24 +618,24 @@ public class GUIObjectTextData
 				3,
 				2
 			};
-			num11 = 0;
-			float num17 = this._worldTextBounds.x - this._textGameObject.transform.position.x;
-			float num18 = this._worldTextBounds.y - this._textGameObject.transform.position.y;
-			array[num11++] = new Vector3(num17 - 10f, num18 + 10f, 0f);
-			array[num11++] = new Vector3(num17 + 10f + this._worldTextBounds.width, num18 + 10f, 0f);
-			array[num11++] = new Vector3(num17 - 10f, num18 - this._worldTextBounds.height - 10f, 0f);
-			array[num11++] = new Vector3(num17 + 10f + this._worldTextBounds.width, num18 - this._worldTextBounds.height - 10f, 0f);
-			num11 -= 4;
-			array2[num11++] = new Vector2(0f, 1f);
-			array2[num11++] = new Vector2(1f, 1f);
-			array2[num11++] = new Vector2(0f, 0f);
-			array2[num11++] = new Vector2(1f, 0f);
+			vertexIndex = 0;
+			float quadLeft = this._worldTextBounds.x - this._textGameObject.transform.position.x;
+			float quadTop = this._worldTextBounds.y - this._textGameObject.transform.position.y;
+			vertices[vertexIndex++] = new Vector3(quadLeft - 10f, quadTop + 10f, 0f);
+			vertices[vertexIndex++] = new Vector3(quadLeft + 10f + this._worldTextBounds.width, quadTop + 10f, 0f);
+			vertices[vertexIndex++] = new Vector3(quadLeft - 10f, quadTop - this._worldTextBounds.height - 10f, 0f);
+			vertices[vertexIndex++] = new Vector3(quadLeft + 10f + this._worldTextBounds.width, quadTop - this._worldTextBounds.height - 10f, 0f);
+			vertexIndex -= 4;
+			uvs[vertexIndex++] = new Vector2(0f, 1f);
+			uvs[vertexIndex++] = new Vector2(1f, 1f);
+			uvs[vertexIndex++] = new Vector2(0f, 0f);
+			uvs[vertexIndex++] = new Vector2(1f, 0f);
 			string name = mesh.name;
 			mesh = new Mesh();
 			mesh.name = name;
-			mesh.vertices = array;
-			mesh.uv = array2;
-			mesh.triangles = array4;
+			mesh.vertices = vertices;
+			mesh.uv = uvs;
+			mesh.triangles = triangles;
 			mesh.colors = new Color[]
 			{
 				Color.white,
@@ -646,24 +646,24 @@ public class GUIObjectTextData
 			mesh.uv2 = null;
 			UnityEngine.Object.DestroyImmediate(meshFilter.sharedMesh);
 			meshFilter.mesh = mesh;
-			this._shaderName = text;
+			this._shaderName = bakedShaderName;
 		}
-		string text3 = string.Format("{0}-{1}-{2}", this._font._pFontName, b, this._shaderName.Replace("/", "-"));
+		string materialName = string.Format("{0}-{1}-{2}", this._font._pFontName, pageNumber, this._shaderName.Replace("/", "-"));
 		if (textStyleRef != null)
 		{
-			text3 = string.Format("{0}-{1}", text3, textStyleRef.getName());
+			materialName = string.Format("{0}-{1}", materialName, textStyleRef.getName());
 		}
 		// A baked text draws its own texture, so its material is named after that texture.
-		if (flag)
+		if (baked)
 		{
-			text3 = string.Format("{0}-{1}", text3, texture.GetInstanceID());
+			materialName = string.Format("{0}-{1}", materialName, texture.GetInstanceID());
 		}
 		// At runtime an existing material is kept unless a layout refresh is in progress or the text
 		// was just baked (the bake material is still set). This preserves any unique material
 		// created for fading.
-		if (flag || !Application.isPlaying || meshRenderer.sharedMaterial == null || Facades<GUILayoutFacade>.Instance.Refreshing)
+		if (baked || !Application.isPlaying || meshRenderer.sharedMaterial == null || Facades<GUILayoutFacade>.Instance.Refreshing)
 		{
-			meshRenderer.sharedMaterial = Facades<GUIRenderFacade>.Instance.GetSharedGuiMaterial(text3, texture, this._shaderName, string.Empty, this._font._pFontDistance);
+			meshRenderer.sharedMaterial = Facades<GUIRenderFacade>.Instance.GetSharedGuiMaterial(materialName, texture, this._shaderName, string.Empty, this._font._pFontDistance);
 		}
 		if (textStyleRef != null)
 		{
