@@ -700,12 +700,12 @@ public class GUIObjectTextData
 		{
 			return;
 		}
-		float num = Facades<GUILayoutFacade>.Instance.ScreenWidth * 0.5f;
-		float num2 = Facades<GUILayoutFacade>.Instance.ScreenHeight * 0.5f;
+		float halfScreenWidth = Facades<GUILayoutFacade>.Instance.ScreenWidth * 0.5f;
+		float halfScreenHeight = Facades<GUILayoutFacade>.Instance.ScreenHeight * 0.5f;
 		// Converts the bounds from the centre-origin world rect to top-left screen coordinates.
-		this._textBounds = new Rect(this._worldTextBounds.x + num, num2 - this._worldTextBounds.y, this._worldTextBounds.width, this._worldTextBounds.height);
+		this._textBounds = new Rect(this._worldTextBounds.x + halfScreenWidth, halfScreenHeight - this._worldTextBounds.y, this._worldTextBounds.width, this._worldTextBounds.height);
 		Rect worldSpaceRect = this._parentGuiObject.GetWorldSpaceRect();
-		float num3 = 1f;
+		float scale = 1f;
 		switch (this._parentGuiObject.monoObject.textfitting)
 		{
 			// KEEP, and any other value, leaves the current scale unchanged.
@@ -715,36 +715,36 @@ public class GUIObjectTextData
 			{
 				// Uniform scale so the text fills the rect on the tighter axis. A 100x20 box with
 				// 200x10 text gives min(0.5, 2) = 0.5.
-				float num4 = worldSpaceRect.width / this._textBounds.width;
-				float num5 = worldSpaceRect.height / this._textBounds.height;
-				num3 = Mathf.Min(num4, num5);
+				float widthScale = worldSpaceRect.width / this._textBounds.width;
+				float heightScale = worldSpaceRect.height / this._textBounds.height;
+				scale = Mathf.Min(widthScale, heightScale);
 				break;
 			}
 			// FIT_LARGER only ever grows the text. FIT_SMALLER only ever shrinks it.
 			case GUIObjectTextData.Fitting.FIT_LARGER:
 			{
-				float num6 = worldSpaceRect.width / this._textBounds.width;
-				float num7 = worldSpaceRect.height / this._textBounds.height;
-				float num8 = Mathf.Min(num6, num7);
-				if (num8 > 1f)
+				float widthScale = worldSpaceRect.width / this._textBounds.width;
+				float heightScale = worldSpaceRect.height / this._textBounds.height;
+				float fitScale = Mathf.Min(widthScale, heightScale);
+				if (fitScale > 1f)
 				{
-					num3 = num8;
+					scale = fitScale;
 				}
 				break;
 			}
 			case GUIObjectTextData.Fitting.FIT_SMALLER:
 			{
-				float num9 = worldSpaceRect.width / this._textBounds.width;
-				float num10 = worldSpaceRect.height / this._textBounds.height;
-				float num11 = Mathf.Min(num9, num10);
-				if (num11 < 1f)
+				float widthScale = worldSpaceRect.width / this._textBounds.width;
+				float heightScale = worldSpaceRect.height / this._textBounds.height;
+				float fitScale = Mathf.Min(widthScale, heightScale);
+				if (fitScale < 1f)
 				{
-					num3 = num11;
+					scale = fitScale;
 				}
 				break;
 			}
 		}
-		this._textGameObject.transform.localScale = new Vector3(num3, num3, 1f);
+		this._textGameObject.transform.localScale = new Vector3(scale, scale, 1f);
 	}
 
 	private void RefreshRotation()
