@@ -86,15 +86,15 @@ public class GUIObjectTextData
 		{
 			return;
 		}
-		MeshRenderer component = this._textGameObject.GetComponent<MeshRenderer>();
-		if (component == null)
+		MeshRenderer meshRenderer = this._textGameObject.GetComponent<MeshRenderer>();
+		if (meshRenderer == null)
 		{
 			return;
 		}
 		// Reading renderer.material clones the shared material. Assigning the clone back as
 		// sharedMaterial keeps later sharedMaterial reads pointing at this instance.
-		this._textMaterial = component.material;
-		component.sharedMaterial = this._textMaterial;
+		this._textMaterial = meshRenderer.material;
+		meshRenderer.sharedMaterial = this._textMaterial;
 		this._materialIsUnique = true;
 	}
 
@@ -682,10 +682,10 @@ public class GUIObjectTextData
 		Rect r = this._textBounds;
 		GUIObject.NormalizeRect(this._textBounds, ref r, ScreenSpace.TLOrigin);
 		GUIEd_Screen.DrawGizmos(guiCamera, r, Color.green, GUIEd_Screen.EditorDrawStyle.Text);
-		foreach (GUIFontSpriteData current in this._spriteData)
+		foreach (GUIFontSpriteData glyph in this._spriteData)
 		{
-			r = current._glyphRectScreen;
-			GUIObject.NormalizeRect(current._glyphRectScreen, ref r, ScreenSpace.TLOrigin);
+			r = glyph._glyphRectScreen;
+			GUIObject.NormalizeRect(glyph._glyphRectScreen, ref r, ScreenSpace.TLOrigin);
 			GUIEd_Screen.DrawGizmos(guiCamera, r, Color.magenta, GUIEd_Screen.EditorDrawStyle.Text);
 		}
 	}
@@ -756,12 +756,12 @@ public class GUIObjectTextData
 	{
 		// Reuses an existing child with this name, so repeated rebuilds do not create duplicate
 		// text objects.
-		Transform transform = parent.transform.FindChild(name);
+		Transform existingChild = parent.transform.FindChild(name);
 		filter = null;
 		renderer = null;
-		if (transform != null)
+		if (existingChild != null)
 		{
-			this._textGameObject = transform.gameObject;
+			this._textGameObject = existingChild.gameObject;
 		}
 		if (this._textGameObject == null)
 		{
