@@ -356,10 +356,10 @@ public class GUIObjectTextData
 		}
 		this._textGameObject.transform.position = new Vector3(worldSpaceRect.x, worldSpaceRect.y, this._parentGuiObject.inverseDepth) + anchorOffset;
 		GUITextStyle textStyleRef = this._parentGuiObject.GetTextStyleRef();
-		float minX = 3.40282347E+38f;
-		float maxX = -3.40282347E+38f;
-		float minY = 3.40282347E+38f;
-		float maxY = -3.40282347E+38f;
+		float minX = float.MaxValue;
+		float maxX = float.MinValue;
+		float minY = float.MaxValue;
+		float maxY = float.MinValue;
 		float halfScreenWidth = Facades<GUILayoutFacade>.Instance.ScreenWidth * 0.5f;
 		float halfScreenHeight = Facades<GUILayoutFacade>.Instance.ScreenHeight * 0.5f;
 		// The half-pixel style offset is applied only at a scale of exactly ±1. At any other scale
