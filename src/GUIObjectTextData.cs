@@ -461,13 +461,13 @@ public class GUIObjectTextData
 				vertexIndex -= 4;
 				// The colour is sampled one line height above each vertex, and the line height is
 				// passed along with it.
-				colours[vertexIndex] = this._parentGuiObject.FindVertexColourForPosition(new Vector2(vertices[vertexIndex].x, vertices[vertexIndex].y + lineHeight), new float?(lineHeight));
+				colours[vertexIndex] = this._parentGuiObject.FindVertexColourForPosition(new Vector2(vertices[vertexIndex].x, vertices[vertexIndex].y + lineHeight), lineHeight);
 				vertexIndex++;
-				colours[vertexIndex] = this._parentGuiObject.FindVertexColourForPosition(new Vector2(vertices[vertexIndex].x, vertices[vertexIndex].y + lineHeight), new float?(lineHeight));
+				colours[vertexIndex] = this._parentGuiObject.FindVertexColourForPosition(new Vector2(vertices[vertexIndex].x, vertices[vertexIndex].y + lineHeight), lineHeight);
 				vertexIndex++;
-				colours[vertexIndex] = this._parentGuiObject.FindVertexColourForPosition(new Vector2(vertices[vertexIndex].x, vertices[vertexIndex].y + lineHeight), new float?(lineHeight));
+				colours[vertexIndex] = this._parentGuiObject.FindVertexColourForPosition(new Vector2(vertices[vertexIndex].x, vertices[vertexIndex].y + lineHeight), lineHeight);
 				vertexIndex++;
-				colours[vertexIndex] = this._parentGuiObject.FindVertexColourForPosition(new Vector2(vertices[vertexIndex].x, vertices[vertexIndex].y + lineHeight), new float?(lineHeight));
+				colours[vertexIndex] = this._parentGuiObject.FindVertexColourForPosition(new Vector2(vertices[vertexIndex].x, vertices[vertexIndex].y + lineHeight), lineHeight);
 				vertexIndex++;
 			}
 			// Only the top-left and bottom-right corners feed the bounds, and both are in world
@@ -595,7 +595,7 @@ public class GUIObjectTextData
 			// ReadPixels copies from the active render texture, so the render target must be made
 			// active before the copy and reset afterwards.
 			RenderTexture.active = renderTexture;
-			this._bakedText.ReadPixels(new Rect(0f, 0f, (float)renderTexture.width, (float)renderTexture.height), 0, 0);
+			this._bakedText.ReadPixels(new Rect(0f, 0f, renderTexture.width, renderTexture.height), 0, 0);
 			this._bakedText.Apply(false);
 			camera.targetTexture = null;
 			camera.gameObject.SetActive(false);

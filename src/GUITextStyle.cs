@@ -77,8 +77,8 @@ public class GUITextStyle
 	{
 		// Glow offsets are turned from texels into UV units, with y negated. Without a texture the
 		// raw values are used, y still negated.
-		float	x		= _textStyle.glowx / (texture == null ? 1.0f : (float)texture.width);
-		float	y		= _textStyle.glowy / (texture == null ? -1.0f : (float)-texture.height);
+		float	x		= _textStyle.glowx / (texture == null ? 1.0f : texture.width);
+		float	y		= _textStyle.glowy / (texture == null ? -1.0f : -texture.height);
 		float	start	= _textStyle.glowstart;
 		float	end		= _textStyle.glowend;
 		return new Vector4(x, y, start, end);

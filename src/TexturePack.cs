@@ -43,8 +43,8 @@ public class TexturePack : MonoBehaviour
 		_rects			= new Dictionary<string, Rect>(count);
 		// Map coordinates are in originalSize pixels and are scaled to the real texture. For
 		// example, a 1024 original on a 512 texture halves every rect.
-		float		sx = (float)texture.width / originalSize.x;
-		float		sy = (float)texture.height / originalSize.y;
+		float		sx = texture.width / originalSize.x;
+		float		sy = texture.height / originalSize.y;
 
 		foreach(string line in lines)
 		{
