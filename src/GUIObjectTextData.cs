@@ -284,12 +284,12 @@ public class GUIObjectTextData
 				return this._parentGuiObject.monoObject.textid;
 			}
 		}
-		string stringOrEmpty = this._locNode.GetStringOrEmpty(this._parentGuiObject.monoObject.textid);
-		if (stringOrEmpty == null)
+		string localisedText = this._locNode.GetStringOrEmpty(this._parentGuiObject.monoObject.textid);
+		if (localisedText == null)
 		{
 			return this._parentGuiObject.monoObject.textid;
 		}
-		return stringOrEmpty;
+		return localisedText;
 	}
 
 	private bool CreateInGameTextBlock()
