@@ -60,8 +60,8 @@ public class GUIObjectMover {
     public void setPosition(Vector2 position)
     {
         Vector2 currentPos = guiObject.gameObject.transform.position;
-        Vector2 sizeDifference = position - currentPos;
-        moveWithChildren(guiObject.gameObject.transform, sizeDifference);
+        Vector2 positionDifference = position - currentPos;
+        moveWithChildren(guiObject.gameObject.transform, positionDifference);
     }
 
     public void setSize(Vector2 newSize)
@@ -126,10 +126,10 @@ public class GUIObjectMover {
             Vector2 tempPos = Vector2.Lerp(startPos, endPos, easePercent);
 
             Vector2 currentPos = guiObject.gameObject.transform.position;
-            Vector2 sizeDifference = tempPos - currentPos;
+            Vector2 positionDifference = tempPos - currentPos;
             // Movement is applied as a difference from the current position, so any other movement
             // during the tween is overwritten.
-            moveWithChildren(guiObject.gameObject.transform, sizeDifference);
+            moveWithChildren(guiObject.gameObject.transform, positionDifference);
         }
 
         if(isResizing == true)
