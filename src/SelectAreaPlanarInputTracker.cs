@@ -177,24 +177,24 @@ public class SelectAreaPlanarInputTracker {
 		
 		if (position.x > start.x)
 		{
-			float xTrackingW = containingRect.width - (start.x - containingRect.x);
-			ratios.x = Mathf.Clamp01((position.x - start.x)/(xTrackingW));
+			float trackingWidth = containingRect.width - (start.x - containingRect.x);
+			ratios.x = Mathf.Clamp01((position.x - start.x)/(trackingWidth));
 		}
 		else
 		{
-			float xTrackingW = start.x - containingRect.x;
-			ratios.x = Mathf.Clamp01((position.x - containingRect.x)/xTrackingW) - 1;
+			float trackingWidth = start.x - containingRect.x;
+			ratios.x = Mathf.Clamp01((position.x - containingRect.x)/trackingWidth) - 1;
 		}
 		
 		if (position.y > start.y)
 		{
-			float xTrackingH = containingRect.height - (start.y - containingRect.y);
-			ratios.y = Mathf.Clamp01((position.y - start.y)/xTrackingH);
+			float trackingHeight = containingRect.height - (start.y - containingRect.y);
+			ratios.y = Mathf.Clamp01((position.y - start.y)/trackingHeight);
 		}
 		else
 		{
-			float xTrackingH = start.y - containingRect.y;
-			ratios.y = Mathf.Clamp01((position.y - containingRect.y)/xTrackingH) - 1;
+			float trackingHeight = start.y - containingRect.y;
+			ratios.y = Mathf.Clamp01((position.y - containingRect.y)/trackingHeight) - 1;
 		}
 		
 		return ratios;
