@@ -11,7 +11,7 @@ public class LoadingBarGUITexture : MonoBehaviour  {
 	public float  initialWidth;
 	public float  initialHeight;
 	private float _initialX  		= -1.0f;
-	private Rect 	spashRect		= new Rect(-512.0f,-384.0f,1024.0f,768.0f);
+	private Rect 	splashRect		= new Rect(-512.0f,-384.0f,1024.0f,768.0f);
 	private Rect 	barRect    		= new Rect(-120.8f,-300.0f,254.92f,26.0f);
 	private Rect 	barCoverRect    = new Rect(-120.8f,-300.0f,254.92f,26.0f);
 	private bool    doShowBar 		= true;
@@ -68,7 +68,7 @@ public class LoadingBarGUITexture : MonoBehaviour  {
 		float startY = -(originalHeight)*0.5f;
 		
 		// Make the new image recat from the info gotten from the original
-		spashRect = new Rect(startX+Screen.width/2.0f,startY+Screen.height/2.0f,originalWidth,originalHeight);
+		splashRect = new Rect(startX+Screen.width/2.0f,startY+Screen.height/2.0f,originalWidth,originalHeight);
 	}
 	
 	/// <summary>
@@ -92,7 +92,7 @@ public class LoadingBarGUITexture : MonoBehaviour  {
 			setUpSplashRect();
 			// Draw the splash texture
 			
-			GUI.DrawTexture(spashRect, splashTexture);
+			GUI.DrawTexture(splashRect, splashTexture);
 			GUI.DrawTexture(barRect, barTexture);
 			GUI.DrawTexture(barCoverRect, barCoverTexture);
 		}
