@@ -82,23 +82,21 @@ public class BluetoothController
 			return;
 		}
 		
-		char currentKey;
 		// Several codes can come in one frame, and they are applied in order.
 		foreach(char key in Input.inputString)
 		{
-			currentKey = key;
 			foreach(ControllerButton item in allButtons)
 			{
 				if(item.isDown)
 				{
-					if(currentKey == item.upKey)
+					if(key == item.upKey)
 					{
 						item.isDown = false;
 					}
 				}
 				else
 				{
-					if(currentKey == item.downKey)
+					if(key == item.downKey)
 					{
 						item.isDown = true;
 						item.isPressed = true;
