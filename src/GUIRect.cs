@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class GUIRect
 {
-	private GUIEd_Object _o;
+	private GUIEd_Object _monoObject;
 
 	private Rect _rect;
 
@@ -21,26 +21,26 @@ public class GUIRect
 		}
 	}
 
-	public GUIRect(GUIEd_Object o)
+	public GUIRect(GUIEd_Object monoObject)
 	{
-		this._o = o;
+		this._monoObject = monoObject;
 		this.UpdateRect();
 	}
 
 	public void UpdateRect()
 	{
-		this._rect = new Rect(this._o.xoffset, this._o.yoffset, this._o.width, this._o.height);
+		this._rect = new Rect(this._monoObject.xoffset, this._monoObject.yoffset, this._monoObject.width, this._monoObject.height);
 	}
 
 	public float xoffset
 	{
 		get
 		{
-			return this._o.xoffset;
+			return this._monoObject.xoffset;
 		}
 		set
 		{
-			this._o.xoffset = value;
+			this._monoObject.xoffset = value;
 		}
 	}
 
@@ -48,11 +48,11 @@ public class GUIRect
 	{
 		get
 		{
-			return this._o.yoffset;
+			return this._monoObject.yoffset;
 		}
 		set
 		{
-			this._o.yoffset = value;
+			this._monoObject.yoffset = value;
 		}
 	}
 
@@ -60,11 +60,11 @@ public class GUIRect
 	{
 		get
 		{
-			return this._o.width;
+			return this._monoObject.width;
 		}
 		set
 		{
-			this._o.width = value;
+			this._monoObject.width = value;
 		}
 	}
 
@@ -72,11 +72,11 @@ public class GUIRect
 	{
 		get
 		{
-			return this._o.height;
+			return this._monoObject.height;
 		}
 		set
 		{
-			this._o.height = value;
+			this._monoObject.height = value;
 		}
 	}
 

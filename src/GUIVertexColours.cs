@@ -5,17 +5,17 @@ using UnityEngine;
 /// </summary>
 public class GUIVertexColours
 {
-	private GUIEd_Object	_o;
+	private GUIEd_Object	_monoObject;
 
-	public GUIVertexColours(GUIEd_Object o)
+	public GUIVertexColours(GUIEd_Object monoObject)
 	{
-		_o = o;
+		_monoObject = monoObject;
 	}
 
-	public Color		topLeft					{ get { return _o.topLeft; } set { _o.topLeft = value; } }
-	public Color		topRight				{ get { return _o.topRight; } set { _o.topRight = value; } }
-	public Color		bottomLeft				{ get { return _o.bottomLeft; } set { _o.bottomLeft = value; } }
-	public Color		bottomRight				{ get { return _o.bottomRight; } set { _o.bottomRight = value; } }
+	public Color		topLeft					{ get { return _monoObject.topLeft; } set { _monoObject.topLeft = value; } }
+	public Color		topRight				{ get { return _monoObject.topRight; } set { _monoObject.topRight = value; } }
+	public Color		bottomLeft				{ get { return _monoObject.bottomLeft; } set { _monoObject.bottomLeft = value; } }
+	public Color		bottomRight				{ get { return _monoObject.bottomRight; } set { _monoObject.bottomRight = value; } }
 	/// <summary>
 	/// Reading gives the highest corner alpha. Writing sets all four corners to one alpha and keeps
 	/// their RGB.
@@ -23,9 +23,9 @@ public class GUIVertexColours
 	public float		alpha					{ get { return Mathf.Max(topLeft.a, topRight.a, bottomLeft.a, bottomRight.a); }
 		set
 		{
-			Color		c = _o.topLeft;		c.a = value; _o.topLeft = c;
-			c = _o.topRight;	c.a = value; _o.topRight = c;
-			c = _o.bottomLeft;	c.a = value; _o.bottomLeft = c;
-			c = _o.bottomRight; c.a = value; _o.bottomRight = c;
+			Color		c = _monoObject.topLeft;		c.a = value; _monoObject.topLeft = c;
+			c = _monoObject.topRight;	c.a = value; _monoObject.topRight = c;
+			c = _monoObject.bottomLeft;	c.a = value; _monoObject.bottomLeft = c;
+			c = _monoObject.bottomRight; c.a = value; _monoObject.bottomRight = c;
 		} }
 }
