@@ -31,7 +31,6 @@ public class LoadingBarGUITexture : MonoBehaviour  {
 		Rect imageRect = new Rect( -120.8f, -300.0f, 254.92f, 26.0f );
 		
 		// Get info from the image rect
-		float imageAspectRatio = imageRect.width/imageRect.height;
 		// Ratios scale the bar from the initialWidth by initialHeight design resolution to the
 		// current screen; zero design sizes make them infinite.
 		float widthRatio = initialWidth / Screen.width;
@@ -39,7 +38,6 @@ public class LoadingBarGUITexture : MonoBehaviour  {
 		float fixedHeight = imageRect.height / heightRatio;
 		float fixedWidth = imageRect.width / widthRatio;
 		float startX = imageRect.x / widthRatio;
-		float startY = imageRect.y / heightRatio;
 		// The x of the first layout is kept, so later resizes do not move the bar's start.
 		if ( _initialX == -1.0f ) {
 			_initialX = startX;
