@@ -896,7 +896,7 @@ public class PlayerController : Actor {
         }
 	}
 
-    public new bool AutoFire {
+    public bool AutoFire {
         get {
             return doAutoFire;
         }
